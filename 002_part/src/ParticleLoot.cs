@@ -1,0 +1,74 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Coin drop. It plays a particle and drifts at MoveSpeed. When the particle ends, it spawns
+/// _lootObject carrying the coin count and destroys itself.
+/// </summary>
+public class ParticleLoot : MonoBehaviour
+{
+	public GameObject _particleEffect;
+
+	public GameObject _lootObject;
+
+	private int _moneyCount;
+
+	private Vector3 _moveSpeed;
+
+	private ParticlePlayer _player;
+
+	public int MoneyCount
+	{
+		get
+		{
+			return _moneyCount;
+		}
+		set
+		{
+			_moneyCount = value;
+		}
+	}
+
+	public Vector3 MoveSpeed
+	{
+		set
+		{
+			_moveSpeed = value;
+		}
+	}
+
+	private void Start()
+	{
+		Vector3 position = base.transform.position;
+		int playerID = 0;
+		ParticleManager.Instance.InitPlayer(_particleEffect, -1f, ref position, out _player, OnOver, out playerID, null);
+		ParticleManager.Instance.PlayDirectly(playerID);
+	}
+
+	private void OnOver()
+	{
+		if (null != _lootObject)
+		{
+			GameObject gameObject = GameManager.Instance.InstanceObject(_lootObject, base.transform.position, Quaternion.identity);
+			LootObject component = gameObject.GetComponent<LootObject>();
+			if (null != component)
+			{
+				component.LootObjCount = _moneyCount;
+			}
+			// If _lootObject is null, this object is never destroyed.
+			Object.Destroy(base.gameObject);
+		}
+	}
+
+	private void Update()
+	{
+		base.transform.position += Time.deltaTime * _moveSpeed;
+		// The particle player is moved separately so it keeps pace with the drop.
+		_player.ThisTransform.position += Time.deltaTime * _moveSpeed;
+	}
+
+	private IEnumerator Emit()
+	{
+		yield return null;
+	}
+}
