@@ -1,0 +1,4 @@
+public enum EW_HIT_DEFENCE_TYPE
+{
+	PHYSICAL,
+}

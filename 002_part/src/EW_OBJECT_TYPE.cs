@@ -1,0 +1,7 @@
+public enum EW_OBJECT_TYPE
+{
+	OBJ_NONE,
+	OBJ_ENEMY,
+	OBJ_ARMOR,
+	OBJ_HIT_CORE,
+}

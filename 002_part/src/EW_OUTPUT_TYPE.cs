@@ -1,0 +1,4 @@
+public enum EW_OUTPUT_TYPE
+{
+	NETWORK,
+}

@@ -1,0 +1,5 @@
+public enum EW_STORE_ITEM_TYPE
+{
+	STORE_ITEM_EQUIP,
+	STORE_ITEM_ARMOR,
+}
