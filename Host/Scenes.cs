@@ -20,10 +20,14 @@ public static class Scenes
 		Manager<TimerManager>();
 		Manager<SoundManager>();
 		Manager<ConsoleManager>();
+		Manager<PromotionManager>();
+		Manager<PopupManager>();
+		Manager<StateMessagePopupManager>();
 	}
 
 	static void Home()
 	{
+		new GameObject("HomeStatesBar").AddComponent<HomeStatesBarController>();
 	}
 
 	static void Combat()

@@ -32,6 +32,10 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+
+		public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
+
+		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z); }
 	}
 
 	public class Material : Object

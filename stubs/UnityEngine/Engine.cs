@@ -44,12 +44,6 @@ namespace UnityEngine
 		/// <summary>When set (the host does), frames are paced to the wall clock so that servers and timeouts see real time.</summary>
 		public static bool Paced;
 
-		/// <summary>Typed commands that other stand-ins add (the UI kit's tap): name → handler of the words after it.</summary>
-		public static readonly Dictionary<string, Action<string[]>> Commands = new Dictionary<string, Action<string[]>>();
-
-		/// <summary>What `show` prints of a component; the first that answers wins. Null means nothing to print.</summary>
-		public static readonly List<Func<Component, string>> Describers = new List<Func<Component, string>>();
-
 		public static bool Running { get; internal set; } = true;
 
 		internal static bool Building { get { return _built != null; } }
@@ -639,6 +633,9 @@ namespace UnityEngine
 					for (int i = int.Parse(args[0]); i > 0 && Running; i--)
 						Frame();
 					break;
+				case "tap":
+					UIKit.Tap(string.Join(" ", args));
+					break;
 				case "quit":
 					Application.Quit();
 					break;
@@ -663,15 +660,12 @@ namespace UnityEngine
 					Frame();
 					break;
 				default:
-					if (Commands.TryGetValue(words[0], out Action<string[]> handler))
-						handler(args);
-					else
-						Console.WriteLine("unknown command: " + words[0]);
+					Console.WriteLine("unknown command: " + words[0]);
 					break;
 			}
 		}
 
-		/// <summary>Prints the scene: each active object (under the named one, if given) with what a describer says of its components.</summary>
+		/// <summary>Prints the scene: each visible control of the UI kit (under the named object, if given).</summary>
 		public static void Show(string path)
 		{
 			Console.WriteLine("[scene " + LoadedLevelName + "]");
@@ -686,24 +680,13 @@ namespace UnityEngine
 				return;
 			string p = go.transform.Path();
 			printing |= go.name == path || p == path || p.EndsWith("/" + path, StringComparison.Ordinal);
-			string[] texts = go._components.Select(Describe).Where(t => t != null).ToArray();
+			string[] texts = go._components.Select(UIKit.Describe).Where(t => t != null).ToArray();
 			if (printing && texts.Length > 0)
 				Console.WriteLine(p + "  " + string.Join("  ", texts));
 			foreach (Transform t in go.transform)
 				ShowTree(t.gameObject, path, printing);
 		}
 
-		static string Describe(Component c)
-		{
-			foreach (Func<Component, string> d in Describers)
-			{
-				string text = d(c);
-				if (text != null)
-					return text;
-			}
-			if (c is MonoBehaviour && c.transform.parent == null && c.GetType().Assembly != typeof(Engine).Assembly)
-				return "[" + c.GetType().Name + "]";
-			return null;
-		}
+		internal static string PathOf(GameObject go) { return go.transform.Path(); }
 	}
 }

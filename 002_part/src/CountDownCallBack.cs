@@ -1,0 +1,4 @@
+public interface CountDownCallBack
+{
+	void onCountDownTimeUp(TimerController sender, int passTime);
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// The connection-state message (connecting, lost the host, ...), apart from the popups of
+/// PopupManager, with one optional button.
+/// </summary>
+public class StateMessagePopupManager : MonoBehaviour
+{
+	static StateMessagePopupManager _instance;
+
+	public UIPanel _panel;
+
+	public SpriteText _message;
+
+	public UIButton _button;
+
+	public static StateMessagePopupManager Instance
+	{
+		get { return _instance; }
+	}
+
+	void Awake()
+	{
+		_instance = this;
+		_message.transform.parent = _panel.transform;
+		_button.transform.parent = _panel.transform;
+		_panel.Dismiss();
+	}
+
+	public void Show(string message, ButtonConfig button)
+	{
+		_message.Text = message;
+		_button.gameObject.SetActive(button != null);
+		if (button != null)
+		{
+			_button.Text = button._text;
+			_button.scriptWithMethodToInvoke = button.script;
+			_button.methodToInvoke = button._method;
+		}
+		_panel.BringIn();
+	}
+
+	public void Close()
+	{
+		_panel.Dismiss();
+	}
+}

@@ -1,0 +1,38 @@
+// Stand-in for the UI kit's drawing and touch input: what `show` prints of a control and what `tap` presses.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+internal static class UIKit
+{
+	/// <summary>A visible control's kind, text and state; null for anything else.</summary>
+	internal static string Describe(Component c)
+	{
+		if (c is SpriteText label)
+			return label.IsHidden() || label.Text.Length == 0 ? null : "[SpriteText] \"" + label.Text + "\"";
+		if (c is AutoSpriteControlBase control && !control.IsHidden())
+			return "[" + control.Kind + "]" + (control.Text.Length > 0 ? " \"" + control.Text + "\"" : "") + (control.controlIsEnabled ? "" : " (disabled)")
+				+ (control is UIButton b && b.controlState == UIButton.CONTROL_STATE.OVER ? " (highlighted)" : "");
+		return null;
+	}
+
+	/// <summary>Presses the first control whose name, text or path is given, preferring one that takes touches.</summary>
+	internal static void Tap(string target)
+	{
+		List<AutoSpriteControlBase> found = new List<AutoSpriteControlBase>();
+		foreach (AutoSpriteControlBase c in UnityEngine.Object.FindObjectsOfType<AutoSpriteControlBase>())
+		{
+			string path = Engine.PathOf(c.gameObject);
+			if (c.name == target || c.Text == target || path == target || path.EndsWith("/" + target, StringComparison.Ordinal))
+				found.Add(c);
+		}
+		AutoSpriteControlBase hit = found.Find(c => c.Tappable);
+		if (hit != null)
+		{
+			hit.Tap();
+			Engine.Frame();
+		}
+		else
+			Console.WriteLine(found.Count > 0 ? target + " is disabled or hidden" : "no control " + target);
+	}
+}
