@@ -23,6 +23,8 @@ public static class Scenes
 		Manager<PromotionManager>();
 		Manager<PopupManager>();
 		Manager<StateMessagePopupManager>();
+		Manager<StoreDataManager>();
+		Manager<PotionManager>();
 	}
 
 	static void Home()

@@ -33,7 +33,11 @@ public class GameManager : MonoBehaviour
 
 	public LateGameConst _lateGameConst;
 
+	public ItemDataList _itemDataList;
+
 	LevelManager _levelManager;
+
+	ItemDatabase _itemDatabase;
 
 	PlayerProfile _playerProfile;
 
@@ -97,6 +101,11 @@ public class GameManager : MonoBehaviour
 		get { return _currentState; }
 	}
 
+	public ItemDatabase ItemDatabase
+	{
+		get { return _itemDatabase; }
+	}
+
 	public LevelManager LevelManager
 	{
 		get { return _levelManager; }
@@ -131,6 +140,7 @@ public class GameManager : MonoBehaviour
 		_instance = this;
 		DontDestroyOnLoad(gameObject);
 		_levelManager = new LevelManager(_levelDataBase);
+		_itemDatabase = new ItemDatabase(new ItemDataList[] { _itemDataList });
 		_towers = new List<TowerData>();
 		foreach (LevelData level in _levelDataBase._dataTable)
 		{
@@ -158,6 +168,11 @@ public class GameManager : MonoBehaviour
 		_playerProfile = new PlayerProfile();
 		_playerProfile.UnlockTower(FIRST_TOWER);
 		_playerProfile.UnlockLevel(_levelManager.GetLevel(FIRST_TOWER, "NORMAL", 1), (int)LevelPlayerState.LEVEL_UNLOCK_SHOWED);
+	}
+
+	void OnApplicationQuit()
+	{
+		Save();
 	}
 
 	public void Save()

@@ -26,6 +26,26 @@ public class PlayerProfile
 
 	public bool IsValid { get; set; } = true;
 
+	public PlayerInventory PlayerInventory { get; set; } = new PlayerInventory();
+
+	/// <summary>
+	/// The inventory uid of the weapon in hand, 0 for none.
+	/// </summary>
+	public int EquippedWeapon { get; set; }
+
+	/// <summary>
+	/// Armour slot (EW_EQUIP_TYPE name) to the inventory uid of the piece worn there.
+	/// </summary>
+	public Dictionary<string, int> EquippedArmors { get; set; } = new Dictionary<string, int>();
+
+	public bool IsMBoxHalf { get; set; }
+
+	public bool IsMBox5Half { get; set; }
+
+	public int MBoxHalfTime { get; set; }
+
+	public int MBox5HalfTime { get; set; }
+
 	public void AddSoftCurrency(int count)
 	{
 		CurrentSoftCurrency += count;
@@ -58,5 +78,75 @@ public class PlayerProfile
 		{
 			TowerUnlocked[towerId] = (int)LevelPlayerState.LEVEL_UNLOCK_NOT_SHOWED;
 		}
+	}
+
+	public void EquipItem(ItemData data, ItemInfo info)
+	{
+		if (data is ArmorData)
+		{
+			EquippedArmors[((ArmorData)data)._equipType.ToString()] = info._uid;
+		}
+		else
+		{
+			EquippedWeapon = info._uid;
+		}
+	}
+
+	public string getEquipmentWeaponId()
+	{
+		ItemInfo weapon = PlayerInventory.GetItem(EquippedWeapon);
+		return weapon == null ? string.Empty : weapon._itemId;
+	}
+
+	/// <summary>
+	/// atk is the score of the weapon in hand, perfectionLevel the summed score of the armour worn.
+	/// </summary>
+	public void getEquippedItemScore(out int perfectionLevel, out int atk)
+	{
+		ItemInfo weapon = PlayerInventory.GetItem(EquippedWeapon);
+		atk = weapon == null ? 0 : weapon.Score;
+		perfectionLevel = 0;
+		foreach (int uid in EquippedArmors.Values)
+		{
+			ItemInfo armor = PlayerInventory.GetItem(uid);
+			perfectionLevel += armor == null ? 0 : armor.Score;
+		}
+	}
+
+	/// <summary>
+	/// The armour slot whose worn piece scores lowest (an empty slot scores 0), when that is below
+	/// the score asked for; otherwise MAX.
+	/// </summary>
+	public EW_EQUIP_TYPE GetArmorTypeNeedImproveMost(int armorScore)
+	{
+		EW_EQUIP_TYPE weakest = EW_EQUIP_TYPE.MAX;
+		int lowest = armorScore;
+		for (EW_EQUIP_TYPE slot = EW_EQUIP_TYPE.HELM; slot < EW_EQUIP_TYPE.MAX; slot++)
+		{
+			int uid;
+			ItemInfo worn = EquippedArmors.TryGetValue(slot.ToString(), out uid) ? PlayerInventory.GetItem(uid) : null;
+			int score = worn == null ? 0 : worn.Score;
+			if (score < lowest)
+			{
+				lowest = score;
+				weakest = slot;
+			}
+		}
+		return weakest;
+	}
+
+	/// <summary>
+	/// Pays the cost when both balances cover it; otherwise nothing is taken and false is
+	/// returned.
+	/// </summary>
+	public bool TryApplyCost(Cost cost, string itemName, string type, string description)
+	{
+		if (cost.HardCurrency > CurrentHardCurrency || cost.SoftCurrency > CurrentSoftCurrency)
+		{
+			return false;
+		}
+		CurrentHardCurrency -= cost.HardCurrency;
+		CurrentSoftCurrency -= cost.SoftCurrency;
+		return true;
 	}
 }

@@ -128,6 +128,36 @@ public class PopupManager : MonoBehaviour
 		_panel.transform.position = position;
 	}
 
+	/// <summary>
+	/// After a failed level: the store's armour piece for the weakest slot, cancel or buy and equip.
+	/// </summary>
+	public void ShowLevelRecommendArmor(string title, ButtonConfig cancel, ButtonConfig buy, StoreData data)
+	{
+		ShowRecommend(title, string.Format(LanguageTextManager.GetString("IDS_RECOMMEND_ARMOR"), data._displayName, PriceText(data.BuyCost)), cancel, buy);
+	}
+
+	public void ShowLevelRecommendHpPotion(string title, ButtonConfig cancel, ButtonConfig buy, StoreData data)
+	{
+		ShowRecommend(title, string.Format(LanguageTextManager.GetString("IDS_RECOMMEND_HP_POTION"), data._displayName), cancel, buy);
+	}
+
+	public void ShowLevelRecommendRagePotion(string title, ButtonConfig cancel, ButtonConfig buy, StoreData data)
+	{
+		ShowRecommend(title, string.Format(LanguageTextManager.GetString("IDS_RECOMMEND_RAGE_POTION"), data._displayName, PriceText(data.BuyCost)), cancel, buy);
+	}
+
+	void ShowRecommend(string title, string message, ButtonConfig cancel, ButtonConfig buy)
+	{
+		ShowPopup(title ?? LanguageTextManager.GetString("IDS_RECOMMEND_TITLE"), message, string.Empty, string.Empty, null, cancel, null, buy, null);
+	}
+
+	static string PriceText(Cost cost)
+	{
+		return cost.HardCurrency > 0
+			? string.Format(LanguageTextManager.GetString("IDS_PRICE_HC"), cost.HardCurrency)
+			: string.Format(LanguageTextManager.GetString("IDS_PRICE_SC"), cost.SoftCurrency);
+	}
+
 	public void Close()
 	{
 		if (_body != null)

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class AttributeList
+{
+	public EquipAttributes[] _equipAttributes;
+}

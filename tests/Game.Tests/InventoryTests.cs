@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rules the store and inventory jobs rest on, through the profile and data the program loads.</summary>
+public class InventoryTests
+{
+	public InventoryTests()
+	{
+		GameRun.Boot();
+	}
+
+	static PlayerProfile Profile { get { return GameManager.Instance.PlayerProfile; } }
+
+	static ItemData Item(string id) { return GameManager.Instance.ItemDatabase[id]; }
+
+	[Fact]
+	public void ACostIsPaidOnlyWhenBothBalancesCoverIt()
+	{
+		Profile.CurrentHardCurrency = 20;
+		Profile.CurrentSoftCurrency = 100;
+		Assert.False(Profile.TryApplyCost(new Cost(21, 0), "x", "DEBIT_IN_APP_PURCHASE", "x"));
+		Assert.False(Profile.TryApplyCost(new Cost(5, 101), "x", "DEBIT_IN_APP_PURCHASE", "x"));
+		Assert.Equal(20, Profile.CurrentHardCurrency);
+		Assert.Equal(100, Profile.CurrentSoftCurrency);
+
+		StoreData armor = StoreDataManager.Instance.GetStoreData("store_armor_helm_02");
+		Assert.True(Profile.TryApplyCost(UiUtils.GetStoreItemBuyCost(armor), "x", "DEBIT_IN_APP_PURCHASE", "x"));
+		Assert.Equal(0, Profile.CurrentHardCurrency);
+		Assert.Equal(100, Profile.CurrentSoftCurrency);
+	}
+
+	[Fact]
+	public void PotionsStackWhileEquipmentTakesAnEntryEachAndBothSurviveARestart()
+	{
+		string data = GameRun.NewDataFolder();
+		GameRun.Boot(data);
+		PlayerInventory inventory = Profile.PlayerInventory;
+		inventory.AddItem(Item("potion_hp"), inventory.CreateItemInfo(), 5);
+		inventory.AddItem(Item("potion_hp"), inventory.CreateItemInfo(), 3);
+		inventory.AddItem(Item("potion_rage"), inventory.CreateItemInfo(), 2);
+		EquipAttList att = ScriptableObject.CreateInstance<EquipAttList>();
+		att.AddParam(EW_HIT_PARAMS.PHYSICAL_DAMAGE, 50, true);
+		att.AddParam(EW_HIT_PARAMS.PHYSICAL_DAMAGE, 10, true);
+		ItemInfo sword = inventory.CreateItemInfo();
+		inventory.AddItem(Item("weapon_sword_01"), sword, att);
+		inventory.AddItem(Item("weapon_sword_01"), inventory.CreateItemInfo(), att, EquipAttList.eEquipFrom.FromLevelRecommendArmor);
+		Profile.EquipItem(Item("weapon_sword_01"), sword);
+
+		Assert.Equal(8, inventory.GetDrugCount(0));
+		Assert.Equal(2, inventory.GetDrugCount(1));
+		Assert.Equal(2, inventory.GetWeaponAndArmorCount());
+		GameManager.Instance.Save();
+
+		GameRun.Boot(data);
+		Assert.Equal(8, Profile.PlayerInventory.GetDrugCount(0));
+		Assert.Equal("weapon_sword_01", Profile.getEquipmentWeaponId());
+		Profile.getEquippedItemScore(out int perfection, out int atk);
+		Assert.Equal(60, atk);
+		Assert.Equal(0, perfection);
+	}
+
+	[Fact]
+	public void TheWeakestArmourSlotBelowTheScoreIsTheOneToImprove()
+	{
+		PlayerInventory inventory = Profile.PlayerInventory;
+		foreach (string id in new[] { "armor_helm_02", "armor_shoulder_02", "armor_breast_02", "armor_leg_02", "armor_arm_01" })
+		{
+			ArmorData armor = (ArmorData)Item(id);
+			EquipAttList att = ScriptableObject.CreateInstance<EquipAttList>();
+			att.AddParam(EW_HIT_PARAMS.PHYSICAL_RESIST, armor._basicDefMin, true);
+			ItemInfo info = inventory.CreateItemInfo();
+			inventory.AddItem(armor, info, att);
+			Profile.EquipItem(armor, info);
+		}
+		Assert.Equal(EW_EQUIP_TYPE.ARM, Profile.GetArmorTypeNeedImproveMost(30));
+		Assert.Equal(EW_EQUIP_TYPE.MAX, Profile.GetArmorTypeNeedImproveMost(20));
+		Profile.EquippedArmors.Remove("HELM");
+		Assert.Equal(EW_EQUIP_TYPE.HELM, Profile.GetArmorTypeNeedImproveMost(20));
+	}
+
+	[Fact]
+	public void APotionCostsThePriceOfTheHighestLevelRowNotAboveThePlayers()
+	{
+		Assert.Equal(50, PotionManager.Instance.GetHpPotionPrice(1));
+		Assert.Equal(50, PotionManager.Instance.GetHpPotionPrice(9));
+		Assert.Equal(100, PotionManager.Instance.GetHpPotionPrice(10));
+		Assert.Equal(200, PotionManager.Instance.GetHpPotionPrice(99));
+		Assert.Null(StoreDataManager.Instance.GetStoreData("no_such_entry"));
+	}
+}
