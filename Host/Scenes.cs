@@ -25,6 +25,7 @@ public static class Scenes
 		Manager<StateMessagePopupManager>();
 		Manager<StoreDataManager>();
 		Manager<PotionManager>();
+		Manager<MissionManager>();
 	}
 
 	static void Home()

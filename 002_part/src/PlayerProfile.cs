@@ -46,6 +46,33 @@ public class PlayerProfile
 
 	public int MBox5HalfTime { get; set; }
 
+	/// <summary>
+	/// Quest id to MissionManager.MISSION_FINISHED or MISSION_REWARDED.
+	/// </summary>
+	public Dictionary<string, int> MissionStates { get; set; } = new Dictionary<string, int>();
+
+	/// <summary>
+	/// Quest chain (its asset's name) to the id of its open quest.
+	/// </summary>
+	public Dictionary<string, string> CurrentMissions { get; set; } = new Dictionary<string, string>();
+
+	public List<string> SeenMissions { get; set; } = new List<string>();
+
+	public List<string> DailyMissions { get; set; } = new List<string>();
+
+	public string DailyMissionDate { get; set; } = string.Empty;
+
+	public bool MissionIsFinished(string id)
+	{
+		return MissionStates.ContainsKey(id);
+	}
+
+	public bool MissionHasGetReward(string id)
+	{
+		int state;
+		return MissionStates.TryGetValue(id, out state) && state == MissionManager.MISSION_REWARDED;
+	}
+
 	public void AddSoftCurrency(int count)
 	{
 		CurrentSoftCurrency += count;

@@ -212,10 +212,17 @@ namespace UnityEngine
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 	}
 
-	/// <summary>Scores reported to the platform's leaderboards are kept here, by board.</summary>
+	/// <summary>Scores and achievement progress reported to the platform are kept here, by board and achievement.</summary>
 	public static class Social
 	{
 		public static readonly Dictionary<string, long> ReportedScores = new Dictionary<string, long>();
+		public static readonly Dictionary<string, double> ReportedProgress = new Dictionary<string, double>();
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			ReportedProgress[achievementID] = progress;
+			callback?.Invoke(true);
+		}
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
