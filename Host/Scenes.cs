@@ -26,6 +26,8 @@ public static class Scenes
 		Manager<StoreDataManager>();
 		Manager<PotionManager>();
 		Manager<MissionManager>();
+		Manager<TutorialManager>();
+		Manager<GiftManager>();
 	}
 
 	static void Home()

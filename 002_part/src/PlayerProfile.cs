@@ -62,6 +62,14 @@ public class PlayerProfile
 
 	public string DailyMissionDate { get; set; } = string.Empty;
 
+	public bool TutorialLevelFinished { get; set; }
+
+	public bool TutorialBlockFinished { get; set; }
+
+	public bool TutorialAPFinished { get; set; }
+
+	public bool TutorialUIFinished { get; set; }
+
 	public bool MissionIsFinished(string id)
 	{
 		return MissionStates.ContainsKey(id);

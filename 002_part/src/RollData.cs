@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// One loot roll entry: "money" or an item id, and how many drop.
+/// One loot roll entry: "money" or an item id, how many drop, and its weight in the roll.
 /// </summary>
 [Serializable]
 public class RollData
@@ -9,4 +9,6 @@ public class RollData
 	public string _value;
 
 	public int _count;
+
+	public int _weight;
 }

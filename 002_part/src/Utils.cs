@@ -2,12 +2,12 @@ using System;
 using System.Text;
 using UnityEngine;
 
-public class Utils
+public static class Utils
 {
 	/// <summary>
 	/// Puts the object and all its children on the named layer.
 	/// </summary>
-	public static void ChangeLayerAllByName(GameObject go, string layerName)
+	public static void ChangeLayerAllByName(this GameObject go, string layerName)
 	{
 		go.layer = LayerMask.NameToLayer(layerName);
 		foreach (Transform child in go.transform)

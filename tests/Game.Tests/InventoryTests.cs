@@ -88,3 +88,42 @@ public class InventoryTests
 		Assert.Null(StoreDataManager.Instance.GetStoreData("no_such_entry"));
 	}
 }
+
+/// <summary>The wallet and the weighted roll that loot rests on.</summary>
+public class WalletAndRollTests
+{
+	[Fact]
+	public void TheWalletRefusesToGoBelowZeroAndTakesNothingThen()
+	{
+		GameRun.Boot();
+		PlayerProfile profile = GameManager.Instance.PlayerProfile;
+		GWalletHelper.AddCurrency(10, "CREDIT_IN_GAME_AWARD", "test");
+		GWalletHelper.AddSoftCurrency(40, "CREDIT_SC", "test");
+		Assert.Equal(GWalletHelper.SUBTRACT_NOT_ENOUGH, GWalletHelper.SubtractCurrency(11, "DEBIT_IN_APP_PURCHASE", "test"));
+		Assert.Equal(10, profile.CurrentHardCurrency);
+		Assert.Equal(GWalletHelper.SUBTRACT_OK, GWalletHelper.SubtractCurrency(10, "DEBIT_IN_APP_PURCHASE", "test"));
+		Assert.Equal(0, profile.CurrentHardCurrency);
+		Assert.Equal(40, profile.CurrentSoftCurrency);
+	}
+
+	[Fact]
+	public void AWeightedRollFollowsTheWeightsAndSkipsWeightlessEntries()
+	{
+		RollData rare = new RollData { _value = "rare", _weight = 1 };
+		RollData common = new RollData { _value = "common", _weight = 3 };
+		RollData never = new RollData { _value = "never", _weight = 0 };
+		RollData[] table = { rare, never, common };
+		Random.seed = 7;
+		int commons = 0;
+		for (int i = 0; i < 400; i++)
+		{
+			RollData result = RollUtility.GetRollResult(table);
+			Assert.NotSame(never, result);
+			commons += result == common ? 1 : 0;
+		}
+		Assert.InRange(commons, 260, 340);
+		Assert.Null(RollUtility.GetRollResult(new[] { never }));
+		Assert.False(RollUtility.IsHit(0f));
+		Assert.True(RollUtility.IsHit(100f));
+	}
+}
