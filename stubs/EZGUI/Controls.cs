@@ -168,6 +168,18 @@ public class UIButton : AutoSpriteControlBase
 	protected override void OnRelease() { _state = CONTROL_STATE.NORMAL; }
 }
 
+/// <summary>A row of a list.</summary>
+public class UIListItem : UIButton, IUIListObject
+{
+}
+
+/// <summary>A slider; its knob is the part a touch drags.</summary>
+public class UISlider : AutoSpriteControlBase
+{
+	public float Value;
+	public Vector2 knobColliderSizeFactor = Vector2.one;
+}
+
 /// <summary>A button with numbered states; a tap moves it to the next state.</summary>
 public class UIStateToggleBtn : AutoSpriteControlBase
 {

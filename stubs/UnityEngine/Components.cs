@@ -135,6 +135,11 @@ namespace UnityEngine
 		public void Clear() { }
 	}
 
+	public class Collider : Component
+	{
+		public bool enabled = true;
+	}
+
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
 	public class Rigidbody : Component

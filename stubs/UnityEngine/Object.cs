@@ -321,6 +321,8 @@ namespace UnityEngine
 
 		public Rigidbody rigidbody { get { return _gameObject.rigidbody; } }
 
+		public Collider collider { get { return _gameObject.GetComponent<Collider>(); } }
+
 		public NetworkView networkView { get { return _gameObject.networkView; } }
 
 		public bool CompareTag(string t) { return _gameObject.tag == t; }
