@@ -81,3 +81,19 @@ public class CoreTests
 		Assert.Equal((int)TRIGGER_ID.HORDE_ZERO_WAVE, new Wave { _triggerId = (int)TRIGGER_ID.MAX_TRIGGER_ID }.TriggerID);
 	}
 }
+
+/// <summary>Job 34: the push registration the game sends.</summary>
+public class PushDataTests
+{
+	[Fact]
+	public void PushRegistrationNamesTheLiveAppThisDeviceItsLanguageAndTheTime()
+	{
+		GameRun.Boot();
+		System.Collections.Hashtable push = (System.Collections.Hashtable)MiniJSON.jsonDecode(new PushData().GenPushData());
+		Assert.Equal("production:" + EW_CONST.PRODUCT_ID, push["app_id"]);
+		Assert.Equal(GetUserInfo.GetMacaddress(), push["mac_id"]);
+		Assert.Equal(new System.Collections.ArrayList { "en" }, push["tags"]);
+		double now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+		Assert.InRange((double)push["time"], now - 5, now + 1);
+	}
+}
