@@ -1,0 +1,3 @@
+// SHELL: to be written
+using UnityEngine;
+public class EquipBase : IObjectEW { public virtual void Init() { } public virtual void AddToTarget(ref float[] target, ref float baseDefence) { } }

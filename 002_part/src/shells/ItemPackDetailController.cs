@@ -1,0 +1,3 @@
+// SHELL: to be written
+using UnityEngine;
+public class ItemPackDetailController : MonoBehaviour { }
