@@ -25,6 +25,11 @@ public class GameManager : MonoBehaviour
 
 	const string FIRST_TOWER = "tower_01";
 
+	/// <summary>
+	/// The store entry of the special equipment offer.
+	/// </summary>
+	public const string GANGNAM_STORE_ID = "store_gangnam_set";
+
 	static GameManager _instance;
 
 	public LevelDataBase _levelDataBase;
@@ -90,6 +95,13 @@ public class GameManager : MonoBehaviour
 	public bool NeedShowPlayHaven;
 
 	public bool NeedTryShowFailRecommendInStore;
+
+	/// <summary>
+	/// Double coins for this session (a subscription restored by IAPManager).
+	/// </summary>
+	public bool forceDoubleCoin;
+
+	public DragonTitleDataBase _dragonTitleDataBase;
 
 	public static GameManager Instance
 	{
@@ -271,5 +283,96 @@ public class GameManager : MonoBehaviour
 	public void DestoryObject(GameObject go)
 	{
 		Destroy(go);
+	}
+
+	/// <summary>
+	/// Players in the game: one alone, else the room's.
+	/// </summary>
+	public int GetPlayerCount()
+	{
+		return SelectedGameMode == GameMode.SinglePlay ? 1 : NetworkManager.Instance.PlayerCounts;
+	}
+
+	public bool IsCoinBuffOn
+	{
+		get { return forceDoubleCoin || PromotionManager.Instance.CoinPromotion.isInTime(); }
+	}
+
+	/// <summary>
+	/// The coin multiplier in percent: double coins, or the coin promotion's ratio, whichever is more.
+	/// </summary>
+	public int CoinBuffEffect
+	{
+		get
+		{
+			int promotion = PromotionManager.Instance.CoinPromotion.isInTime() ? (int)(PromotionManager.Instance.CoinPromotion._ratio * 100 + 0.1f) : 100;
+			return Mathf.Max(forceDoubleCoin ? 200 : 100, promotion);
+		}
+	}
+
+	public void ShowStateMessagePopup(string message)
+	{
+		ShowStateMessagePopup(message, null);
+	}
+
+	public void ShowStateMessagePopup(string message, ButtonConfig button)
+	{
+		StateMessagePopupManager.Instance.Show(message, button);
+	}
+
+	public DragonTitleData GetDragonTitleData(string id)
+	{
+		foreach (DragonTitleData data in _dragonTitleDataBase._dataTable)
+		{
+			if (data._id == id)
+			{
+				return data;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// The title the player bears: the one chosen, else the first.
+	/// </summary>
+	public DragonTitleData GetCurrentTitleData()
+	{
+		return GetDragonTitleData(_playerProfile.CurrentTitleId) ?? _dragonTitleDataBase._dataTable[0];
+	}
+
+	/// <summary>
+	/// A title is earned once its level is unlocked; true while an earned one is not yet awarded.
+	/// </summary>
+	public bool IsAnyTitleUnAwarded()
+	{
+		foreach (DragonTitleData data in _dragonTitleDataBase._dataTable)
+		{
+			if (_playerProfile.IsLevelUnLocked(data._levelId) && !_playerProfile.AwardedTitles.Contains(data._id))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool IsShowNewSkillUpgradeTip()
+	{
+		return _playerProfile.SkillPoints > 0;
+	}
+
+	/// <summary>
+	/// Whether the inventory holds an item of the special equipment offer.
+	/// </summary>
+	public bool IsOwnGangumEquipment()
+	{
+		StoreData offer = StoreDataManager.Instance.GetStoreData(GANGNAM_STORE_ID);
+		foreach (StoreData.StoreItem item in offer.Items)
+		{
+			if (_playerProfile.PlayerInventory.Items.Exists(i => i._itemId == item.ItemID))
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 }

@@ -184,4 +184,25 @@ public class PlayerProfile
 		CurrentSoftCurrency -= cost.SoftCurrency;
 		return true;
 	}
+
+	public string CurrentTitleId { get; set; }
+
+	public List<string> AwardedTitles { get; set; } = new List<string>();
+
+	public int SkillPoints { get; set; }
+
+	/// <summary>
+	/// Skill id to its level.
+	/// </summary>
+	public Dictionary<string, int> SkillLevels { get; set; } = new Dictionary<string, int>();
+
+	public int getAllSkillLevel()
+	{
+		int total = 0;
+		foreach (int level in SkillLevels.Values)
+		{
+			total += level;
+		}
+		return total;
+	}
 }

@@ -69,6 +69,6 @@ public class StoreData
 
 	public GameObject StoreIcon
 	{
-		get { return _storeIcon == null ? null : Resources.Load(_storeIcon) as GameObject; }
+		get { return Resources.Load(string.IsNullOrEmpty(_storeIcon) ? _id + "_icon" : _storeIcon) as GameObject; }
 	}
 }

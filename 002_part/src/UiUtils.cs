@@ -7,4 +7,12 @@ public class UiUtils
 	{
 		return data.BuyCost;
 	}
+
+	/// <summary>
+	/// The attributes an item brings, as PvPManager works them out.
+	/// </summary>
+	public static EquipAttList GetAttList(ItemData data)
+	{
+		return PvPManager.Instance.GetAttList(data);
+	}
 }

@@ -3,6 +3,8 @@ using System;
 [Serializable]
 public class WeaponData : ItemData
 {
+	public bool _isDoubleHand;
+
 	public int _basicAttMin;
 
 	public string _attrId1;

@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Level select of the chosen tower: a button a level, enabled once unlocked. A level starts the
+/// fight alone, or in the co-op lobby hosts a room on it.
+/// </summary>
+public class LevelSelectController : MonoBehaviour
+{
+	static LevelSelectController _instance;
+
+	public UIPanel _panel;
+
+	public GameObject _levelButtonPrefab;
+
+	public UIButton _backButton;
+
+	List<UIButton> _levelButtons = new List<UIButton>();
+
+	string _tappedLevel;
+
+	public static LevelSelectController Instance
+	{
+		get { return _instance; }
+	}
+
+	void Awake()
+	{
+		_instance = this;
+		_backButton.transform.parent = _panel.transform;
+		_backButton.Text = LanguageTextManager.GetString("IDS_BUTTON_BACK");
+		_backButton.scriptWithMethodToInvoke = this;
+		_backButton.methodToInvoke = "BackToTowerSelect";
+	}
+
+	public void Setup()
+	{
+		foreach (UIButton button in _levelButtons)
+		{
+			Destroy(button.gameObject);
+		}
+		_levelButtons.Clear();
+		foreach (LevelData level in GameManager.Instance.LevelManager.GetSortedLevelList(GameManager.Instance.SelectedTowerId))
+		{
+			GameObject go = (GameObject)Instantiate(_levelButtonPrefab);
+			go.name = level._levelId;
+			go.transform.parent = _panel.transform;
+			UIButton button = go.GetComponent<UIButton>();
+			button.Text = LanguageTextManager.GetString(level._name) + " " + level._difficulty;
+			button.scriptWithMethodToInvoke = this;
+			button.methodToInvoke = "OnLevelTapped";
+			button.controlIsEnabled = GameManager.Instance.PlayerProfile.IsLevelUnLocked(level._levelId);
+			button.AddInputDelegate(OnLevelInput);
+			_levelButtons.Add(button);
+		}
+	}
+
+	void OnLevelInput(ref POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
+		{
+			_tappedLevel = ptr.targetObj.gameObject.name;
+		}
+	}
+
+	void OnLevelTapped()
+	{
+		GameManager.Instance.SelectedStageId = _tappedLevel;
+		HomeUIController.Instance.isShowingStageSelect = false;
+		if (GameManager.Instance.SelectedGameMode == GameManager.GameMode.Multiplay)
+		{
+			NetworkManager.Instance._isServer = true;
+			NetworkManager.Instance.LaunchServer();
+			return;
+		}
+		GameManager.Instance.IsSinglePlayer = true;
+		NetworkManager.Instance._isServer = false;
+		GameManager.Instance.GotoState(GameManager.State.COMBAT);
+	}
+
+	public void BackToTowerSelect()
+	{
+		HomeUIController.Instance.isShowingStageSelect = false;
+		HomeUIController.Instance.GoToStageSelect();
+	}
+}

@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Tower select: a button a tower, enabled once the tower is unlocked; a tower leads to its
+/// level select.
+/// </summary>
+public class StageSelectController : MonoBehaviour
+{
+	static StageSelectController _instance;
+
+	public UIPanel _panel;
+
+	public GameObject _towerButtonPrefab;
+
+	public UIButton _backButton;
+
+	List<UIButton> _towerButtons = new List<UIButton>();
+
+	public static StageSelectController Instance
+	{
+		get { return _instance; }
+	}
+
+	void Awake()
+	{
+		_instance = this;
+		_backButton.transform.parent = _panel.transform;
+		_backButton.Text = LanguageTextManager.GetString("IDS_BUTTON_BACK");
+		_backButton.scriptWithMethodToInvoke = this;
+		_backButton.methodToInvoke = "BackToHome";
+	}
+
+	public void Show(bool isShow)
+	{
+		if (!isShow)
+		{
+			_panel.Dismiss();
+			return;
+		}
+		foreach (UIButton button in _towerButtons)
+		{
+			Destroy(button.gameObject);
+		}
+		_towerButtons.Clear();
+		HashSet<string> towers = new HashSet<string>();
+		foreach (LevelData level in GameManager.Instance._levelDataBase._dataTable)
+		{
+			if (LevelManager.isHardLevel(level._towerId) || !towers.Add(level._towerId))
+			{
+				continue;
+			}
+			GameObject go = (GameObject)Instantiate(_towerButtonPrefab);
+			go.name = level._towerId;
+			go.transform.parent = _panel.transform;
+			UIButton button = go.GetComponent<UIButton>();
+			button.Text = LanguageTextManager.GetString(level._towerName);
+			button.scriptWithMethodToInvoke = this;
+			button.methodToInvoke = "OnTowerTapped";
+			button.controlIsEnabled = GameManager.Instance.PlayerProfile.IsTowerUnLocked(level._towerId);
+			button.AddInputDelegate(OnTowerInput);
+			_towerButtons.Add(button);
+		}
+		_panel.BringIn();
+	}
+
+	string _tappedTower;
+
+	void OnTowerInput(ref POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
+		{
+			_tappedTower = ptr.targetObj.gameObject.name;
+		}
+	}
+
+	void OnTowerTapped()
+	{
+		GameManager.Instance.SelectedTowerId = _tappedTower;
+		GameManager.Instance.IsHardMode = false;
+		HomeUIController.Instance.isShowingTowerSelect = false;
+		HomeUIController.Instance.GoToLevelSelect();
+	}
+
+	public void BackToHome()
+	{
+		Show(false);
+		HomeUIController.Instance.isShowingTowerSelect = false;
+		if (HomeUIController.Instance.isShowingMultiplayLobby)
+		{
+			HomeUIController.Instance.OnShowLobbyUI();
+		}
+		else
+		{
+			HomeUIController.Instance.GoToHome();
+		}
+	}
+}

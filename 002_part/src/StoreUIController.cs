@@ -1,0 +1,130 @@
+using System.Linq;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The store screen: the store's entries with their prices, what the player owns of each, and
+/// the worn equipment's values. Nothing is sold here during the screens' tutorial.
+/// </summary>
+public class StoreUIController : MonoBehaviour
+{
+	static StoreUIController _instance;
+
+	public UIPageScrollList _list;
+
+	public GameObject _itemPrefab;
+
+	public SpriteText _basicValue;
+
+	public UIPanelBase _filterPanel;
+
+	public UIButton _mboxButton;
+
+	public UIButton _moreGamesButton;
+
+	public bool isShowingCurreny;
+
+	List<StoreData> _entries = new List<StoreData>();
+
+	bool _isTutorial;
+
+	public static StoreUIController Instance
+	{
+		get { return _instance; }
+	}
+
+	void Awake()
+	{
+		_instance = this;
+		_mboxButton.Text = LanguageTextManager.GetString("IDS_MBOX_NAME");
+		_mboxButton.scriptWithMethodToInvoke = this;
+		_mboxButton.methodToInvoke = "OnMBoxTapped";
+	}
+
+	void Start()
+	{
+		ReSetupStore();
+	}
+
+	/// <summary>
+	/// Lists the entries sold for currency (not the in-app packs).
+	/// </summary>
+	public void ReSetupStore()
+	{
+		_entries = new List<StoreData>(StoreDataManager.Instance.GetStoreDataListByLang()._dataTable);
+		_entries.RemoveAll(e => e._isIap || e._items.Length == 0 || (e._hcCost == 0 && e._scCost == 0));
+		_list.Init(_entries.Count, _itemPrefab);
+		_list.EventFillData = FillRow;
+		_list.RefreshListItems();
+		RefreshBasicValue();
+	}
+
+	void FillRow(IUIListObject row, int index)
+	{
+		StoreData entry = _entries[index];
+		Cost cost = UiUtils.GetStoreItemBuyCost(entry);
+		string price = cost.HardCurrency > 0 ? string.Format(LanguageTextManager.GetString("IDS_PRICE_HC"), cost.HardCurrency) : string.Format(LanguageTextManager.GetString("IDS_PRICE_SC"), cost.SoftCurrency);
+		int owned = GameManager.Instance.PlayerProfile.PlayerInventory.Items.FindAll(i => i._itemId == entry.Items[0].ItemID).ConvertAll(i => i._count).Sum();
+		((UIButton)row).Text = entry._displayName + "  " + price + "  " + string.Format(LanguageTextManager.GetString("IDS_OWNED"), owned);
+		((UIButton)row).controlIsEnabled = !_isTutorial;
+	}
+
+	/// <summary>
+	/// The worn weapon's and armour's scores.
+	/// </summary>
+	public void RefreshBasicValue()
+	{
+		int perfection, atk;
+		GameManager.Instance.PlayerProfile.getEquippedItemScore(out perfection, out atk);
+		_basicValue.Text = string.Format(LanguageTextManager.GetString("IDS_BASIC_VALUE"), atk, perfection);
+	}
+
+	public void RefreshOwnCount()
+	{
+		_list.RefreshListItems();
+	}
+
+	public void HideFilter()
+	{
+		_filterPanel.Dismiss();
+	}
+
+	public void BackButtonTapped()
+	{
+		HomeUIController.Instance.GoToHome();
+	}
+
+	public void BeginTutorial()
+	{
+		_isTutorial = true;
+		_list.RefreshListItems();
+	}
+
+	public void FinishTutorial()
+	{
+		_isTutorial = false;
+		_list.RefreshListItems();
+	}
+
+	public void hideMboxButton(bool isHide)
+	{
+		_mboxButton.Hide(isHide);
+	}
+
+	void OnMBoxTapped()
+	{
+		HomeUIController.Instance.GoToMBox();
+	}
+
+	public void SetupMoreGamesButton()
+	{
+		_moreGamesButton.Text = LanguageTextManager.GetString("IDS_MORE_GAMES");
+		_moreGamesButton.scriptWithMethodToInvoke = this;
+		_moreGamesButton.methodToInvoke = "OnMoreGamesTapped";
+	}
+
+	void OnMoreGamesTapped()
+	{
+		PluginManager.Instance.ShowPlayHaven("more_games");
+	}
+}
