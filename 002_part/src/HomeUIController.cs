@@ -751,6 +751,8 @@ public class HomeUIController : MonoBehaviour
         }
         else if (_gotoOption)
         {
+            GameManager.Instance.GoToOption = false;
+            _gotoOption = false;
             GoToOption();
         }
         else if (_gotoDragonTitle)
@@ -854,7 +856,7 @@ public class HomeUIController : MonoBehaviour
             StoreData data = StoreDataManager.Instance.GetStoreData(id);
 
             ItemData itemData = GameManager.Instance.ItemDatabase[data.Items[0].ItemID];
-
+            GameManager.Instance.PlayerProfile.TryApplyCost(new Cost(0, needCost), "Buy Recommended Hp Potion", "DEBIT_IN_APP_PURCHASE", "Buy Recommended Hp Potion");
             ItemInfo newInfo = GameManager.Instance.PlayerProfile.PlayerInventory.CreateItemInfo();
             GameManager.Instance.PlayerProfile.PlayerInventory.AddItem(itemData, newInfo, needCount);
 
@@ -916,12 +918,12 @@ public class HomeUIController : MonoBehaviour
             // to the inventory.
             if (null != itemData)
             {
-                ItemData.ItemType type = ItemData.GetItemType(itemData);
-                if (ItemData.ItemType.WEAPON == type)
+                ItemData.ItemType itemType = ItemData.GetItemType(itemData);
+                if (ItemData.ItemType.Weapon == itemType)
                 {
                     GameManager.Instance.PlayerProfile.EquipItem(itemData, newInfo);
                 }
-                else if (ItemData.ItemType.Armor == type)
+                else if (ItemData.ItemType.Armor == itemType)
                 {
                     GameManager.Instance.PlayerProfile.EquipItem(itemData, newInfo);
                 }
