@@ -84,6 +84,7 @@ namespace UnityEngine
 			Resources.Reset();
 			PlayerPrefs.Reload();
 			Application.Reset();
+			PhotonNetwork.Reset();
 		}
 
 		internal static IEnumerable<GameObject> AllObjects() { return _objects.ToArray().Where(o => !o._destroyed); }
@@ -194,6 +195,7 @@ namespace UnityEngine
 		{
 			_inFrame = true;
 			Time.Advance(FrameTime);
+			PhotonNetwork.Pump();
 			List<MonoBehaviour> behaviours = LiveBehaviours();
 			foreach (MonoBehaviour mb in behaviours)
 				if (Live(mb) && !mb._started)
