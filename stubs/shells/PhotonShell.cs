@@ -1,4 +1,0 @@
-// SHELL: Photon until its stand-in lands
-public class PhotonNetwork { } public class PhotonView : UnityEngine.MonoBehaviour { } public class PhotonViewID { } public class PhotonPlayer { } public class RoomInfo { }
-public enum PhotonTargets { All, AllBuffered, MasterClient, Others, OthersBuffered } public class PhotonMessageInfo { } public enum PeerState { ConnectedToMaster, Joined } public enum ConnectionState { Connected, Disconnected, Disconnecting }
-namespace UnityEngine { public class NetworkPlayer { } public enum RPCMode { All, AllBuffered, Others, OthersBuffered, Server } public class NetworkViewID { } public enum NetworkConnectionError { NATPunchthroughFailed } public enum NetworkDisconnection { } public class NetworkMessageInfo { } public enum ConnectionTesterStatus { Undetermined } }
