@@ -233,10 +233,21 @@ public class UIPanel : UIPanelBase
 {
 }
 
-/// <summary>Holds panels as children and shows one at a time.</summary>
+/// <summary>Holds panels as children and shows one at a time; at start only the initial panel is shown.</summary>
 public class UIPanelManager : MonoBehaviour
 {
 	UIPanelBase _current;
+
+	public UIPanelBase initialPanel;
+
+	void Start()
+	{
+		foreach (UIPanelBase panel in GetComponentsInChildren<UIPanelBase>(true))
+			if (panel != initialPanel && panel.transform.parent == transform)
+				panel.Dismiss();
+		if (initialPanel != null)
+			BringIn(initialPanel);
+	}
 
 	public UIPanelBase CurrentPanel { get { return _current; } }
 
