@@ -11,9 +11,6 @@ public static class Program
 		Scenes.Register();
 		Application.LoadLevel("boot");
 		Engine.Frame();
-		// The free-to-play notice (IAPWarnningController) takes this step once the UI issue brings it in.
-		GameManager.Instance.GotoState(GameManager.State.HOME);
-		Engine.Frame();
 		Engine.Run(Console.In, Console.IsInputRedirected);
 	}
 }

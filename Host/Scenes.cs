@@ -1,5 +1,6 @@
 // The engine's part of the start: which root objects, with which game components, each scene holds
 // (scenes are not written as files; the Unity stand-in gives their serialized fields what the scene would).
+using System;
 using UnityEngine;
 
 public static class Scenes
@@ -11,7 +12,7 @@ public static class Scenes
 		Engine.AddScene("combat", Combat);
 	}
 
-	/// <summary>The managers, kept across scene loads.</summary>
+	/// <summary>The managers, kept across scene loads, and the free-to-play notice that starts the game.</summary>
 	static void Boot()
 	{
 		Manager<AppManager>();
@@ -28,11 +29,53 @@ public static class Scenes
 		Manager<MissionManager>();
 		Manager<TutorialManager>();
 		Manager<GiftManager>();
+		Manager<MBoxManager>();
+		Manager<NetworkManager>().gameObject.AddComponent<NetworkView>();
+		Manager<HttpManager>();
+		Manager<PvPManager>();
+		Manager<IAPManager>();
+		Manager<IntentionManager>();
+		Manager<AirPlayManager>();
+		new GameObject("IAPWarnning").AddComponent<IAPWarnningController>();
 	}
 
+	/// <summary>The home screen: the main menu and the screens HomeUIController brings in by name.</summary>
 	static void Home()
 	{
+		HomeUIController home = new GameObject("Home").AddComponent<HomeUIController>();
+		UIPanelManager panels = new GameObject("Panels").AddComponent<UIPanelManager>();
+		panels.transform.parent = home.transform;
+		home._panelManager = panels;
+		panels.initialPanel = Panel(panels, "HomePanel", typeof(MainMenuController));
+		Panel(panels, "InventoryPanel", typeof(InventoryController), typeof(InventoryFilterController));
+		Panel(panels, "StorePanel", typeof(StoreUIController));
+		Panel(panels, "SkillUpgradePanel", typeof(SkillUpgradeController));
+		Panel(panels, "EquipmentUpgradePanel", typeof(EquipmentUpgradeController));
+		Panel(panels, "Options", typeof(OptionsController));
+		Panel(panels, "StageSelect", typeof(StageSelectController));
+		Panel(panels, "LevelSelectPanel", typeof(LevelSelectController));
+		Panel(panels, "MissionPanel", typeof(MissionUIController));
+		Panel(panels, "MBoxPanel", typeof(MBoxUIController));
+		Panel(panels, "LobbyPanel", typeof(LobbyController));
+		Panel(panels, "RoomPanel", typeof(RoomController));
+		home._serverCfg = Panel(panels, "ServerPanel", typeof(ServerCfgController));
+		Panel(panels, "GameCenterLobbyPanel", typeof(GameCenterLobbyController));
+		Panel(panels, "PGSLobbyPanel(Clone)", typeof(PGSLobbyController));
+		Panel(panels, "DragonTitlePanel");
+		Panel(panels, "WeaponUpgradePanel");
+		Panel(panels, "UpgradeSuccessPanel");
+		Panel(panels, "DeconstructPanel");
+		Panel(panels, "BlackSmithPanel");
+		Screen<PvPUIController>();
+		Screen<PvPRankController>();
+		Screen<PvPRewardListController>();
+		Screen<PvPRewardPanelControl>();
+		Screen<ItemDetailController>();
 		new GameObject("HomeStatesBar").AddComponent<HomeStatesBarController>();
+		new GameObject("PlayerSimple").AddComponent<PlayerSimple>();
+		GameObject anchors = new GameObject("CameraAnchors");
+		new GameObject("towerSelection").transform.parent = anchors.transform;
+		anchors.transform.Find("towerSelection").gameObject.AddComponent<TowerViewAnimation>();
 	}
 
 	static void Combat()
@@ -44,5 +87,32 @@ public static class Scenes
 		GameObject go = new GameObject(typeof(T).Name);
 		go.AddComponent<DontDestroy>();
 		return go.AddComponent<T>();
+	}
+
+	/// <summary>A panel under the panel manager, holding the screens that run it; a screen's _panel field is that panel.</summary>
+	static UIPanel Panel(UIPanelManager panels, string name, params Type[] screens)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = panels.transform;
+		UIPanel panel = go.AddComponent<UIPanel>();
+		foreach (Type screen in screens)
+		{
+			Component c = go.AddComponent(screen);
+			System.Reflection.FieldInfo field = screen.GetField("_panel");
+			if (field != null && field.FieldType == typeof(UIPanel))
+				field.SetValue(c, panel);
+		}
+		return panel;
+	}
+
+	/// <summary>A screen with a panel of its own, shown when it brings the panel in.</summary>
+	static T Screen<T>() where T : Component
+	{
+		GameObject go = new GameObject(typeof(T).Name);
+		UIPanel panel = go.AddComponent<UIPanel>();
+		T screen = go.AddComponent<T>();
+		typeof(T).GetField("_panel").SetValue(screen, panel);
+		panel.Dismiss();
+		return screen;
 	}
 }
