@@ -66,11 +66,11 @@ public static class Scenes
 		Panel(panels, "UpgradeSuccessPanel");
 		Panel(panels, "DeconstructPanel");
 		Panel(panels, "BlackSmithPanel");
-		Screen<PvPUIController>();
-		Screen<PvPRankController>();
-		Screen<PvPRewardListController>();
-		Screen<PvPRewardPanelControl>();
-		Screen<ItemDetailController>();
+		Panel(panels, "PvPPanel", typeof(PvPUIController));
+		Panel(panels, "PvPRankPanel", typeof(PvPRankController));
+		Panel(panels, "PvPRewardListPanel", typeof(PvPRewardListController));
+		Panel(panels, "PvPRewardPanel", typeof(PvPRewardPanelControl));
+		Panel(panels, "ItemDetailPanel", typeof(ItemDetailController));
 		new GameObject("HomeStatesBar").AddComponent<HomeStatesBarController>();
 		new GameObject("PlayerSimple").AddComponent<PlayerSimple>();
 		GameObject anchors = new GameObject("CameraAnchors");
@@ -89,7 +89,8 @@ public static class Scenes
 		return go.AddComponent<T>();
 	}
 
-	/// <summary>A panel under the panel manager, holding the screens that run it; a screen's _panel field is that panel.</summary>
+	/// <summary>A panel under the panel manager, holding the screens that run it; a screen's _panel field is that panel.
+	/// Panels other than the first are dismissed when the scene starts.</summary>
 	static UIPanel Panel(UIPanelManager panels, string name, params Type[] screens)
 	{
 		GameObject go = new GameObject(name);
@@ -103,16 +104,5 @@ public static class Scenes
 				field.SetValue(c, panel);
 		}
 		return panel;
-	}
-
-	/// <summary>A screen with a panel of its own, shown when it brings the panel in.</summary>
-	static T Screen<T>() where T : Component
-	{
-		GameObject go = new GameObject(typeof(T).Name);
-		UIPanel panel = go.AddComponent<UIPanel>();
-		T screen = go.AddComponent<T>();
-		typeof(T).GetField("_panel").SetValue(screen, panel);
-		panel.Dismiss();
-		return screen;
 	}
 }
