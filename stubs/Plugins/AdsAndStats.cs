@@ -1,5 +1,6 @@
 // Stand-in for the ads, analytics, notification and wallet plug-ins: each call is recorded and logged, nothing is shown or sent.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>The calls the plug-in stand-ins were given, oldest first; each is also logged.</summary>
@@ -30,6 +31,8 @@ namespace Glu.Plugins
 
 		public static class Custom
 		{
+			public static void Show(string placement) { PluginCalls.Record("Custom.Show " + placement); }
+
 			public static void Hide(string placement) { PluginCalls.Record("Custom.Hide " + placement); }
 
 			public static void HideAll() { PluginCalls.Record("Custom.HideAll"); }
@@ -48,6 +51,11 @@ namespace Glu.Plugins
 		public static class Flurry
 		{
 			public static void EndSession() { PluginCalls.Record("Flurry.EndSession"); }
+
+			public static void LogEvent(string eventId, Dictionary<string, string> parameters)
+			{
+				PluginCalls.Record("Flurry.LogEvent " + eventId + string.Concat(parameters.Select(p => " " + p.Key + "=" + p.Value)));
+			}
 		}
 
 		public static class MobileAppTracking
@@ -70,6 +78,9 @@ public static class PlayHaven
 		Cancel,
 		Error
 	}
+
+	/// <summary>Asks for the content of a placement: none is shown here.</summary>
+	public static void ContentRequest(string placement) { PluginCalls.Record("PlayHaven.ContentRequest " + placement); }
 }
 
 public static class PluginPushNotifications
@@ -91,4 +102,21 @@ public class PushNotifications
 public static class GWallet
 {
 	public static void Subscribe(string receiptJson, string userId) { PluginCalls.Record("GWallet.Subscribe " + userId + " " + receiptJson); }
+
+	public static void ShowNotification(string placement) { PluginCalls.Record("GWallet.ShowNotification " + placement); }
+
+	public static void HideAd() { PluginCalls.Record("GWallet.HideAd"); }
+}
+
+/// <summary>An offer the wallet service recommends: a subscription (sub) or a one-off pack (iap), each by its store SKU.</summary>
+public class GWalletRecommendation
+{
+	public class Product
+	{
+		public string m_storeSkuCode;
+	}
+
+	public bool isSubscription;
+	public Product sub;
+	public Product iap;
 }

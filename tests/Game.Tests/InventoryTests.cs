@@ -98,7 +98,7 @@ public class WalletAndRollTests
 		GameRun.Boot();
 		PlayerProfile profile = GameManager.Instance.PlayerProfile;
 		GWalletHelper.AddCurrency(10, "CREDIT_IN_GAME_AWARD", "test");
-		GWalletHelper.AddSoftCurrency(40, "CREDIT_SC", "test");
+		profile.AddSoftCurrency(40);
 		Assert.Equal(GWalletHelper.SUBTRACT_NOT_ENOUGH, GWalletHelper.SubtractCurrency(11, "DEBIT_IN_APP_PURCHASE", "test"));
 		Assert.Equal(10, profile.CurrentHardCurrency);
 		Assert.Equal(GWalletHelper.SUBTRACT_OK, GWalletHelper.SubtractCurrency(10, "DEBIT_IN_APP_PURCHASE", "test"));
