@@ -77,7 +77,7 @@ public class IAPManager : MonoBehaviour
     {
         for (int i = 0; i < IAP_PRODUCT_LIST.Length; ++i)
         {
-            if(iapId.ToLower().StartsWith(IAP_PRODUCT_LIST[i].ToLower()))
+            if(iapId.ToLower() == IAP_PRODUCT_LIST[i].ToLower())
             {
                 return IAP_USD_LIST[i];
             }
@@ -352,7 +352,7 @@ public class IAPManager : MonoBehaviour
 		
 		_iapTime = Time.realtimeSinceStartup;
 
-		if(_iapStoreData[pruductId]._isJustOneTimeRecommendIap)
+		if(_iapStoreData[pruductId.ToLower()]._isJustOneTimeRecommendIap)
 			{
 				int level = GameManager.Instance.PlayerProfile.CurrentLevel;
 				FlurryManager.Instance.SendEvent_RecommendedIapPopupBuyAttempt(pruductId, level);
