@@ -272,4 +272,9 @@ public class GameManager : MonoBehaviour
 	{
 		Destroy(go);
 	}
+
+	/// <summary>
+	/// Set while the double-coin subscription is active.
+	/// </summary>
+	public bool forceDoubleCoin;
 }

@@ -184,4 +184,37 @@ public class PlayerProfile
 		CurrentSoftCurrency -= cost.SoftCurrency;
 		return true;
 	}
+
+	/// <summary>
+	/// The in-app products bought, oldest first (lower-case SKUs).
+	/// </summary>
+	public List<string> IapBought { get; set; } = new List<string>();
+
+	/// <summary>
+	/// The one-time offer: whether it was shown and bought, its product and when it was shown
+	/// ("year,month,day,hour,minute,second").
+	/// </summary>
+	public bool IsIapRecommendShowed { get; set; }
+
+	public bool IsIapRecommendBought { get; set; }
+
+	public string IapRecommendId { get; set; } = string.Empty;
+
+	public string IapRecommendStartTime { get; set; } = string.Empty;
+
+	public bool HavePopupGuangnum { get; set; }
+
+	/// <summary>
+	/// The day ("yyyy-MM-dd") the daily bonus was last given.
+	/// </summary>
+	public string DailyBonusDate { get; set; } = string.Empty;
+
+	/// <summary>
+	/// Records a delivered in-app purchase; price, discount and currency are the store's and are
+	/// not kept.
+	/// </summary>
+	public void BuyIAP(string productId, string price, float discount, int hc, int sc)
+	{
+		IapBought.Add(productId);
+	}
 }
