@@ -49,6 +49,7 @@ public class ItemMissionCardController : MonoBehaviour
 		profile.MissionStates[_data.Id] = MissionManager.MISSION_REWARDED;
 		GWalletHelper.AddCurrency(_data._rewardHc, "CREDIT_IN_GAME_AWARD", "Quest " + _data.Id);
 		GWalletHelper.AddSoftCurrency(_data._rewardSc, "CREDIT_IN_GAME_AWARD", "Quest " + _data.Id);
+		profile.AddSoftCurrency(_data._rewardSc);
 		MissionData next = MissionUIController.Instance.updateCardAfterGetReward(_data);
 		MissionManager.Instance.CheckMission();
 		GameManager.Instance.Save();

@@ -94,6 +94,7 @@ public class MBoxManager : MonoBehaviour
 		{
 			GWalletHelper.AddCurrency(data.IapCost._hcCount, "CREDIT_IN_GAME_AWARD", "MBox Reward");
 			GWalletHelper.AddSoftCurrency(data.IapCost._scCount, "CREDIT_IN_GAME_AWARD", "MBox Reward");
+			GameManager.Instance.PlayerProfile.AddSoftCurrency(data.IapCost._scCount);
 		}
 		else
 		{
