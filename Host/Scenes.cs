@@ -33,6 +33,10 @@ public static class Scenes
 		Manager<NetworkManager>().gameObject.AddComponent<NetworkView>();
 		Manager<HttpManager>();
 		Manager<PvPManager>();
+		Manager<PluginManager>();
+		Manager<FlurryManager>();
+		Manager<IAPRecommendManager>();
+		Manager<DailyBonusManager>();
 		Manager<IAPManager>();
 		Manager<IntentionManager>();
 		Manager<AirPlayManager>();
@@ -72,6 +76,11 @@ public static class Scenes
 		Panel(panels, "PvPRewardPanel", typeof(PvPRewardPanelControl));
 		Panel(panels, "ItemDetailPanel", typeof(ItemDetailController));
 		new GameObject("HomeStatesBar").AddComponent<HomeStatesBarController>();
+		new GameObject("IapOneTimeRecommendPopup").AddComponent<IapOneTimeRecommendPopupController>();
+		new GameObject("DailyBonusUI").AddComponent<DailyBonusUIControler>();
+		new GameObject("IAPPackDetail").AddComponent<IAPPackDetailController>();
+		new GameObject("ItemPackDetail").AddComponent<ItemPackDetailController>();
+		new GameObject("GangnamPopup").AddComponent<GangnamPopupController>();
 		new GameObject("PlayerSimple").AddComponent<PlayerSimple>();
 		GameObject anchors = new GameObject("CameraAnchors");
 		new GameObject("towerSelection").transform.parent = anchors.transform;
@@ -80,6 +89,7 @@ public static class Scenes
 
 	static void Combat()
 	{
+		new GameObject("RecommendIAPPopup").AddComponent<RecommendIAPPopupController>();
 	}
 
 	static T Manager<T>() where T : Component
