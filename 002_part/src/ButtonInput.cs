@@ -502,7 +502,7 @@ public class ButtonInput : MonoBehaviour
         btns[6].gameObject.SetActive(hudState._mana);
         btns[7].gameObject.SetActive(hudState._bag);
         btns[8].gameObject.SetActive(hudState._pause);
-        btns[9].gameObject.SetActive(hudState._special);
+        btns[10].gameObject.SetActive(hudState._special);
     }
 
     /// <summary>

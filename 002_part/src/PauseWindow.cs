@@ -386,7 +386,7 @@ public class PauseWindow : MonoBehaviour {
         transform.position = _oldPos;
 	}
 
-    void onDestroy()
+    void OnDestroy()
     {
         PromotionData _promotionAtt = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
         _promotionAtt.removeUI(_promotionUIAtt);

@@ -36,7 +36,20 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
 
 		public Vector3 ViewportToWorldPoint(Vector3 position) { return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z); }
+
+		public float aspect = (float)Screen.width / Screen.height;
+
+		public Rect pixelRect = new Rect(0f, 0f, Screen.width, Screen.height);
+
+		public float pixelHeight { get { return pixelRect.height; } }
+
+		public void ResetAspect() { aspect = (float)Screen.width / Screen.height; }
+
+		public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer) { }
 	}
+
+	/// <summary>A display's buffer: nothing is drawn into it.</summary>
+	public struct RenderBuffer { }
 
 	public class Material : Object
 	{
@@ -166,6 +179,12 @@ namespace UnityEngine
 		public int systemHeight { get { return Screen.height; } }
 
 		public void Activate() { }
+
+		public RenderBuffer colorBuffer { get { return new RenderBuffer(); } }
+
+		public RenderBuffer depthBuffer { get { return new RenderBuffer(); } }
+
+		public void SetRenderingResolution(int width, int height) { }
 	}
 
 	public class GUIStyle
@@ -174,9 +193,16 @@ namespace UnityEngine
 		public RectOffset padding = new RectOffset();
 		public RectOffset margin = new RectOffset();
 		public bool wordWrap;
+		public RectOffset border = new RectOffset();
+		public GUIStyleState normal = new GUIStyleState();
 
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other) { }
+	}
+
+	public class GUIStyleState
+	{
+		public Color textColor = Color.black;
 	}
 
 	public class GUILayoutOption { }

@@ -56,6 +56,8 @@ namespace UnityEngine
 
 		public Vector3 up { get { return localRotation * Vector3.up; } }
 
+		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
+
 		public void Translate(Vector3 translation) { localPosition += translation; }
 
 		public void Translate(float x, float y, float z) { localPosition += new Vector3(x, y, z); }
