@@ -14,6 +14,12 @@ public class EnemyController : ActionController
 
 	public int _lootRollTime = 1;
 
+	/// <summary>
+	/// LootManager's loot type 1: in a dungeon the drops come from the stage's map table, elsewhere
+	/// from the monster's.
+	/// </summary>
+	public const int LOOT_TYPE_STAGE = 1;
+
 	string _enemyId;
 
 	THREAT_ACTOR _threat = new THREAT_ACTOR();
@@ -97,7 +103,7 @@ public class EnemyController : ActionController
 		{
 			trigger = gameObject.AddComponent<LootTrigger>();
 		}
-		trigger.Loot(_enemyId, 0, _lootHitPercent, _lootRollTime);
+		trigger.Loot(_enemyId, LOOT_TYPE_STAGE, _lootHitPercent, _lootRollTime);
 		CombatController.Instance.OnEnemyDie(this);
 		Destroy(gameObject);
 	}
