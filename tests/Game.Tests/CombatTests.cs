@@ -1,0 +1,237 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Combat (jobs 26-28, 30, 31): a stage entered through GameManager and fought with the host's commands.</summary>
+public class CombatTests
+{
+	public CombatTests()
+	{
+		GameRun.Boot();
+	}
+
+	static CombatController Combat { get { return CombatController.Instance; } }
+
+	static PlayerWarrior Player { get { return CombatController.Instance.PlayerController; } }
+
+	static PlayerProfile Profile { get { return GameManager.Instance.PlayerProfile; } }
+
+	static void EnterStage(string stageId)
+	{
+		GameManager.Instance.SelectedStageId = stageId;
+		GameManager.Instance.GotoState(GameManager.State.COMBAT);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	static void Press(string button)
+	{
+		Engine.Execute("button " + button + " down");
+		Engine.Execute("button " + button + " up");
+	}
+
+	/// <summary>Puts every enemy beside the player, within its reach.</summary>
+	static void BringEnemiesClose()
+	{
+		foreach (ActionController enemy in Combat.Enemys)
+		{
+			enemy.transform.position = Player.transform.position + new Vector3(1f, 0f, 0f);
+		}
+	}
+
+	[Fact]
+	public void AnAttackPressHitsTheEnemiesInReachOnly()
+	{
+		EnterStage("tower_01_level_01");
+		Assert.Equal(2, Combat.Enemys.Count);
+		ActionController near = Combat.Enemys[0];
+		ActionController far = Combat.Enemys[1];
+		near.transform.position = Player.transform.position + new Vector3(1f, 0f, 0f);
+
+		Press("Attack");
+
+		Assert.Equal(near.MaxHitPoints - Player.Attack, near.HitPoints, 3);
+		Assert.Equal(far.MaxHitPoints, far.HitPoints);
+	}
+
+	[Fact]
+	public void AnEnemysDeathDropsCoinsThatThePlayerPicksUp()
+	{
+		EnterStage("tower_01_level_00_tutorial");
+		int coins = Profile.CurrentSoftCurrency;
+		BringEnemiesClose();
+		for (int i = 0; i < 10 && Combat.Enemys.Count > 0; i++)
+		{
+			Press("Attack");
+		}
+		Assert.Empty(Combat.Enemys);
+		Assert.NotNull(Object.FindObjectOfType<ParticleLoot>());
+
+		Engine.Wait(1.5f);
+
+		Assert.Null(Object.FindObjectOfType<ParticleLoot>());
+		Assert.Equal(coins + 10, Profile.CurrentSoftCurrency);
+	}
+
+	[Fact]
+	public void ThePadMovesThePlayerAndItsReleaseStopsHim()
+	{
+		EnterStage("tower_01_level_01");
+		Vector3 start = Player.transform.position;
+
+		Engine.Execute("axis Horizontal 1");
+		Engine.Wait(0.5f);
+		Engine.Execute("axis Horizontal 0");
+		Vector3 stopped = Player.transform.position;
+		Engine.Wait(0.5f);
+
+		Assert.True(stopped.x - start.x > 1f);
+		Assert.Equal(start.z, stopped.z, 3);
+		Assert.Equal(stopped, Player.transform.position);
+	}
+
+	[Fact]
+	public void ThePauseButtonShowsThePauseWindowAndResumeGoesOn()
+	{
+		EnterStage("tower_01_level_01");
+		Assert.False(Combat._pauseWindow.IsShowing());
+
+		Engine.Execute("tap _buttonInput/PAUSE");
+		Assert.True(Combat._pauseWindow.IsShowing());
+		Assert.True(CombatController._inPause);
+		Vector3 enemy = Combat.Enemys[0].transform.position;
+		Engine.Wait(0.5f);
+		Assert.Equal(enemy, Combat.Enemys[0].transform.position);
+
+		Engine.Execute("tap _pauseWindow/_button1");
+		Assert.False(Combat._pauseWindow.IsShowing());
+		Assert.False(CombatController._inPause);
+		Engine.Wait(0.5f);
+		Assert.NotEqual(enemy, Combat.Enemys[0].transform.position);
+	}
+
+	[Fact]
+	public void ABuffIsPaidAndAppliedWithEnoughHardCurrencyAndOpensTheOfferWithout()
+	{
+		EnterStage("tower_01_level_01");
+		PromotionData discount = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
+		int price = GameManager.Instance.LateGameConst.AttackBuffPrice;
+		if (discount.isInTime())
+		{
+			price = discount.scaleInt(price);
+		}
+		Profile.CurrentHardCurrency = price;
+		Engine.Execute("tap _buttonInput/PAUSE");
+
+		Engine.Execute("tap _pauseWindow/_buffAttackButton");
+		Assert.Equal(0, Profile.CurrentHardCurrency);
+		Assert.Equal(GameManager.Instance.LateGameConst.AttackBuffEffect, Player.AttackBuffPercent);
+
+		Engine.Execute("tap _pauseWindow/_buffDefendButton");
+		Assert.Equal(0, Profile.CurrentHardCurrency);
+		Assert.Equal(0f, Player.DefenceBuffPercent);
+		Assert.True(Combat.isShowingRecommendedIAPPopUp || PopupManager.Instance._panel.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AHpPotionIsTakenFromTheInventoryOrBoughtWithHardCurrency()
+	{
+		EnterStage("tower_01_level_01");
+		Player.TakeDamage(300f, null);
+		float hurt = Player.HitPoints;
+		PlayerInventory inventory = Profile.PlayerInventory;
+		inventory.AddItem(GameManager.Instance.ItemDatabase["potion_hp"], inventory.CreateItemInfo(), 1);
+		Profile.CurrentHardCurrency = 0;
+
+		Press("POWER");
+		Assert.Equal(0, inventory.GetDrugCount(0));
+		Assert.Equal(hurt + Player.MaxHitPoints / 2f, Player.HitPoints, 3);
+
+		Player.TakeDamage(300f, null);
+		hurt = Player.HitPoints;
+		Press("POWER");
+		Assert.Equal(hurt, Player.HitPoints);
+		Assert.True(PopupManager.Instance._panel.gameObject.activeSelf || Combat.isShowingRecommendedIAPPopUp);
+
+		Profile.CurrentHardCurrency = Combat._potionHcPrice;
+		Press("POWER");
+		Assert.Equal(0, Profile.CurrentHardCurrency);
+		Assert.True(Player.HitPoints > hurt);
+	}
+
+	[Fact]
+	public void TheBlockLockCountsDownAndReenablesTheBlockButton()
+	{
+		EnterStage("tower_01_level_01");
+		UIButton block = Combat._buttonInput.btns[(int)ButtonInput.BUTTONID.SKILL2];
+
+		Press("Skill2");
+		Assert.True(Player.IsBlocking);
+		Assert.False(block.controlIsEnabled);
+		Assert.Equal("3", Combat._buttonInput._defenseCDTime.Text);
+
+		Engine.Wait(1.5f);
+		Assert.False(block.controlIsEnabled);
+		Assert.Equal("2", Combat._buttonInput._defenseCDTime.Text);
+
+		Engine.Wait(2f);
+		Assert.True(block.controlIsEnabled);
+		Assert.Equal(string.Empty, Combat._buttonInput._defenseCDTime.Text);
+	}
+
+	[Fact]
+	public void ClearingTheLastWaveFinishesTheMissionAndUnlocksTheNextLevel()
+	{
+		EnterStage("tower_01_level_01");
+		int coins = Profile.CurrentSoftCurrency;
+		Assert.Equal(2, Combat.WaveCount);
+		for (int i = 0; i < 100 && !Combat.IsMissionFinished; i++)
+		{
+			BringEnemiesClose();
+			Press("Attack");
+		}
+
+		Assert.True(Combat.IsMissionFinished);
+		Assert.True(Profile.IsLevelUnLocked("tower_01_level_02"));
+		Assert.True(Profile.CurrentSoftCurrency >= coins + 100);
+
+		Engine.Wait(2.5f);
+		Assert.Equal("home", Application.loadedLevelName);
+		Assert.True(GameManager.Instance.GoToLevelSelect);
+	}
+
+	[Fact]
+	public void ThePlayersDeathOffersARevivePaidInHardCurrencyOrFailsTheMission()
+	{
+		EnterStage("tower_01_level_01");
+		Profile.CurrentHardCurrency = 5;
+		Player.TakeDamage(100000f, null);
+		Assert.True(Combat.isShowingResurgeWindow);
+
+		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_REVIVE"));
+		Assert.Equal(0, Profile.CurrentHardCurrency);
+		Assert.True(Player.IsAlive);
+		Assert.Equal(Player.MaxHitPoints, Player.HitPoints);
+
+		Player.TakeDamage(100000f, null);
+		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_GIVE_UP"));
+		Assert.True(Combat.IsMissionFinished);
+		Assert.True(GameManager.Instance.NeedTryShowFailRecommendInStore);
+		Assert.False(Profile.IsLevelUnLocked("tower_01_level_02"));
+	}
+
+	[Fact]
+	public void AnEnemyTargetsThePlayerAndHitsHimWhenInReach()
+	{
+		EnterStage("tower_01_level_01");
+		EnemyController enemy = (EnemyController)Combat.Enemys[0];
+		Assert.Same(Player, enemy.Threat.CurrentActor);
+		float distance = Vector3.Distance(enemy.transform.position, Player.transform.position);
+
+		Engine.Wait(4f);
+
+		Assert.True(Vector3.Distance(enemy.transform.position, Player.transform.position) < distance);
+		Assert.True(Player.HitPoints < Player.MaxHitPoints);
+		Assert.True(Combat.Enemys.All(e => e.IsAlive));
+	}
+}
