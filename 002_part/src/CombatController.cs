@@ -7,7 +7,8 @@ using UnityEngine;
 /// level's _mapGroup) and joins the combat controls to the characters. Attack and skills hit the
 /// enemies in reach, block (SKILL2) guards and locks its button, the potion buttons use a potion
 /// or buy one with hard currency, pause shows the pause window, the pad moves the player. All waves
-/// cleared wins the mission; the player's death offers a revive or loses it.
+/// cleared wins the mission; the player's death offers a revive or loses it. The fight's start and
+/// end go to IntentionManager.
 /// </summary>
 public class CombatController : MonoBehaviour
 {
@@ -172,7 +173,16 @@ public class CombatController : MonoBehaviour
 			GameManager.Instance.SelectedStageId = stageId;
 		}
 		GameManager.Instance.ResolveLevelData(stageId, out _levelData);
+		if (string.IsNullOrEmpty(GameManager.Instance.SelectedTowerId) && _levelData != null)
+		{
+			GameManager.Instance.SelectedTowerId = _levelData._towerId;
+		}
 		TutorialManager.Instance.IsTutorialLevel = _levelData != null && _levelData._difficulty.ToUpper() == "TUTORIAL";
+		if (IntentionManager.Instance != null)
+		{
+			IntentionManager.Instance.IsArena = IsArenaLevel();
+			IntentionManager.Instance.onEnterCombat();
+		}
 		SpawnPlayer();
 		LoadWaves();
 		UpdatePotionIcons();
@@ -580,6 +590,10 @@ public class CombatController : MonoBehaviour
 		{
 			message.AddMessage(LanguageTextManager.GetString(win ? "IDS_MISSION_COMPLETE" : "IDS_MISSION_FAILED"));
 		}
+		if (IntentionManager.Instance != null)
+		{
+			IntentionManager.Instance.isCombatFinish = win;
+		}
 		game.Save();
 		StartCoroutine(WaitForMissionFinish(MISSION_FINISH_DELAY));
 	}
@@ -645,6 +659,10 @@ public class CombatController : MonoBehaviour
 	{
 		_inPause = false;
 		Time.timeScale = 1f;
+		if (IntentionManager.Instance != null)
+		{
+			IntentionManager.Instance.onExitCombat();
+		}
 		if (NetworkManager.Instance.IsMultiplayerEnabled)
 		{
 			NetworkManager.Instance.LeaveRoom();

@@ -77,6 +77,18 @@ public class EnemyController : ActionController
 		}
 		if (target == null)
 		{
+			// A revived player is a target again.
+			foreach (ActionController player in CombatController.Instance.PlayerControllers)
+			{
+				if (player.IsAlive)
+				{
+					_threat.SetThreat(0f, player);
+				}
+			}
+			target = _threat.CurrentActor;
+		}
+		if (target == null)
+		{
 			_moveDir = Vector3.zero;
 			return;
 		}
