@@ -70,7 +70,9 @@ public class CombatTests
 		Engine.Wait(1.5f);
 
 		Assert.Null(Object.FindObjectOfType<ParticleLoot>());
-		Assert.Equal(coins + 10, Profile.CurrentSoftCurrency);
+		GameManager game = GameManager.Instance;
+		int dropped = game.IsCoinBuffOn ? 10 * game.CoinBuffEffect / 100 : 10;
+		Assert.Equal(coins + dropped, Profile.CurrentSoftCurrency);
 	}
 
 	[Fact]
