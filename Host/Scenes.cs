@@ -87,10 +87,73 @@ public static class Scenes
 		anchors.transform.Find("towerSelection").gameObject.AddComponent<TowerViewAnimation>();
 	}
 
-	static void Combat()
-	{
+	/// <summary>The stage: the combat controller with its controls, HUD and pause window, the cameras, effects, pool, damage over time, loot and message line.</summary>
+		GameObject root = new GameObject("CombatController");
+		CombatController combat = root.AddComponent<CombatController>();
+		combat._buttonInput = CombatButtons(root.transform);
+		GameObject pause = new GameObject("_pauseWindow");
+		pause.transform.parent = root.transform;
+		pause.transform.position = new Vector3(0f, 0f, 10f);
+		combat._pauseWindow = pause.AddComponent<PauseWindow>();
+		new GameObject("CameraController").AddComponent<CameraController>();
+		new GameObject("ParticleManager").AddComponent<ParticleManager>();
+		new GameObject("GameObjectPool").AddComponent<GameObjectPool>();
+		new GameObject("DotManager").AddComponent<DotManager>();
+		new GameObject("LootManager").AddComponent<LootManager>();
+		new GameObject("MessageController").AddComponent<MessageController>();
+		new GameObject("ComboCounter").AddComponent<ComboCounter>();
+		new GameObject("ObjectManager").AddComponent<ObjectManager>();
 		new GameObject("RecommendIAPPopup").AddComponent<RecommendIAPPopupController>();
 	}
+
+	/// <summary>The action buttons in BUTTONID order, each named after its id, and a marker for each of them in every layout.</summary>
+	static ButtonInput CombatButtons(Transform parent)
+	{
+		GameObject go = new GameObject("_buttonInput");
+		go.transform.parent = parent;
+		ButtonInput input = go.AddComponent<ButtonInput>();
+		int count = (int)ButtonInput.BUTTONID.MAX;
+		input.btns = new UIButton[count];
+		for (int i = 0; i < count; i++)
+		{
+			GameObject button = new GameObject(((ButtonInput.BUTTONID)i).ToString());
+			button.transform.parent = go.transform;
+			input.btns[i] = button.AddComponent<UIButton>();
+		}
+		input._chargeCDMask = CooldownMask(go.transform, "_chargeCDMask");
+		input._specialCDMask = CooldownMask(go.transform, "_specialCDMask");
+		input._defenseCDMask = CooldownMask(go.transform, "_defenseCDMask");
+		input.btnPosPvEDefaultPhone = Markers(go.transform, "btnPosPvEDefaultPhone", count);
+		input.btnPosPvPDefaultPhone = Markers(go.transform, "btnPosPvPDefaultPhone", count);
+		input.btnPosPvEAPPhone = Markers(go.transform, "btnPosPvEAPPhone", count);
+		input.btnPosPvPAPPhone = Markers(go.transform, "btnPosPvPAPPhone", count);
+		input.btnPosPvEDefaultPad = Markers(go.transform, "btnPosPvEDefaultPad", count);
+		input.btnPosPvPDefaultPad = Markers(go.transform, "btnPosPvPDefaultPad", count);
+		input.btnPosPvEAPPad = Markers(go.transform, "btnPosPvEAPPad", count);
+		input.btnPosPvPAPPad = Markers(go.transform, "btnPosPvPAPPad", count);
+		return input;
+	}
+
+	/// <summary>A cooldown mask: a sprite drawn by its renderer, which the buttons switch on and off.</summary>
+	static PackedSprite CooldownMask(Transform parent, string name)
+	{
+		GameObject mask = new GameObject(name);
+		mask.transform.parent = parent;
+		mask.AddComponent<Renderer>();
+		return mask.AddComponent<PackedSprite>();
+	}
+
+	static Transform[] Markers(Transform parent, string name, int count)
+	{
+		GameObject group = new GameObject(name);
+		group.transform.parent = parent;
+		Transform[] markers = new Transform[count];
+		for (int i = 0; i < count; i++)
+		{
+			markers[i] = new GameObject(((ButtonInput.BUTTONID)i).ToString()).transform;
+			markers[i].parent = group.transform;
+		}
+		return markers;
 
 	static T Manager<T>() where T : Component
 	{
