@@ -88,6 +88,8 @@ public static class Scenes
 	}
 
 	/// <summary>The stage: the combat controller with its controls, HUD and pause window, the cameras, effects, pool, damage over time, loot and message line.</summary>
+	static void Combat()
+	{
 		GameObject root = new GameObject("CombatController");
 		CombatController combat = root.AddComponent<CombatController>();
 		combat._buttonInput = CombatButtons(root.transform);
@@ -154,6 +156,7 @@ public static class Scenes
 			markers[i].parent = group.transform;
 		}
 		return markers;
+	}
 
 	static T Manager<T>() where T : Component
 	{
