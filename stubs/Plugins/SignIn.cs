@@ -66,6 +66,7 @@ namespace Zenmetor.Plugins.ASocial
 		{
 			public string DisplayName { get; set; }
 			public bool IsRoomCreator { get; set; }
+			public string ParticipantID { get; set; }
 		}
 
 		/// <summary>The local player's id in a room.</summary>
