@@ -538,12 +538,12 @@ public class NetworkManager : MonoBehaviour {
 				// Losing the opponent before the first round starts ends the session with a popup.
 				// Losing it during a match counts as a win for the remaining player.
 				if( ! PvPManager.Instance.IsPvPFighting && PvPManager.Instance.CurRound == 0) {
-					string msg = LanguageTextManager.GetString("IDS_MULTI_DISCONNECTED_FROM_SERVER");
+					string disconnectedMsg = LanguageTextManager.GetString("IDS_MULTI_DISCONNECTED_FROM_SERVER");
 					
 					ButtonConfig btConfig = new ButtonConfig();
 					btConfig._text = LanguageTextManager.GetString("IDS_BUTTON_CLOSE");
 					btConfig.script = this; 	btConfig._method = "OnHandleDisconnected";
-					GameManager.Instance.ShowStateMessagePopup(msg, btConfig);
+					GameManager.Instance.ShowStateMessagePopup(disconnectedMsg, btConfig);
 					PvPManager.Instance.CurRound = 0;
 					
 					return;
@@ -671,8 +671,8 @@ public class NetworkManager : MonoBehaviour {
 		if(IsPVPEnabled){
 			if(PvPUIController.Instance != null)
 			{
-				// Random PvP stays on the PvP panel; other modes open the room screen.
-				if(PvPManager.Instance.PvPGameMode == PvPManager.GameMode.Random){
+				// 1-vs-1 PvP (random matchmaking) stays on the PvP panel; other modes open the room screen.
+				if(PvPManager.Instance.PvPGameMode == PvPManager.PVP_GameMode.PVP_1VS1){
 					PvPUIController.Instance.onJoinRoom();
 				}else{
 					PvPUIController.Instance._panel.Dismiss();
@@ -956,6 +956,7 @@ public class NetworkManager : MonoBehaviour {
 	public void LeaveRoom(){
 		_isServer = false;
 		_isMultiplayerEnabled = false;
+		PhotonNetwork.LeaveRoom();
 		// The leave timeout starts only while the PvP UI is in a room or searching.
 		if(PvPUIController.Instance){
 			if(PvPUIController.Instance.IsInRoom
@@ -1115,7 +1116,6 @@ public class NetworkManager : MonoBehaviour {
 			case EW2_TimeOutType.CONNECTING_TO_SERVER:
 				if (PhotonNetwork.connectionState == ConnectionState.Connected) {
 					StateMessagePopupManager.Instance.Close(); // for failure message
-					IntentionManager.Instance.onConnectToPhotonSuccess();
 					if( _multiConnMode == MULTI_CONNECTION_MODE.PURE_PHOTON_MODE ){
 						if(!IsPVPEnabled){
 							HomeUIController.Instance.OnShowLobbyUI();
@@ -1123,6 +1123,7 @@ public class NetworkManager : MonoBehaviour {
 					}else{
 						HomeUIController.Instance.OnShowGCLobbyUI();
 					}
+					IntentionManager.Instance.onConnectToPhotonSuccess();
 					
 					yield break;
 				}
@@ -1268,6 +1269,7 @@ public class NetworkManager : MonoBehaviour {
 		}
 		
 		GameManager.Instance.SelectedStageId = stageID.ToString();
+		CombatController.BULLET_RANDOM_SEED = bullet_random_seed;
 		
 		Logger.log(LOG_TYPE.NetworkDebug, "Loading level " + stageString[1] + " with prefix " + levelPrefix);
 		lastLevelPrefix = levelPrefix;
