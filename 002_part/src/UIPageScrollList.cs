@@ -24,6 +24,8 @@ public class UIPageScrollList : MonoBehaviour
 
 	List<IUIListObject> _rows = new List<IUIListObject>();
 
+	GameObject _prefab;
+
 	int _itemCount;
 
 	int _top;
@@ -60,6 +62,7 @@ public class UIPageScrollList : MonoBehaviour
 	public void Init(int itemCount, GameObject prefab)
 	{
 		ClearList(true);
+		_prefab = prefab;
 		for (int i = 0; i < _visibleCount; i++)
 		{
 			GameObject row = (GameObject)Instantiate(prefab);
@@ -73,8 +76,16 @@ public class UIPageScrollList : MonoBehaviour
 		ShowRows();
 	}
 
+	/// <summary>
+	/// After ClearList(true) the rows are made again from the Init prefab.
+	/// </summary>
 	public void ResetListCount(int itemCount)
 	{
+		if (_rows.Count == 0 && _prefab != null)
+		{
+			Init(itemCount, _prefab);
+			return;
+		}
 		_itemCount = itemCount;
 		_top = Mathf.Clamp(_top, 0, Mathf.Max(0, itemCount - _visibleCount));
 		RefreshListItems();
