@@ -46,9 +46,11 @@ public class NetworkSyncController : MonoBehaviour
 		_controller = null;
 		for (Transform t = transform; t != null && _controller == null; t = t.parent)
 		{
-			_controller = t.GetComponent<NetworkComponentController>();
+			NetworkComponentController[] found = t.GetComponents<NetworkComponentController>();
+			_controller = found.Length > 0 ? found[0] : null;
 		}
-		_view = GetComponent<PhotonView>();
+		PhotonView[] views = GetComponents<PhotonView>();
+		_view = views.Length > 0 ? views[0] : null;
 		_hasTarget = false;
 		_nextSendTime = 0f;
 	}
