@@ -244,7 +244,11 @@ public class UIPanelManager : MonoBehaviour
 	{
 		foreach (UIPanelBase panel in GetComponentsInChildren<UIPanelBase>(true))
 			if (panel != initialPanel && panel.transform.parent == transform)
+			{
+				// The kit moves a dismissed panel out of sight: the scripts on it start with the scene.
+				Engine.StartNow(panel.gameObject);
 				panel.Dismiss();
+			}
 		if (initialPanel != null)
 			BringIn(initialPanel);
 	}

@@ -93,9 +93,10 @@ namespace UnityEngine
 
 		// ---- life cycle ----
 
+		/// <summary>Game and kit components, and the Renderer every sprite and model of a scene carries.</summary>
 		internal static bool MadeOnUse(Type type)
 		{
-			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type.Namespace != "UnityEngine";
+			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (type.Namespace != "UnityEngine" || type == typeof(Renderer));
 		}
 
 		internal static void ComponentAdded(Component c)
@@ -229,6 +230,17 @@ namespace UnityEngine
 				if (ahead > TimeSpan.Zero)
 					System.Threading.Thread.Sleep(ahead);
 			}
+		}
+
+		/// <summary>Runs Start now for the live behaviours under the object that have not started yet.</summary>
+		internal static void StartNow(GameObject root)
+		{
+			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>())
+				if (Live(mb) && mb._awoken && !mb._started)
+				{
+					mb._started = true;
+					Call(mb, "Start", null);
+				}
 		}
 
 		/// <summary>Runs frames until the given seconds of unscaled time have passed.</summary>
