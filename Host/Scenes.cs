@@ -30,7 +30,10 @@ public static class Scenes
 		Manager<TutorialManager>();
 		Manager<GiftManager>();
 		Manager<MBoxManager>();
-		Manager<NetworkManager>().gameObject.AddComponent<NetworkView>();
+		Manager<PGSNetworkManager>();
+		NetworkManager network = Manager<NetworkManager>();
+		network.gameObject.AddComponent<NetworkView>();
+		network._networkSyncComponentPrefab = SyncTemplate(network.transform);
 		Manager<HttpManager>();
 		Manager<PvPManager>();
 		Manager<PluginManager>();
@@ -63,6 +66,9 @@ public static class Scenes
 		Panel(panels, "LobbyPanel", typeof(LobbyController));
 		Panel(panels, "RoomPanel", typeof(RoomController));
 		home._serverCfg = Panel(panels, "ServerPanel", typeof(ServerCfgController));
+		ServerList(home._serverCfg.GetComponent<ServerCfgController>());
+		home._moveToTowerAnimClip = new AnimationClip();
+		home._moveToTowerAnimClip.name = "MoveToTower";
 		Panel(panels, "GameCenterLobbyPanel", typeof(GameCenterLobbyController));
 		Panel(panels, "PGSLobbyPanel(Clone)", typeof(PGSLobbyController));
 		Panel(panels, "DragonTitlePanel");
@@ -106,6 +112,7 @@ public static class Scenes
 		new GameObject("ComboCounter").AddComponent<ComboCounter>();
 		new GameObject("ObjectManager").AddComponent<ObjectManager>();
 		new GameObject("RecommendIAPPopup").AddComponent<RecommendIAPPopupController>();
+		new GameObject("MultiSummary").AddComponent<MultiSummaryController>();
 	}
 
 	/// <summary>The action buttons in BUTTONID order, each named after its id, and a marker for each of them in every layout.</summary>
@@ -156,6 +163,44 @@ public static class Scenes
 			markers[i].parent = group.transform;
 		}
 		return markers;
+	}
+
+	/// <summary>A template the copies are made from: active itself, under an inactive holder so it never runs.</summary>
+	static GameObject Template(Transform parent, string name)
+	{
+		GameObject holder = new GameObject(name + "Holder");
+		holder.transform.parent = parent;
+		holder.SetActive(false);
+		GameObject template = new GameObject(name);
+		template.transform.parent = holder.transform;
+		return template;
+	}
+
+	/// <summary>What a networked object carries: its controller and the views it talks through, synced by position.</summary>
+	static GameObject SyncTemplate(Transform parent)
+	{
+		GameObject template = Template(parent, "NetworkSyncComponent");
+		NetworkComponentController controller = template.AddComponent<NetworkComponentController>();
+		GameObject unreliable = new GameObject("_thisPhotonViewUnreliable");
+		unreliable.transform.parent = template.transform;
+		controller._thisPhotonViewUnreliable = unreliable.AddComponent<PhotonView>();
+		unreliable.AddComponent<NetworkSyncController>();
+		return template;
+	}
+
+	/// <summary>The server region list and the template of its rows: a list item holding the region's toggle and its on-line text.</summary>
+	static void ServerList(ServerCfgController servers)
+	{
+		new GameObject("ServerList").AddComponent<UIScrollList>().transform.parent = servers.transform;
+		GameObject row = Template(servers.transform, "ServerButton");
+		row.AddComponent<UIListItem>();
+		GameObject toggle = new GameObject("toggle");
+		toggle.transform.parent = row.transform;
+		toggle.AddComponent<UIStateToggleBtn>();
+		GameObject onLine = new GameObject("onLine");
+		onLine.transform.parent = row.transform;
+		onLine.AddComponent<SpriteText>();
+		servers._serverBtnPrefab = row;
 	}
 
 	static T Manager<T>() where T : Component
