@@ -124,7 +124,7 @@ public class HttpManager : MonoBehaviour, TimerCallBack
     void Start()
     {
         _macAddr = GetUserInfo.GetMacaddress();
-        _gcID = Glu.Plugins.ASocial.PlayGameServices.GetPlayerID();
+        _gcID = Glu.Plugins.ASocial.PlayGameServices.GetPlayerID() ?? string.Empty;
     }
 
 

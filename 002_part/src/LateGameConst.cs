@@ -18,7 +18,7 @@ public class LateGameConst : ScriptableObject
 	public int GET_RANDOM_ROOMS_COUNT;
 	public int MAX_GUEST_NAME_COUNT;
 	public bool IsTransferDataInLoading;
-	public float PVPMessageShowTime;
+	public int PVPMessageShowTime;
 
 	public int AttackBuffPrice;
 	public int AttackBuffEffect;

@@ -205,4 +205,26 @@ public class PlayerProfile
 		}
 		return total;
 	}
+
+	/// <summary>
+	/// PvP: when the ranking server's current day ends (its seconds since 1970). A later end from
+	/// the server starts a new day and clears the daily flags below.
+	/// </summary>
+	public int TodayEndTime { get; set; }
+
+	/// <summary>
+	/// PvP matches settled today.
+	/// </summary>
+	public int DailyPvPTime { get; set; }
+
+	public bool HasGetPvPTimeReward { get; set; }
+
+	public bool HasGetPvPDailyReward { get; set; }
+
+	/// <summary>
+	/// PvP energy refills bought today.
+	/// </summary>
+	public int AddPowerTimes { get; set; }
+
+	public int PvPKillCount { get; set; }
 }

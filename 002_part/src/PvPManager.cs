@@ -896,7 +896,6 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
             if (hm.hasKey("remain_receive_time"))
             {
                 _nextReceiveScoreTime = hm.getInt("remain_receive_time");
-                TimerManager.Instance.removeAllOfOne(this);
                 TimerManager.Instance.register(_nextReceiveScoreTime, this, NEXT_SCORE_ID, false);
             }
 
@@ -1582,7 +1581,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
             PvPUIController.Instance._timer.hide(false);
         }
 
-        HttpManager.Instance.requestSettle((int)curRoundResult, reward - _preLoseScore, _token);
+        HttpManager.Instance.requestSettle((int)matchResult, reward - _preLoseScore, _token);
         _isPvPFighting = false;
         initPvPTimesIndex();
 		GameManager.Instance.PlayerProfile.DailyPvPTime++;

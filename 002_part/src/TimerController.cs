@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A countdown shown in _text, in real seconds. When it runs out it calls onCountDownTimeUp on
-/// the connected script, which is by default the CountDownCallBack above it in the hierarchy.
+/// the connected script, which is by default the CountDownCallBack above it in the hierarchy,
+/// with the whole seconds that passed beyond its end (0 when a frame ends it on time).
 /// </summary>
 public class TimerController : MonoBehaviour
 {
@@ -22,8 +23,6 @@ public class TimerController : MonoBehaviour
 
 	CountDownCallBack _callback;
 
-	float _startTime;
-
 	bool _running;
 
 	public void ConnectCallbackScript(CountDownCallBack callback)
@@ -42,7 +41,6 @@ public class TimerController : MonoBehaviour
 	public void startTimer(float time)
 	{
 		curTime = time;
-		_startTime = time;
 		_running = true;
 		ShowTime();
 	}
@@ -64,15 +62,17 @@ public class TimerController : MonoBehaviour
 			return;
 		}
 		curTime -= Time.unscaledDeltaTime;
+		int passTime = 0;
 		if (curTime <= 0f)
 		{
+			passTime = (int)-curTime;
 			curTime = 0f;
 			_running = false;
 		}
 		ShowTime();
 		if (!_running && _callback != null)
 		{
-			_callback.onCountDownTimeUp(this, (int)_startTime);
+			_callback.onCountDownTimeUp(this, passTime);
 		}
 	}
 

@@ -1,3 +1,0 @@
-// SHELL: to be written
-using UnityEngine;
-public class LeaderboardIdManager : MonoBehaviour { }
