@@ -217,6 +217,16 @@ public class PvpTests : IDisposable
 		Assert.Equal(PvpServer.DailyScore + 138 - 69, pvp.Score);
 		Assert.Equal(pvp.MaxTimes - 2, pvp.LeftTimes);
 		Assert.Equal(coins + 400, profile.CurrentSoftCurrency);
+
+		// Dropping out of a match counts as a loss, whatever the last round was.
+		pvp.startBattle();
+		RunUntil(() => pvp.TokenInRank != string.Empty);
+		pvp.curRoundResult = PvPManager.Result.E_WIN;
+		pvp.OnSelfDisconnected();
+		RunUntil(() => record.Lose == 2);
+		RunUntil(() => pvp.Score == record.Score);
+		Assert.Equal(1, record.Win);
+		Assert.Equal(pvp.MaxTimes - 3, record.Power);
 	}
 
 	[Fact]
