@@ -207,6 +207,39 @@ public class PlayerProfile
 	}
 
 	/// <summary>
+	/// The in-app products bought, oldest first (lower-case SKUs).
+	/// </summary>
+	public List<string> IapBought { get; set; } = new List<string>();
+
+	/// <summary>
+	/// The one-time offer: whether it was shown and bought, its product and when it was shown
+	/// ("year,month,day,hour,minute,second").
+	/// </summary>
+	public bool IsIapRecommendShowed { get; set; }
+
+	public bool IsIapRecommendBought { get; set; }
+
+	public string IapRecommendId { get; set; } = string.Empty;
+
+	public string IapRecommendStartTime { get; set; } = string.Empty;
+
+	public bool HavePopupGuangnum { get; set; }
+
+	/// <summary>
+	/// The day ("yyyy-MM-dd") the daily bonus was last given.
+	/// </summary>
+	public string DailyBonusDate { get; set; } = string.Empty;
+
+	/// <summary>
+	/// Records a delivered in-app purchase; price, discount and currency are the store's and are
+	/// not kept.
+	/// </summary>
+	public void BuyIAP(string productId, string price, float discount, int hc, int sc)
+	{
+		IapBought.Add(productId);
+	}
+
+	/// <summary>
 	/// PvP: when the ranking server's current day ends (its seconds since 1970). A later end from
 	/// the server starts a new day and clears the daily flags below.
 	/// </summary>
