@@ -336,9 +336,11 @@ public class PvpTests : IDisposable
 	[Fact]
 	public void TheTournamentClockClosesTheRankingAndTheNextTournamentHandsOverTheTopAward()
 	{
+		// Half a minute before the close: a player of this tournament, back on the main menu, which shows its clock.
 		_now = CloseAt.AddSeconds(-30);
 		string data = BootHome();
 		EnterRankedLobby();
+		PvPUIController.Instance.hide();
 		MainMenuController menu = MainMenuController.Instance;
 		PvPManager pvp = PvPManager.Instance;
 		RunUntil(() => menu._pvpTimer.curTime > 0f);
@@ -346,12 +348,14 @@ public class PvpTests : IDisposable
 		Assert.False(pvp.IsRankClose);
 		Assert.Equal(Text("IDS_PVP_LOBBY"), menu._dailyMissionText.Text);
 
+		// The clock runs out: the server has closed the tournament, the menu counts down to the next one.
 		_now = CloseAt.AddSeconds(5);
 		Engine.Wait(menu._pvpTimer.curTime + 0.1f);
 		RunUntil(() => menu._dailyMissionText.Text == Text("IDS_PVP_TOURNAMENT_START"));
 		Assert.True(pvp.IsRankClose);
 		Assert.True(menu._pvpTimer.curTime > 3000f);
 
+		EnterRankedLobby();
 		Tap(PvPUIController.Instance._rankBtn);
 		RunUntil(() => PopupManager.Instance._message.Text == Text("IDS_PVP_TOURNAMENT_END"));
 
