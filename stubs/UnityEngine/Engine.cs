@@ -479,8 +479,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Gives a game component what its scene or prefab would have held: each serialized field still null gets a
-		/// child named after the field with that component (a scene object of a game type already there is used),
-		/// a blank child for a GameObject, Resources/TypeName.json for a ScriptableObject, and empty arrays, lists and strings.
+		/// child named after the field with that component, a blank child for a GameObject, Resources/TypeName.json for a ScriptableObject, and empty arrays, lists and strings.
 		/// </summary>
 		static void Fill(Component c)
 		{
@@ -501,10 +500,7 @@ namespace UnityEngine
 					else if (ft == typeof(Transform))
 						f.SetValue(c, MakeChild(c.gameObject, f.Name).transform);
 					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-					{
-						Object existing = ft.Assembly == stubs.Assembly ? null : _objects.SelectMany(g => g._components).FirstOrDefault(x => x.GetType() == ft && !x._destroyed);
-						f.SetValue(c, existing ?? MakeChild(c.gameObject, f.Name).AddComponent(ft));
-					}
+						f.SetValue(c, MakeChild(c.gameObject, f.Name).AddComponent(ft));
 					else if (typeof(ScriptableObject).IsAssignableFrom(ft))
 						f.SetValue(c, Resources.Load(ft.Name, ft));
 					else
