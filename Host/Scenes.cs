@@ -31,6 +31,7 @@ public static class Scenes
 		Manager<GiftManager>();
 		Manager<MBoxManager>();
 		Manager<PGSNetworkManager>();
+		Manager<LeaderboardIdManager>();
 		NetworkManager network = Manager<NetworkManager>();
 		network.gameObject.AddComponent<NetworkView>();
 		network._networkSyncComponentPrefab = SyncTemplate(network.transform);
@@ -77,7 +78,7 @@ public static class Scenes
 		Panel(panels, "DeconstructPanel");
 		Panel(panels, "BlackSmithPanel");
 		Panel(panels, "PvPPanel", typeof(PvPUIController));
-		Panel(panels, "PvPRankPanel", typeof(PvPRankController));
+		RankRows(Panel(panels, "PvPRankPanel", typeof(PvPRankController)).GetComponent<PvPRankController>());
 		Panel(panels, "PvPRewardListPanel", typeof(PvPRewardListController));
 		Panel(panels, "PvPRewardPanel", typeof(PvPRewardPanelControl));
 		Panel(panels, "ItemDetailPanel", typeof(ItemDetailController));
@@ -113,6 +114,7 @@ public static class Scenes
 		new GameObject("ObjectManager").AddComponent<ObjectManager>();
 		new GameObject("RecommendIAPPopup").AddComponent<RecommendIAPPopupController>();
 		new GameObject("MultiSummary").AddComponent<MultiSummaryController>();
+		new GameObject("PvPMessage").AddComponent<PvPMessageController>();
 	}
 
 	/// <summary>The action buttons in BUTTONID order, each named after its id, and a marker for each of them in every layout.</summary>
@@ -186,6 +188,21 @@ public static class Scenes
 		controller._thisPhotonViewUnreliable = unreliable.AddComponent<PhotonView>();
 		unreliable.AddComponent<NetworkSyncController>();
 		return template;
+	}
+
+	/// <summary>The leaderboard's ten rows: a material for each name and the row template, whose name is drawn by a renderer.</summary>
+	static void RankRows(PvPRankController rank)
+	{
+		rank._nameMats = new Material[10];
+		for (int i = 0; i < rank._nameMats.Length; i++)
+			rank._nameMats[i] = new Material();
+		GameObject row = Template(rank.transform, "RankRow");
+		row.AddComponent<PvPRankItemController>();
+		GameObject name = new GameObject("_name");
+		name.transform.parent = row.transform;
+		name.AddComponent<Renderer>();
+		row.GetComponent<PvPRankItemController>()._name = name;
+		rank._itemPrefab = row;
 	}
 
 	/// <summary>The server region list and the template of its rows: a list item holding the region's toggle and its on-line text.</summary>
