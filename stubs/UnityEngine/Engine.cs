@@ -479,7 +479,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Gives a game component what its scene or prefab would have held: each serialized field still null gets a
-		/// child named after the field with that component, a blank child for a GameObject, Resources/TypeName.json for a ScriptableObject, and empty arrays, lists and strings.
+		/// child named after the field with that component (or the one on the object or above it, as a back-reference), a blank child for a GameObject, Resources/TypeName.json for a ScriptableObject, and empty arrays, lists and strings.
 		/// </summary>
 		static void Fill(Component c)
 		{
@@ -500,12 +500,22 @@ namespace UnityEngine
 					else if (ft == typeof(Transform))
 						f.SetValue(c, MakeChild(c.gameObject, f.Name).transform);
 					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
-						f.SetValue(c, MakeChild(c.gameObject, f.Name).AddComponent(ft));
+						f.SetValue(c, Holder(c.gameObject, ft) ?? MakeChild(c.gameObject, f.Name).AddComponent(ft));
 					else if (typeof(ScriptableObject).IsAssignableFrom(ft))
 						f.SetValue(c, Resources.Load(ft.Name, ft));
 					else
 						f.SetValue(c, Resources.Default(ft, 0));
 				}
+		}
+
+		/// <summary>The component of that type on the object or one above it: what a back-reference in a prefab points at.</summary>
+		static Component Holder(GameObject go, Type type)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+				foreach (Component c in t.gameObject._components)
+					if (c.GetType() == type)
+						return c;
+			return null;
 		}
 
 		internal static bool Serialized(FieldInfo f)
