@@ -50,9 +50,11 @@ public static class Scenes
 	/// <summary>The home screen: the main menu and the screens HomeUIController brings in by name.</summary>
 	static void Home()
 	{
-		HomeUIController home = new GameObject("Home").AddComponent<HomeUIController>();
-		UIPanelManager panels = new GameObject("Panels").AddComponent<UIPanelManager>();
-		panels.transform.parent = home.transform;
+		new GameObject("HomeStatesBar").AddComponent<HomeStatesBarController>();
+		new GameObject("PlayerSimple").AddComponent<PlayerSimple>();
+		GameObject homeObject = new GameObject("Home");
+		UIPanelManager panels = homeObject.AddComponent<UIPanelManager>();
+		HomeUIController home = homeObject.AddComponent<HomeUIController>();
 		home._panelManager = panels;
 		panels.initialPanel = Panel(panels, "HomePanel", typeof(MainMenuController));
 		Panel(panels, "InventoryPanel", typeof(InventoryController), typeof(InventoryFilterController));
@@ -82,13 +84,11 @@ public static class Scenes
 		Panel(panels, "PvPRewardListPanel", typeof(PvPRewardListController));
 		Panel(panels, "PvPRewardPanel", typeof(PvPRewardPanelControl));
 		Panel(panels, "ItemDetailPanel", typeof(ItemDetailController));
-		new GameObject("HomeStatesBar").AddComponent<HomeStatesBarController>();
 		new GameObject("IapOneTimeRecommendPopup").AddComponent<IapOneTimeRecommendPopupController>();
 		new GameObject("DailyBonusUI").AddComponent<DailyBonusUIControler>();
 		new GameObject("IAPPackDetail").AddComponent<IAPPackDetailController>();
 		new GameObject("ItemPackDetail").AddComponent<ItemPackDetailController>();
 		new GameObject("GangnamPopup").AddComponent<GangnamPopupController>();
-		new GameObject("PlayerSimple").AddComponent<PlayerSimple>();
 		GameObject anchors = new GameObject("CameraAnchors");
 		new GameObject("towerSelection").transform.parent = anchors.transform;
 		anchors.transform.Find("towerSelection").gameObject.AddComponent<TowerViewAnimation>();

@@ -564,6 +564,7 @@ public class CombatController : MonoBehaviour
 			if (_levelData != null && _levelData._reward > 0)
 			{
 				GWalletHelper.AddSoftCurrency(_levelData._reward, "CREDIT_LEVEL_REWARD", "Level reward " + stageId);
+				game.PlayerProfile.AddSoftCurrency(_levelData._reward);
 			}
 			if (TutorialManager.Instance.IsTutorialLevel)
 			{

@@ -73,6 +73,7 @@ public class LootObject : MonoBehaviour
 		else
 		{
 			GWalletHelper.AddSoftCurrency(_lootObjCount, "CREDIT_LOOT", "Coins picked up");
+			GameManager.Instance.PlayerProfile.AddSoftCurrency(_lootObjCount);
 			SoundManager.Instance.PlaySoundEffect("money_pick");
 		}
 		Destroy(gameObject);

@@ -199,7 +199,8 @@ public class CombatTests
 
 		Engine.Wait(2.5f);
 		Assert.Equal("home", Application.loadedLevelName);
-		Assert.True(GameManager.Instance.GoToLevelSelect);
+		Assert.False(GameManager.Instance.GoToLevelSelect);
+		Assert.True(HomeUIController.Instance.isShowingStageSelect);
 	}
 
 	[Fact]
