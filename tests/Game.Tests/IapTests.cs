@@ -6,10 +6,16 @@ using Zenmetor.Plugins.AInAppPurchase;
 /// <summary>In-app purchase (job 12): billing answers unpaid; a paid receipt only from the test; the sale window; the one-time offer.</summary>
 public class IapTests
 {
-	const string HC_10 = "com.zenmetor.ewarriors2.hc_10";
-	const string HC_100 = "com.zenmetor.ewarriors2.hc_100";
-	const string SC_10 = "com.zenmetor.ewarriors2.sc_10";
-	const string OFFER = "com.zenmetor.ewarriors2.hc_70";
+	static string HC_10 { get { return Sku("iap_hc_10"); } }
+	static string HC_100 { get { return Sku("iap_hc_100"); } }
+	static string SC_10 { get { return Sku("iap_sc_10000"); } }
+	static string OFFER { get { return Sku("iap_hc_offer"); } }
+
+	/// <summary>The store SKU of a pack, as the store data names it.</summary>
+	static string Sku(string storeId)
+	{
+		return StoreDataManager.Instance.GetStoreData(storeId).IapCost.IapId;
+	}
 
 	static PlayerProfile Profile { get { return GameManager.Instance.PlayerProfile; } }
 
@@ -36,7 +42,7 @@ public class IapTests
 		int hc = Profile.CurrentHardCurrency;
 		int sc = Profile.CurrentSoftCurrency;
 
-		Iap.BuyProduct("com.zenmetor.ewarriors2.HC_100");
+		Iap.BuyProduct(HC_100.ToUpper());
 		Assert.True(Iap._isPurchaseTransactionning);
 		Assert.Equal(LanguageTextManager.GetString("IDS_BUTTON_LOADING"), popup._message.Text);
 
@@ -92,7 +98,7 @@ public class IapTests
 		Assert.True(bought._isValid);
 		Assert.Equal(SC_10, bought._lastIapID);
 		Assert.Equal(HC_100, bought._mostExpensiveIapID);
-		Assert.Equal("com.zenmetor.ewarriors2.hc_110", Iap.GetIapPopupIapId(bought._mostExpensiveIapID));
+		Assert.Equal(Sku("iap_hc_500"), Iap.GetIapPopupIapId(bought._mostExpensiveIapID));
 		Assert.Equal(OFFER, Iap.GetOneTimeRecommendIapId(bought._lastIapID));
 	}
 
