@@ -57,10 +57,13 @@ public static class Scenes
 		HomeUIController home = homeObject.AddComponent<HomeUIController>();
 		home._panelManager = panels;
 		panels.initialPanel = Panel(panels, "HomePanel", typeof(MainMenuController));
-		Panel(panels, "InventoryPanel", typeof(InventoryController), typeof(InventoryFilterController));
-		Panel(panels, "StorePanel", typeof(StoreUIController));
+		foreach (string[] b in new[] { new[] { "_shopButton", "Shop", "GoToStore" }, new[] { "_inventoryButton", "Inventory", "GoToInventory" },
+			new[] { "_skillButton", "Skills", "GoToSkillUpgrade" }, new[] { "_optionButton", "Options", "GoToOption" } })
+			Button(panels.initialPanel.transform, b[0], b[1], home, b[2]);
+		home._inventoryBack = Back(Panel(panels, "InventoryPanel", typeof(InventoryController)), typeof(InventoryController));
+		home._storeBack = Back(Panel(panels, "StorePanel", typeof(StoreUIController)), typeof(StoreUIController));
 		Panel(panels, "SkillUpgradePanel", typeof(SkillUpgradeController));
-		Panel(panels, "EquipmentUpgradePanel", typeof(EquipmentUpgradeController));
+		home._upgradeBack = Back(Panel(panels, "EquipmentUpgradePanel", typeof(EquipmentUpgradeController)), typeof(HomeUIController));
 		Panel(panels, "Options", typeof(OptionsController));
 		Panel(panels, "StageSelect", typeof(StageSelectController));
 		Panel(panels, "LevelSelectPanel", typeof(LevelSelectController));
@@ -84,6 +87,7 @@ public static class Scenes
 		Panel(panels, "PvPRewardListPanel", typeof(PvPRewardListController));
 		Panel(panels, "PvPRewardPanel", typeof(PvPRewardPanelControl));
 		Panel(panels, "ItemDetailPanel", typeof(ItemDetailController));
+		new GameObject("InventoryFilter").AddComponent<InventoryFilterController>();
 		new GameObject("IapOneTimeRecommendPopup").AddComponent<IapOneTimeRecommendPopupController>();
 		new GameObject("DailyBonusUI").AddComponent<DailyBonusUIControler>();
 		new GameObject("IAPPackDetail").AddComponent<IAPPackDetailController>();
@@ -165,6 +169,24 @@ public static class Scenes
 			markers[i].parent = group.transform;
 		}
 		return markers;
+	}
+
+	static UIButton Button(Transform parent, string name, string text, MonoBehaviour script, string method)
+	{
+		UIButton button = new GameObject(name).AddComponent<UIButton>();
+		button.transform.parent = parent;
+		button.Text = text;
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = method;
+		return button;
+	}
+
+	/// <summary>A screen's back button, wired as the scene wires it: the screen's BackButtonTapped, or for the
+	/// upgrade screen, back to the inventory.</summary>
+	static UIButton Back(UIPanel panel, Type screen)
+	{
+		bool upgrade = screen == typeof(HomeUIController);
+		return Button(panel.transform, "_back", "Back", (MonoBehaviour)(upgrade ? panel.transform.parent : panel.transform).GetComponent(screen), upgrade ? "DoGoToInventory" : "BackButtonTapped");
 	}
 
 	/// <summary>A template the copies are made from: active itself, under an inactive holder so it never runs.</summary>
