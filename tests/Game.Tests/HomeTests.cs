@@ -1,0 +1,143 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The start and the home screen (jobs 1, 3-6, 10), through the scenes the program builds.</summary>
+public class HomeTests
+{
+	static PlayerProfile Profile { get { return GameManager.Instance.PlayerProfile; } }
+
+	static HomeUIController Home { get { return HomeUIController.Instance; } }
+
+	static bool Shown(string panel)
+	{
+		return GameObject.Find("Home/" + panel) != null;
+	}
+
+	/// <summary>A returning player (tutorials done, the one-off offers seen, today's bonus taken) past the free-to-play notice, at home.</summary>
+	static void StartAtHome()
+	{
+		GameRun.Boot();
+		Profile.TutorialLevelFinished = Profile.TutorialUIFinished = true;
+		Profile.HavePopupGuangnum = Profile.IsIapRecommendShowed = true;
+		Profile.DailyBonusDate = System.DateTime.Today.ToString("yyyy-MM-dd");
+		Engine.Wait(0.2f);
+		Engine.Execute("tap Continue");
+		Engine.Wait(0.5f);
+	}
+
+	[Fact]
+	public void TheNoticeLeadsANewPlayerIntoTheTutorialFightAndAReturningOneHome()
+	{
+		GameRun.Boot();
+		Engine.Wait(0.2f);
+		Assert.StartsWith("THIS GAME IS FREE TO PLAY", PopupManager.Instance._message.Text);
+		Engine.Execute("tap Continue");
+		Engine.Wait(0.5f);
+		Assert.Equal("combat", Application.loadedLevelName);
+		Assert.Equal("tower_01_level_00_tutorial", GameManager.Instance.SelectedStageId);
+
+		StartAtHome();
+		Assert.Equal("home", Application.loadedLevelName);
+		Assert.True(Shown("HomePanel"));
+		Assert.False(PopupManager.Instance._panel.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ScreensOpenAndCloseAndTheBackKeyAtHomeAsksToQuit()
+	{
+		StartAtHome();
+		Engine.Execute("tap Shop");
+		Assert.True(Shown("StorePanel"));
+		Assert.False(Shown("HomePanel"));
+		Engine.Execute("key Escape");
+		Assert.True(Shown("HomePanel"));
+
+		Engine.Execute("key Escape");
+		Assert.Equal(LanguageTextManager.GetString("IDS_EXIT_PROMPT"), PopupManager.Instance._message.Text);
+		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_NO"));
+		Assert.False(PopupManager.Instance._panel.gameObject.activeSelf);
+		Assert.True(Engine.Running);
+	}
+
+	[Fact]
+	public void AFlagSetInCombatOpensItsScreenOnArrivalOnce()
+	{
+		StartAtHome();
+		GameManager.Instance.GoToOption = true;
+		GameManager.Instance.GotoState(GameManager.State.COMBAT);
+		Engine.Wait(0.2f);
+		GameManager.Instance.GotoState(GameManager.State.HOME);
+		Engine.Wait(0.5f);
+		Assert.True(Shown("Options"));
+		Assert.False(GameManager.Instance.GoToOption);
+		Engine.Execute("key Escape");
+		Engine.Wait(0.2f);
+		Assert.True(Shown("HomePanel"));
+	}
+
+	[Fact]
+	public void EachGiftIsAPopupWhoseOkPutsTheItemInTheInventory()
+	{
+		StartAtHome();
+		GiftManager.Instance.GiftDataList.Add(new GiftData { _productID = "potion_hp" });
+		Home.CheckGift();
+		Engine.Execute("tap OK");
+		Engine.Wait(0.2f);
+		Assert.Equal(1, Profile.PlayerInventory.GetDrugCount(0));
+		Assert.Empty(GiftManager.Instance.GiftDataList);
+		Assert.True(Shown("InventoryPanel"));
+	}
+
+	[Fact]
+	public void AfterAFailedLevelTheStoreOffersTheWeakestArmourAndBuyingPaysAndEquipsIt()
+	{
+		StartAtHome();
+		GameManager.Instance.SelectedStageId = "tower_01_level_03";
+		Profile.CurrentHardCurrency = 25;
+		ReturnFromFailedLevelToStore();
+		Assert.Contains("Iron Helm", PopupManager.Instance._message.Text);
+
+		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_BUY_EQUIP"));
+		Assert.Equal(5, Profile.CurrentHardCurrency);
+		Assert.True(Profile.EquippedArmors.ContainsKey("HELM"));
+		Assert.Equal("armor_helm_02", Profile.PlayerInventory.GetItem(Profile.EquippedArmors["HELM"])._itemId);
+
+		Profile.EquippedArmors.Clear();
+		ReturnFromFailedLevelToStore();
+		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_BUY_EQUIP"));
+		Assert.Equal(5, Profile.CurrentHardCurrency);
+		Assert.Equal(LanguageTextManager.GetString("IDS_HC_NOT_ENOUGH"), PopupManager.Instance._message.Text);
+	}
+
+	static void ReturnFromFailedLevelToStore()
+	{
+		GameManager.Instance.GotoState(GameManager.State.COMBAT);
+		Engine.Wait(0.2f);
+		GameManager.Instance.NeedTryShowFailRecommendInStore = true;
+		GameManager.Instance.GoToStore = true;
+		GameManager.Instance.GotoState(GameManager.State.HOME);
+		Engine.Wait(0.5f);
+	}
+
+	[Fact]
+	public void TheMysteryBoxDrawsByWeightAndGrantsTheDrawnEntry()
+	{
+		GameRun.Boot();
+		MBoxManager box = MBoxManager.Instance;
+		Random.seed = 3;
+		int[] counts = new int[box.RandomList.Count];
+		foreach (int index in box.getOpenAllRewards(1000))
+			counts[index]++;
+		Assert.Equal(new[] { 400, 100, 300, 150, 50 }, counts.Select(c => (int)System.Math.Round(c / 50.0) * 50));
+
+		int coins = Profile.CurrentSoftCurrency;
+		box.receiveReward(0);
+		Assert.Equal(coins + 1000, Profile.CurrentSoftCurrency);
+		box.receiveReward(new[] { 2, 2 });
+		Assert.Equal(6, Profile.PlayerInventory.GetDrugCount(0));
+		box.receiveReward(4);
+		Assert.Equal(1, Profile.PlayerInventory.GetWeaponAndArmorCount());
+		Assert.Equal("weapon_sword_03", Profile.PlayerInventory.Items.Last()._itemId);
+	}
+}
