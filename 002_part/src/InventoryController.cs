@@ -5,7 +5,7 @@ using UnityEngine;
 /// The inventory screen: the player's items by category, with the first row of each of the nine
 /// categories (InventoryFilter, -1 when empty) that the filter's JumpTo buttons scroll to.
 /// </summary>
-public class InventoryController : MonoBehaviour
+public class InventoryController : ShopScreen
 {
 	const int CATEGORY_COUNT = 9;
 
@@ -14,10 +14,6 @@ public class InventoryController : MonoBehaviour
 	public UIPageScrollList _list;
 
 	public GameObject _itemPrefab;
-
-	public UIButton _mboxButton;
-
-	public UIButton _moreGamesButton;
 
 	public bool DirectBackToLevelSelect;
 
@@ -35,12 +31,10 @@ public class InventoryController : MonoBehaviour
 		get { return _inventoryFilter; }
 	}
 
-	void Awake()
+	protected override void Awake()
 	{
+		base.Awake();
 		_instance = this;
-		_mboxButton.Text = LanguageTextManager.GetString("IDS_MBOX_NAME");
-		_mboxButton.scriptWithMethodToInvoke = this;
-		_mboxButton.methodToInvoke = "OnMBoxTapped";
 	}
 
 	/// <summary>
@@ -127,28 +121,6 @@ public class InventoryController : MonoBehaviour
 		{
 			HomeUIController.Instance.GoToHome();
 		}
-	}
-
-	public void hideMboxButton(bool isHide)
-	{
-		_mboxButton.Hide(isHide);
-	}
-
-	void OnMBoxTapped()
-	{
-		HomeUIController.Instance.GoToMBox();
-	}
-
-	public void SetupMoreGamesButton()
-	{
-		_moreGamesButton.Text = LanguageTextManager.GetString("IDS_MORE_GAMES");
-		_moreGamesButton.scriptWithMethodToInvoke = this;
-		_moreGamesButton.methodToInvoke = "OnMoreGamesTapped";
-	}
-
-	void OnMoreGamesTapped()
-	{
-		PluginManager.Instance.ShowPlayHaven("more_games");
 	}
 
 	/// <summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 /// The store screen: the store's entries with their prices, what the player owns of each, and
 /// the worn equipment's values. Nothing is sold here during the screens' tutorial.
 /// </summary>
-public class StoreUIController : MonoBehaviour
+public class StoreUIController : ShopScreen
 {
 	static StoreUIController _instance;
 
@@ -17,10 +17,6 @@ public class StoreUIController : MonoBehaviour
 	public SpriteText _basicValue;
 
 	public UIPanelBase _filterPanel;
-
-	public UIButton _mboxButton;
-
-	public UIButton _moreGamesButton;
 
 	public bool isShowingCurreny;
 
@@ -33,12 +29,10 @@ public class StoreUIController : MonoBehaviour
 		get { return _instance; }
 	}
 
-	void Awake()
+	protected override void Awake()
 	{
+		base.Awake();
 		_instance = this;
-		_mboxButton.Text = LanguageTextManager.GetString("IDS_MBOX_NAME");
-		_mboxButton.scriptWithMethodToInvoke = this;
-		_mboxButton.methodToInvoke = "OnMBoxTapped";
 	}
 
 	void Start()
@@ -106,25 +100,4 @@ public class StoreUIController : MonoBehaviour
 		_list.RefreshListItems();
 	}
 
-	public void hideMboxButton(bool isHide)
-	{
-		_mboxButton.Hide(isHide);
-	}
-
-	void OnMBoxTapped()
-	{
-		HomeUIController.Instance.GoToMBox();
-	}
-
-	public void SetupMoreGamesButton()
-	{
-		_moreGamesButton.Text = LanguageTextManager.GetString("IDS_MORE_GAMES");
-		_moreGamesButton.scriptWithMethodToInvoke = this;
-		_moreGamesButton.methodToInvoke = "OnMoreGamesTapped";
-	}
-
-	void OnMoreGamesTapped()
-	{
-		PluginManager.Instance.ShowPlayHaven("more_games");
-	}
 }
