@@ -68,7 +68,8 @@ public static class Scenes
 		Panel(panels, "StageSelect", typeof(StageSelectController));
 		Panel(panels, "LevelSelectPanel", typeof(LevelSelectController));
 		Panel(panels, "MissionPanel", typeof(MissionUIController));
-		Panel(panels, "MBoxPanel", typeof(MBoxUIController));
+		MBoxUIController box = Panel(panels, "MBoxPanel", typeof(MBoxUIController)).GetComponent<MBoxUIController>();
+		box._rewardSlot = Markers(box.transform, "_rewardSlot", new[] { "0", "1", "2" });
 		Panel(panels, "LobbyPanel", typeof(LobbyController));
 		Panel(panels, "RoomPanel", typeof(RoomController));
 		home._serverCfg = Panel(panels, "ServerPanel", typeof(ServerCfgController));
@@ -128,24 +129,26 @@ public static class Scenes
 		go.transform.parent = parent;
 		ButtonInput input = go.AddComponent<ButtonInput>();
 		int count = (int)ButtonInput.BUTTONID.MAX;
+		string[] buttons = new string[count];
 		input.btns = new UIButton[count];
 		for (int i = 0; i < count; i++)
 		{
-			GameObject button = new GameObject(((ButtonInput.BUTTONID)i).ToString());
+			buttons[i] = ((ButtonInput.BUTTONID)i).ToString();
+			GameObject button = new GameObject(buttons[i]);
 			button.transform.parent = go.transform;
 			input.btns[i] = button.AddComponent<UIButton>();
 		}
 		input._chargeCDMask = CooldownMask(go.transform, "_chargeCDMask");
 		input._specialCDMask = CooldownMask(go.transform, "_specialCDMask");
 		input._defenseCDMask = CooldownMask(go.transform, "_defenseCDMask");
-		input.btnPosPvEDefaultPhone = Markers(go.transform, "btnPosPvEDefaultPhone", count);
-		input.btnPosPvPDefaultPhone = Markers(go.transform, "btnPosPvPDefaultPhone", count);
-		input.btnPosPvEAPPhone = Markers(go.transform, "btnPosPvEAPPhone", count);
-		input.btnPosPvPAPPhone = Markers(go.transform, "btnPosPvPAPPhone", count);
-		input.btnPosPvEDefaultPad = Markers(go.transform, "btnPosPvEDefaultPad", count);
-		input.btnPosPvPDefaultPad = Markers(go.transform, "btnPosPvPDefaultPad", count);
-		input.btnPosPvEAPPad = Markers(go.transform, "btnPosPvEAPPad", count);
-		input.btnPosPvPAPPad = Markers(go.transform, "btnPosPvPAPPad", count);
+		input.btnPosPvEDefaultPhone = Markers(go.transform, "btnPosPvEDefaultPhone", buttons);
+		input.btnPosPvPDefaultPhone = Markers(go.transform, "btnPosPvPDefaultPhone", buttons);
+		input.btnPosPvEAPPhone = Markers(go.transform, "btnPosPvEAPPhone", buttons);
+		input.btnPosPvPAPPhone = Markers(go.transform, "btnPosPvPAPPhone", buttons);
+		input.btnPosPvEDefaultPad = Markers(go.transform, "btnPosPvEDefaultPad", buttons);
+		input.btnPosPvPDefaultPad = Markers(go.transform, "btnPosPvPDefaultPad", buttons);
+		input.btnPosPvEAPPad = Markers(go.transform, "btnPosPvEAPPad", buttons);
+		input.btnPosPvPAPPad = Markers(go.transform, "btnPosPvPAPPad", buttons);
 		return input;
 	}
 
@@ -158,14 +161,15 @@ public static class Scenes
 		return mask.AddComponent<PackedSprite>();
 	}
 
-	static Transform[] Markers(Transform parent, string name, int count)
+	/// <summary>Places with the given names, grouped under one object.</summary>
+	static Transform[] Markers(Transform parent, string name, string[] names)
 	{
 		GameObject group = new GameObject(name);
 		group.transform.parent = parent;
-		Transform[] markers = new Transform[count];
-		for (int i = 0; i < count; i++)
+		Transform[] markers = new Transform[names.Length];
+		for (int i = 0; i < names.Length; i++)
 		{
-			markers[i] = new GameObject(((ButtonInput.BUTTONID)i).ToString()).transform;
+			markers[i] = new GameObject(names[i]).transform;
 			markers[i].parent = group.transform;
 		}
 		return markers;

@@ -93,10 +93,10 @@ namespace UnityEngine
 
 		// ---- life cycle ----
 
-		/// <summary>Game and kit components, and the Renderer every sprite and model of a scene carries.</summary>
+		/// <summary>Game and kit components, and the Renderer and Collider every sprite, model and touch area of a scene carries.</summary>
 		internal static bool MadeOnUse(Type type)
 		{
-			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (type.Namespace != "UnityEngine" || type == typeof(Renderer));
+			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && (type.Namespace != "UnityEngine" || type == typeof(Renderer) || type == typeof(Collider));
 		}
 
 		internal static void ComponentAdded(Component c)
