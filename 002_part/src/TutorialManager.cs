@@ -61,14 +61,6 @@ public class TutorialManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The level tutorial's step: how many of its presses the player has made.
-	/// </summary>
-	public int LevelStep
-	{
-		get { return _levelStep; }
-	}
-
-	/// <summary>
 	/// A press of the control the level tutorial waits for moves it on.
 	/// </summary>
 	public void OnPressButton(int mask)
