@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// One item row. Its pictures are prefabs named after the item, blank here as missing art is.
+/// One item row. Its pictures and drop are prefabs named after the item, blank here as missing art
+/// is.
 /// </summary>
 [Serializable]
 public class ItemData
@@ -29,12 +30,23 @@ public class ItemData
 
 	public GameObject MaskPrefab
 	{
-		get { return null; }
+		get { return Resources.Load(_nameId + "_mask") as GameObject; }
 	}
 
+	/// <summary>
+	/// The item lying on the ground, which the player picks up.
+	/// </summary>
 	public GameObject DropPrefab
 	{
-		get { return Resources.Load(_nameId + "_drop") as GameObject; }
+		get
+		{
+			GameObject drop = Resources.Load(_nameId + "_drop") as GameObject;
+			if (drop.GetComponentInChildren<LootObject>() == null)
+			{
+				drop.AddComponent<LootObject>();
+			}
+			return drop;
+		}
 	}
 
 	/// <summary>
