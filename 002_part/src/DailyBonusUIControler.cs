@@ -23,9 +23,7 @@ public class DailyBonusUIControler : MonoBehaviour
 		_instance = this;
 		_bonusText.transform.parent = _panel.transform;
 		_okButton.transform.parent = _panel.transform;
-		_okButton.Text = LanguageTextManager.GetString("IDS_BUTTON_OK");
-		_okButton.scriptWithMethodToInvoke = this;
-		_okButton.methodToInvoke = "CloseDailyBonus";
+		UiUtils.Wire(_okButton, this, "CloseDailyBonus", "IDS_BUTTON_OK");
 		_panel.Dismiss();
 	}
 

@@ -23,20 +23,13 @@ public class GameCenterLobbyController : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
-		Wire(_createButton, "OnCreateRoom", "IDS_CREATE_ROOM");
-		Wire(_backButton, "OnBack", "IDS_BUTTON_BACK");
+		UiUtils.Wire(_createButton, this, "OnCreateRoom", "IDS_CREATE_ROOM");
+		UiUtils.Wire(_backButton, this, "OnBack", "IDS_BUTTON_BACK");
 	}
 
 	void OnDestroy()
 	{
 		_instance = null;
-	}
-
-	void Wire(UIButton button, string method, string textId)
-	{
-		button.Text = LanguageTextManager.GetString(textId);
-		button.scriptWithMethodToInvoke = this;
-		button.methodToInvoke = method;
 	}
 
 	public void Show()

@@ -26,9 +26,7 @@ public class GangnamPopupController : MonoBehaviour
 		_messageText.transform.parent = _panel.transform;
 		_closeButton.transform.parent = _panel.transform;
 		_messageText.Text = LanguageTextManager.GetString("IDS_GANGNAM_POPUP");
-		_closeButton.Text = LanguageTextManager.GetString("IDS_BUTTON_OK");
-		_closeButton.scriptWithMethodToInvoke = this;
-		_closeButton.methodToInvoke = "Close";
+		UiUtils.Wire(_closeButton, this, "Close", "IDS_BUTTON_OK");
 		_panel.Dismiss();
 	}
 

@@ -38,9 +38,7 @@ public class ItemDetailController : MonoBehaviour
 		{
 			part.transform.parent = _panel.transform;
 		}
-		_closeButton.Text = LanguageTextManager.GetString("IDS_BUTTON_CLOSE");
-		_closeButton.scriptWithMethodToInvoke = this;
-		_closeButton.methodToInvoke = "Hide";
+		UiUtils.Wire(_closeButton, this, "Hide", "IDS_BUTTON_CLOSE");
 		_panel.Dismiss();
 	}
 

@@ -18,9 +18,7 @@ public class ItemMissionCardController : MonoBehaviour
 
 	void Awake()
 	{
-		_claimButton.Text = LanguageTextManager.GetString("IDS_BUTTON_CLAIM");
-		_claimButton.scriptWithMethodToInvoke = this;
-		_claimButton.methodToInvoke = "OnClaimTapped";
+		UiUtils.Wire(_claimButton, this, "OnClaimTapped", "IDS_BUTTON_CLAIM");
 	}
 
 	public void FillData(MissionData data)

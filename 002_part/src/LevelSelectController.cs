@@ -28,9 +28,7 @@ public class LevelSelectController : MonoBehaviour
 	{
 		_instance = this;
 		_backButton.transform.parent = _panel.transform;
-		_backButton.Text = LanguageTextManager.GetString("IDS_BUTTON_BACK");
-		_backButton.scriptWithMethodToInvoke = this;
-		_backButton.methodToInvoke = "BackToTowerSelect";
+		UiUtils.Wire(_backButton, this, "BackToTowerSelect", "IDS_BUTTON_BACK");
 	}
 
 	public void Setup()

@@ -29,9 +29,9 @@ public class LobbyController : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
-		Wire(_createButton, "OnCreateRoom", "IDS_CREATE_ROOM");
-		Wire(_quickJoinButton, "OnQuickJoin", "IDS_QUICK_JOIN");
-		Wire(_backButton, "BackToMainMenu", "IDS_BUTTON_BACK");
+		UiUtils.Wire(_createButton, this, "OnCreateRoom", "IDS_CREATE_ROOM");
+		UiUtils.Wire(_quickJoinButton, this, "OnQuickJoin", "IDS_QUICK_JOIN");
+		UiUtils.Wire(_backButton, this, "BackToMainMenu", "IDS_BUTTON_BACK");
 		// The card prefab is a template, kept out of sight; each card's join button joins its room.
 		GameObject cardPrefab = _roomCardListController._roomCardBoxPrefab;
 		cardPrefab.SetActive(false);
@@ -43,13 +43,6 @@ public class LobbyController : MonoBehaviour
 	void OnDestroy()
 	{
 		_instance = null;
-	}
-
-	void Wire(UIButton button, string method, string textId)
-	{
-		button.Text = LanguageTextManager.GetString(textId);
-		button.scriptWithMethodToInvoke = this;
-		button.methodToInvoke = method;
 	}
 
 	/// <summary>

@@ -32,18 +32,11 @@ public class OptionsController : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
-		Wire(_musicButton, "OnMusicTapped", "IDS_MUSIC");
-		Wire(_soundButton, "OnSoundTapped", "IDS_SOUND");
-		Wire(_unbindBtn, "OnUnbindTapped", "IDS_UNBIND");
-		Wire(_backButton, "BackButtonTapped", "IDS_BUTTON_BACK");
+		UiUtils.Wire(_musicButton, this, "OnMusicTapped", "IDS_MUSIC");
+		UiUtils.Wire(_soundButton, this, "OnSoundTapped", "IDS_SOUND");
+		UiUtils.Wire(_unbindBtn, this, "OnUnbindTapped", "IDS_UNBIND");
+		UiUtils.Wire(_backButton, this, "BackButtonTapped", "IDS_BUTTON_BACK");
 		_uidText.Text = LanguageTextManager.GetString("IDS_USER_ID");
-	}
-
-	void Wire(AutoSpriteControlBase button, string method, string textId)
-	{
-		button.Text = LanguageTextManager.GetString(textId);
-		button.scriptWithMethodToInvoke = this;
-		button.methodToInvoke = method;
 	}
 
 	/// <summary>
@@ -82,7 +75,7 @@ public class OptionsController : MonoBehaviour
 
 	public void SetupMoreGamesButton()
 	{
-		Wire(_moreGamesButton, "OnMoreGamesTapped", "IDS_MORE_GAMES");
+		UiUtils.Wire(_moreGamesButton, this, "OnMoreGamesTapped", "IDS_MORE_GAMES");
 	}
 
 	void OnMoreGamesTapped()

@@ -22,9 +22,7 @@ public class PGSLobbyController : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
-		_backButton.Text = LanguageTextManager.GetString("IDS_BUTTON_BACK");
-		_backButton.scriptWithMethodToInvoke = this;
-		_backButton.methodToInvoke = "OnBack";
+		UiUtils.Wire(_backButton, this, "OnBack", "IDS_BUTTON_BACK");
 	}
 
 	void OnDestroy()

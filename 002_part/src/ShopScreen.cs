@@ -12,9 +12,7 @@ public class ShopScreen : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		_mboxButton.Text = LanguageTextManager.GetString("IDS_MBOX_NAME");
-		_mboxButton.scriptWithMethodToInvoke = this;
-		_mboxButton.methodToInvoke = "OnMBoxTapped";
+		UiUtils.Wire(_mboxButton, this, "OnMBoxTapped", "IDS_MBOX_NAME");
 	}
 
 	public void hideMboxButton(bool isHide)
@@ -29,9 +27,7 @@ public class ShopScreen : MonoBehaviour
 
 	public void SetupMoreGamesButton()
 	{
-		_moreGamesButton.Text = LanguageTextManager.GetString("IDS_MORE_GAMES");
-		_moreGamesButton.scriptWithMethodToInvoke = this;
-		_moreGamesButton.methodToInvoke = "OnMoreGamesTapped";
+		UiUtils.Wire(_moreGamesButton, this, "OnMoreGamesTapped", "IDS_MORE_GAMES");
 	}
 
 	void OnMoreGamesTapped()

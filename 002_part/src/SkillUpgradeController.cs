@@ -19,9 +19,7 @@ public class SkillUpgradeController : MonoBehaviour
 	void Awake()
 	{
 		_instance = this;
-		_backButton.Text = LanguageTextManager.GetString("IDS_BUTTON_BACK");
-		_backButton.scriptWithMethodToInvoke = this;
-		_backButton.methodToInvoke = "BackButtonTapped";
+		UiUtils.Wire(_backButton, this, "BackButtonTapped", "IDS_BUTTON_BACK");
 	}
 
 	void OnEnable()

@@ -26,9 +26,7 @@ public class StageSelectController : MonoBehaviour
 	{
 		_instance = this;
 		_backButton.transform.parent = _panel.transform;
-		_backButton.Text = LanguageTextManager.GetString("IDS_BUTTON_BACK");
-		_backButton.scriptWithMethodToInvoke = this;
-		_backButton.methodToInvoke = "BackToHome";
+		UiUtils.Wire(_backButton, this, "BackToHome", "IDS_BUTTON_BACK");
 	}
 
 	public void Show(bool isShow)

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 public class UiUtils
 {
 	/// <summary>
@@ -14,5 +16,15 @@ public class UiUtils
 	public static EquipAttList GetAttList(ItemData data)
 	{
 		return PvPManager.Instance.GetAttList(data);
+	}
+
+	/// <summary>
+	/// Labels a control from the text table and has a tap invoke the method on the script.
+	/// </summary>
+	public static void Wire(AutoSpriteControlBase button, MonoBehaviour script, string method, string textId)
+	{
+		button.Text = LanguageTextManager.GetString(textId);
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = method;
 	}
 }
