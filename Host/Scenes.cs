@@ -62,6 +62,8 @@ public static class Scenes
 			Button(panels.initialPanel.transform, b[0], b[1], home, b[2]);
 		home._inventoryBack = Back(Panel(panels, "InventoryPanel", typeof(InventoryController)), typeof(InventoryController));
 		home._storeBack = Back(Panel(panels, "StorePanel", typeof(StoreUIController)), typeof(StoreUIController));
+		home._storeTab = Tab(homeObject.transform, "_storeTab", panels, home._storeBack);
+		home._inventoryTab = Tab(homeObject.transform, "_inventoryTab", panels, home._inventoryBack);
 		Panel(panels, "SkillUpgradePanel", typeof(SkillUpgradeController));
 		home._upgradeBack = Back(Panel(panels, "EquipmentUpgradePanel", typeof(EquipmentUpgradeController)), typeof(HomeUIController));
 		Panel(panels, "Options", typeof(OptionsController));
@@ -183,6 +185,16 @@ public static class Scenes
 		button.scriptWithMethodToInvoke = script;
 		button.methodToInvoke = method;
 		return button;
+	}
+
+	/// <summary>A Shop/Inventory tab that brings in the panel holding the given back button.</summary>
+	static UIPanelTab Tab(Transform parent, string name, UIPanelManager panels, UIButton back)
+	{
+		UIPanelTab tab = new GameObject(name).AddComponent<UIPanelTab>();
+		tab.transform.parent = parent;
+		tab.panelManager = panels;
+		tab.panel = back.transform.parent.GetComponent<UIPanelBase>();
+		return tab;
 	}
 
 	/// <summary>A screen's back button, wired as the scene wires it: the screen's BackButtonTapped, or for the

@@ -30,13 +30,16 @@ public class UIPageScrollList : MonoBehaviour
 
 	int _top;
 
-	bool _isReachHead = true;
+	/// <summary>Set by a caller that has scrolled the list back to its head; cleared once the rows stand
+	/// there, on the list's next frame, when the caller fills them again.</summary>
+	bool _isReachHead;
 
 	bool _isUseSound = true;
 
+	/// <summary>The rows in use: a page, or fewer when there are fewer items.</summary>
 	public int Count
 	{
-		get { return _rows.Count; }
+		get { return Mathf.Min(_rows.Count, _itemCount); }
 	}
 
 	public bool IsReachHead
@@ -117,7 +120,14 @@ public class UIPageScrollList : MonoBehaviour
 				EventFillData(_rows[i], _top + i);
 			}
 		}
-		_isReachHead = _top == 0;
+	}
+
+	void Update()
+	{
+		if (_isReachHead && _top == 0)
+		{
+			_isReachHead = false;
+		}
 	}
 
 	/// <summary>

@@ -201,14 +201,31 @@ public class UIStateToggleBtn : AutoSpriteControlBase
 /// <summary>A tab: a tap selects it and clears the other tabs beside it.</summary>
 public class UIPanelTab : AutoSpriteControlBase
 {
-	public bool Value;
+	bool _value;
+
+	/// <summary>The tabs under one parent are a radio group: selecting one clears the others.</summary>
+	public bool Value
+	{
+		get { return _value; }
+		set
+		{
+			if (value && transform.parent != null)
+				foreach (UIPanelTab tab in transform.parent.GetComponentsInChildren<UIPanelTab>(true))
+					tab._value = false;
+			_value = value;
+		}
+	}
+
+	/// <summary>The panel the tab brings in through its manager when pressed.</summary>
+	public UIPanelManager panelManager;
+
+	public UIPanelBase panel;
 
 	protected override void OnRelease()
 	{
-		if (transform.parent != null)
-			foreach (UIPanelTab tab in transform.parent.GetComponentsInChildren<UIPanelTab>(true))
-				tab.Value = false;
 		Value = true;
+		if (panelManager != null && panel != null)
+			panelManager.BringIn(panel);
 	}
 
 	internal override string Kind { get { return Value ? "UIPanelTab selected" : "UIPanelTab"; } }

@@ -77,6 +77,38 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void TheQuestPanelCountsFinishedQuestsAndAClaimPaysAndMovesTheCardOn()
+	{
+		StartAtHome();
+		Profile.UnlockLevel("tower_01_level_02", 0);
+		MissionManager.Instance.CheckMission();
+		Engine.Execute("tap _missionBtn");
+		Engine.Wait(0.2f);
+		Assert.Matches(@"^\(\d/4\)$", MissionUIController.Instance._countText.Text);
+		ItemMissionCardController card = GameObject.Find("Home/MissionPanel/_list").GetComponentsInChildren<ItemMissionCardController>()
+			.First(c => c._title.Text == "Reach Stage 2 of Tower I");
+		int coins = Profile.CurrentSoftCurrency;
+		Engine.Execute("tap Home/MissionPanel/_list/" + card.name + "/_claimButton");
+		Assert.Equal(coins + 500, Profile.CurrentSoftCurrency);
+		Assert.Equal("Reach Stage 3 of Tower I", card._title.Text);
+		Engine.Execute("tap _btnBack");
+		Assert.True(Shown("HomePanel"));
+	}
+
+	[Fact]
+	public void TheInventoryFilterDisablesEmptyCategoriesAndAJumpClosesIt()
+	{
+		StartAtHome();
+		Profile.PlayerInventory.Items.Add(new ItemInfo { _itemId = "potion_hp", _count = 1 });
+		Engine.Execute("tap _inventoryButton");
+		Engine.Execute("tap _filterButton");
+		UIButton[] buttons = InventoryFilterController.Instance._filterButtons;
+		Assert.Equal(new[] { false, false, false, false, false, false, false, false, true }, buttons.Select(b => b.controlIsEnabled));
+		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_FILTER_POTIONS"));
+		Assert.False(InventoryFilterController.Instance._filterPanel.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void EachGiftIsAPopupWhoseOkPutsTheItemInTheInventory()
 	{
 		StartAtHome();
