@@ -107,6 +107,8 @@ public static class Scenes
 		GameObject root = new GameObject("CombatController");
 		CombatController combat = root.AddComponent<CombatController>();
 		combat._buttonInput = CombatButtons(root.transform);
+		combat._playerPrefab = Template(root.transform, "PlayerWarrior");
+		combat._playerPrefab.AddComponent<PlayerWarrior>();
 		GameObject pause = new GameObject("_pauseWindow");
 		pause.transform.parent = root.transform;
 		pause.transform.position = new Vector3(0f, 0f, 10f);
@@ -225,6 +227,7 @@ public static class Scenes
 		unreliable.transform.parent = template.transform;
 		controller._thisPhotonViewUnreliable = unreliable.AddComponent<PhotonView>();
 		unreliable.AddComponent<NetworkSyncController>();
+		controller._thisPhotonViewRPC = template.AddComponent<PhotonView>();
 		return template;
 	}
 

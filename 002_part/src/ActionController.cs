@@ -132,7 +132,20 @@ public class ActionController : IObjectEW
 		{
 			return;
 		}
-		_hp -= damage * 100f / (100f + Defence);
+		SetHitPoints(_hp - damage * 100f / (100f + Defence), attacker);
+	}
+
+	/// <summary>
+	/// New hit points; at zero the character falls. A copy of another peer's player takes the
+	/// value its owner reports.
+	/// </summary>
+	public void SetHitPoints(float hp, ActionController attacker)
+	{
+		if (!IsAlive)
+		{
+			return;
+		}
+		_hp = hp;
 		if (_hp <= 0f)
 		{
 			_hp = 0f;

@@ -184,15 +184,34 @@ public class CombatController : MonoBehaviour
 			IntentionManager.Instance.onEnterCombat();
 		}
 		SpawnPlayer();
-		LoadWaves();
 		UpdatePotionIcons();
 		_playerAcceptInput = true;
+		if (IsPvP)
+		{
+			PvPManager.Instance.startBattle();
+			PvPManager.Instance.StartRound();
+			return;
+		}
+		LoadWaves();
 		SpawnWave();
 	}
 
+	/// <summary>
+	/// A PvP match in a room: two players and no waves.
+	/// </summary>
+	public bool IsPvP
+	{
+		get { return NetworkManager.Instance.IsPVPEnabled && PGSNetworkManager.Instance.IsMultiplayerMode; }
+	}
+
+	/// <summary>
+	/// The player's own warrior; in a room it is made on every peer (on its side of the arena by
+	/// NID in PvP).
+	/// </summary>
 	void SpawnPlayer()
 	{
-		GameObject go = Spawn(_playerPrefab, _playerPrefabNames[1], Vector3.zero);
+		Vector3 position = IsPvP ? PvPPosition(NetworkManager.Instance.NID) : Vector3.zero;
+		GameObject go = Spawn(_playerPrefab, _playerPrefabNames[1], position);
 		_playerController = go.GetComponent<PlayerWarrior>();
 		if (_playerController == null)
 		{
@@ -200,6 +219,23 @@ public class CombatController : MonoBehaviour
 		}
 		_playerController.InitFromProfile(GetPlayerLevelConfig());
 		_playerControllers.Add(_playerController);
+		if (PGSNetworkManager.Instance.IsMultiplayerMode)
+		{
+			NetworkManager.Instance.BindNetworkComponent(go, _playerPrefabNames[1], position, Quaternion.identity);
+		}
+	}
+
+	static Vector3 PvPPosition(int nid)
+	{
+		return new Vector3(nid == 0 ? -ENEMY_SPAWN_DISTANCE / 2 : ENEMY_SPAWN_DISTANCE / 2, 0f, 0f);
+	}
+
+	/// <summary>
+	/// Whom the player's strikes reach: the other players in PvP, else the enemies.
+	/// </summary>
+	public List<ActionController> Opponents
+	{
+		get { return IsPvP ? _playerControllers.FindAll(p => p != _playerController) : _enemys; }
 	}
 
 	PlayerLevelConfigData GetPlayerLevelConfig()
@@ -498,6 +534,11 @@ public class CombatController : MonoBehaviour
 			return;
 		}
 		_playerAcceptInput = false;
+		if (IsPvP)
+		{
+			onNextRound();
+			return;
+		}
 		PlayerLevelConfigData config = GetPlayerLevelConfig();
 		if (config == null || NetworkManager.Instance.IsPVPEnabled)
 		{
@@ -693,19 +734,49 @@ public class CombatController : MonoBehaviour
 	/// </summary>
 	public void PVP_PlayerRespawn()
 	{
-		for (int i = 0; i < _playerControllers.Count; i++)
+		_playerController.transform.position = PvPPosition(NetworkManager.Instance.NID);
+		foreach (ActionController controller in _playerControllers)
 		{
-			ActionController controller = _playerControllers[i];
-			controller.transform.position = new Vector3(i == 0 ? -ENEMY_SPAWN_DISTANCE / 2 : ENEMY_SPAWN_DISTANCE / 2, 0f, 0f);
 			controller.SetMoveDirection(Vector3.zero);
 			controller.Revive();
 		}
 	}
 
+	/// <summary>
+	/// The round is over (a player fell, or its time ran out): won while the player stands and the
+	/// opponent does not, lost the other way round, else a draw. PvPManager counts it and settles
+	/// the match once it is decided; then the fight goes back to the lobby, else the next round
+	/// starts.
+	/// </summary>
 	public void onNextRound()
 	{
+		if (_missionFinished)
+		{
+			return;
+		}
 		_curPvpRound++;
 		_playerAcceptInput = false;
+		PvPManager pvp = PvPManager.Instance;
+		bool standing = _playerController.IsAlive;
+		bool opponentStanding = Opponents.Exists(p => p.IsAlive);
+		pvp.curRoundResult = standing == opponentStanding ? PvPManager.Result.E_DRAW : standing ? PvPManager.Result.E_WIN : PvPManager.Result.E_LOSE;
+		pvp.OnRoundOver();
+		if (pvp.IsPvPFighting)
+		{
+			StartCoroutine(pvp.nextRound(MISSION_FINISH_DELAY));
+			return;
+		}
+		_missionFinished = true;
+		bool win = pvp.matchResult == PvPManager.Result.E_WIN;
+		if (MessageController.Instance != null)
+		{
+			MessageController.Instance.AddMessage(LanguageTextManager.GetString(win ? "IDS_MISSION_COMPLETE" : "IDS_MISSION_FAILED"));
+		}
+		if (IntentionManager.Instance != null)
+		{
+			IntentionManager.Instance.isCombatFinish = win;
+		}
+		StartCoroutine(WaitForMissionFinish(MISSION_FINISH_DELAY));
 	}
 
 	public void roundTimeUp()

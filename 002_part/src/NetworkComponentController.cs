@@ -34,6 +34,25 @@ public class NetworkComponentController : MonoBehaviour
 
     public bool lerpEnabled = false;
 
+    /// <summary>
+    /// A hit on a player's copy, sent to its owner, and the owner's hit points sent back to the
+    /// copies; the RPC view beside this controller takes them for the observer.
+    /// </summary>
+    public const string HIT_METHOD = "OnRPCHit";
+    public const string HIT_POINTS_METHOD = "OnRPCHitPoints";
+
+    [RPC]
+    void OnRPCHit(float damage)
+    {
+        ((ActionController)_observer).TakeDamage(damage, null);
+    }
+
+    [RPC]
+    void OnRPCHitPoints(float hp)
+    {
+        ((ActionController)_observer).SetHitPoints(hp, null);
+    }
+
     /// 重置網路物件的Message
     public void Reset(){
         // Restarts only the sync controllers found in Awake. Ones added later are not included.

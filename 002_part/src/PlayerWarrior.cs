@@ -94,7 +94,7 @@ public class PlayerWarrior : ActionController
 	/// </summary>
 	public int Strike(float multiplier, float reachMultiplier)
 	{
-		int hits = HitInReach(CombatController.Instance.Enemys, Attack * multiplier, _reach * reachMultiplier);
+		int hits = HitInReach(CombatController.Instance.Opponents, Attack * multiplier, _reach * reachMultiplier);
 		_rage = Mathf.Min(MAX_RAGE, _rage + hits * RAGE_PER_HIT);
 		return hits;
 	}
@@ -137,13 +137,38 @@ public class PlayerWarrior : ActionController
 		DefenceBuffPercent = GameManager.Instance.LateGameConst.DefendBuffEffect;
 	}
 
+	/// <summary>
+	/// A hit on another peer's player goes to that peer; the owner takes it and reports its hit
+	/// points back.
+	/// </summary>
 	public override void TakeDamage(float damage, ActionController attacker)
 	{
+		if (!IsMine)
+		{
+			SendRPC(NetworkComponentController.HIT_METHOD, RPCMode.Others, damage);
+			return;
+		}
 		if (IsBlocking)
 		{
 			return;
 		}
 		base.TakeDamage(damage, attacker);
+		if (IsNetworkSyncEnabled)
+		{
+			SendRPC(NetworkComponentController.HIT_POINTS_METHOD, RPCMode.Others, _hp);
+		}
+	}
+
+	/// <summary>
+	/// In PvP the copy of the other peer's player joins the fight as the opponent.
+	/// </summary>
+	public override void OnNetworkInstance()
+	{
+		CombatController combat = CombatController.Instance;
+		if (!IsMine && combat.IsPvP && !combat.PlayerControllers.Contains(this))
+		{
+			combat.PlayerControllers.Add(this);
+		}
 	}
 
 	protected override void OnDie(ActionController killer)

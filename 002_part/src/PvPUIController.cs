@@ -648,6 +648,18 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		StopCoroutine("timeOutPvPLobby");
 	}
 	
+	/// <summary>
+	/// Photon: once the PvP room is full, its host closes it and starts the match on every peer.
+	/// </summary>
+	void OnPhotonPlayerConnected(PhotonPlayer player)
+	{
+		if (_isInRoom && !_hasStart && NetworkManager.Instance._isServer && PhotonNetwork.playerList.Length >= PvPManager.Instance.PlayerCount)
+		{
+			startLevel();
+			startPvPLevel();
+		}
+	}
+
 	public void onCreatedRoom()
 	{
 		_stateText.Text = LanguageTextManager.GetString("IDS_PVP_SEARCHING");

@@ -176,7 +176,9 @@ public static class PhotonNetwork
 			ping["t"] = (int)_clock.ElapsedMilliseconds;
 			Send(ping);
 		}
-		while (isMessageQueueRunning && _inbox.TryDequeue(out Action action))
+		// What arrives after a message that loads a level is handled in the new level, as a peer
+		// whose frames go on would do.
+		while (isMessageQueueRunning && !Engine.LevelPending && _inbox.TryDequeue(out Action action))
 			action();
 	}
 

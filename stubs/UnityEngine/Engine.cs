@@ -35,6 +35,9 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
 		static List<Component> _built;
 		static string _pendingLevel;
+
+		/// <summary>A level load asked for this frame, done at its end.</summary>
+		internal static bool LevelPending { get { return _pendingLevel != null; } }
 		static bool _pendingAdditive;
 		static bool _inFrame;
 

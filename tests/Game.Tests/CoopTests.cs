@@ -20,7 +20,7 @@ public class CoopTests
 	const string LEVEL = "tower_01_level_01";
 
 	/// <summary>The other player: one connection to the room server, one JSON object a line each way.</summary>
-	sealed class Peer : IDisposable
+	internal sealed class Peer : IDisposable
 	{
 		readonly TcpClient _tcp = new TcpClient();
 		readonly StreamWriter _writer;
@@ -28,8 +28,8 @@ public class CoopTests
 
 		public int Actor;
 
-		/// <summary>Connects with the game's application and version, so both are in one lobby.</summary>
-		public Peer(int port)
+		/// <summary>Connects with the game's application and version (PvP adds its mode to it), so both are in one lobby.</summary>
+		public Peer(int port, string mode = "")
 		{
 			_tcp.Connect(IPAddress.Loopback, port);
 			_writer = new StreamWriter(_tcp.GetStream(), new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
@@ -48,7 +48,7 @@ public class CoopTests
 			}) { IsBackground = true }.Start();
 			JsonData hello = Op("hello");
 			hello["app"] = PhotonNetwork.PhotonServerSettings.AppID;
-			hello["version"] = EW_CONST.PHOTON_CONNECT_VERSION_LIVE + "_" + GameManager.Instance.DeviceLevel;
+			hello["version"] = EW_CONST.PHOTON_CONNECT_VERSION_LIVE + "_" + GameManager.Instance.DeviceLevel + mode;
 			Send(hello);
 		}
 
@@ -151,7 +151,7 @@ public class CoopTests
 		return d;
 	}
 
-	static JsonData ViewId(int id, int owner)
+	internal static JsonData ViewId(int id, int owner)
 	{
 		JsonData d = Object();
 		d["view"] = id;
@@ -159,14 +159,14 @@ public class CoopTests
 		return d;
 	}
 
-	static JsonData Vector(float x, float y, float z)
+	internal static JsonData Vector(float x, float y, float z)
 	{
 		JsonData d = Object();
 		d["v"] = Array(x, y, z);
 		return d;
 	}
 
-	static JsonData Rotation(float x, float y, float z)
+	internal static JsonData Rotation(float x, float y, float z)
 	{
 		JsonData d = Object();
 		d["q"] = Array(x, y, z);

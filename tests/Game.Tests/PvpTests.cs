@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -227,6 +228,50 @@ public class PvpTests : IDisposable
 		RunUntil(() => pvp.Score == record.Score);
 		Assert.Equal(1, record.Win);
 		Assert.Equal(pvp.MaxTimes - 3, record.Power);
+	}
+
+	[Fact]
+	public void ASearchHostsARoomTheJoinerStartsTheMatchAndTwoRoundsWonSettleItAsAWin()
+	{
+		BootHome();
+		RunFor(0.3);
+		Engine.Execute("tap _multiplayerBtn");
+		EnterRankedLobby();
+		PvPManager pvp = PvPManager.Instance;
+		RunUntil(() => pvp.Score == PvpServer.DailyScore);
+		PvpServer.Player record = _server.Find(HttpManager.Instance.GCID);
+
+		// No room to join: the search hosts one, and an opponent joining it starts the match on both sides.
+		RunUntil(() => PopupManager.Instance._middleButton.Tap());
+		RunUntil(() => PvPUIController.Instance._startBtn.Tap());
+		RunUntil(() => PhotonNetwork.room != null && PhotonNetwork.isMasterClient);
+		using (CoopTests.Peer rival = new CoopTests.Peer(RoomPort, "_pvp_mode"))
+		{
+			rival.Join(PhotonNetwork.room.name);
+			JsonData mine = rival.Await("rpc", m => (string)m["method"] == "OnRPCNetworkInstanceObjectByPhoton");
+			Assert.Equal("combat", Application.loadedLevelName);
+			Assert.False(PhotonNetwork.room.open);
+
+			// The rival's warrior stands within reach; a strike on it goes to the rival's side.
+			int a = rival.Actor, prefix = (int)mine["prefix"];
+			rival.Rpc(1, "OnRPCNetworkInstanceObjectByPhoton", "Others", prefix, CoopTests.ViewId(a * 1000 + 1, a), CoopTests.ViewId(a * 1000 + 2, a),
+				CoopTests.ViewId(a * 1000 + 3, a), new JsonData("PlayerWarrior"), CoopTests.Vector(-2f, 0f, 0f), CoopTests.Rotation(0f, 0f, 0f));
+			RunUntil(() => CombatController.Instance.Opponents.Count == 1);
+			Engine.Execute("button Attack down");
+			Engine.Execute("button Attack up");
+			Assert.Equal(20.0, (double)rival.Await("rpc", m => (string)m["method"] == NetworkComponentController.HIT_METHOD)["args"][0]);
+
+			// The rival reports its fall twice: two rounds won, the match is a win and the fight goes back to the lobby.
+			for (int round = 1; round <= 2; round++)
+			{
+				RunUntil(() => CombatController.Instance.PlayerAcceptInput);
+				rival.Rpc(a * 1000 + 3, NetworkComponentController.HIT_POINTS_METHOD, "Others", prefix, new JsonData(0.0));
+				RunUntil(() => pvp.roundWinTimes == round);
+			}
+			RunUntil(() => record.Win == 1);
+			RunUntil(() => Application.loadedLevelName == "home" && PvPUIController.Instance != null && PvPUIController.Instance.IsShowing);
+			Assert.Equal(pvp.MaxTimes - 1, pvp.LeftTimes);
+		}
 	}
 
 	[Fact]
