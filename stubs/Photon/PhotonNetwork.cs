@@ -101,6 +101,8 @@ public static class PhotonNetwork
 		_link?.Close();
 		_link = null;
 		_inbox.Clear();
+		_outbox.Clear();
+		_nextSend = 0f;
 		_state = ConnectionState.Disconnected;
 		_offline = _listSeen = false;
 		player = new PhotonPlayer(-1, true, string.Empty);
@@ -149,6 +151,7 @@ public static class PhotonNetwork
 		}
 		if (_link == null)
 			return;
+		Flush();
 		_link.Close();
 		_link = null;
 		_state = ConnectionState.Disconnecting;
@@ -180,6 +183,18 @@ public static class PhotonNetwork
 		// whose frames go on would do.
 		while (isMessageQueueRunning && !Engine.LevelPending && _inbox.TryDequeue(out Action action))
 			action();
+		if (Time.realtimeSinceStartup >= _nextSend)
+		{
+			_nextSend = Time.realtimeSinceStartup + 1f / sendRate;
+			Flush();
+		}
+	}
+
+	static void Flush()
+	{
+		foreach (JsonData op in _outbox)
+			_link?.Send(op);
+		_outbox.Clear();
 	}
 
 	internal static void Opened(PhotonLink link)
@@ -211,10 +226,17 @@ public static class PhotonNetwork
 		return op;
 	}
 
+	/// <summary>Outgoing operations leave sendRate times a second, after the frame's incoming ones are handled, as PUN sends them.</summary>
+	public static int sendRate = 20;
+
+	static readonly List<JsonData> _outbox = new List<JsonData>();
+
+	static float _nextSend;
+
 	static void Send(JsonData op)
 	{
 		if (_link != null && _state == ConnectionState.Connected)
-			_link.Send(op);
+			_outbox.Add(op);
 		else
 			Debug.LogError("PhotonNetwork: not connected, " + op["op"] + " not sent");
 	}

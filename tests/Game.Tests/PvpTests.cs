@@ -275,6 +275,23 @@ public class PvpTests : IDisposable
 	}
 
 	[Fact]
+	public void CancellingASearchLeavesTheRoomAndGivesTheStartButtonBack()
+	{
+		BootHome();
+		RunFor(0.3);
+		Engine.Execute("tap _multiplayerBtn");
+		EnterRankedLobby();
+		RunUntil(() => PopupManager.Instance._middleButton.Tap());
+		PvPUIController lobby = PvPUIController.Instance;
+		RunUntil(() => lobby._startBtn.Tap());
+		RunUntil(() => PhotonNetwork.room != null);
+		Assert.Equal(Text("IDS_PVP_CANCEL"), lobby._startBtnText.Text);
+		Tap(lobby._startBtn);
+		RunUntil(() => lobby._startBtnText.Text == Text("IDS_PVP_BATTLE_START") && lobby._startBtn.controlIsEnabled);
+		Assert.Null(PhotonNetwork.room);
+	}
+
+	[Fact]
 	public void BuyingEnergySpendsHardCurrencyOnlyWhenTheServerTakesTheTokenAndFillsIt()
 	{
 		BootHome();
