@@ -848,7 +848,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		Logger.log(LOG_TYPE.Normal, "onLeaveRoom");
 		
 		// Runs only after a cancel or a stop, when the start button is disabled. onceIsEnough
-		// stops repeated leave events from stacking restore coroutines.
+		// stops repeated leave events from stacking restore coroutines until the restore has run.
 		if(!_startBtn.controlIsEnabled && !onceIsEnough)
 		{
 			StartCoroutine(showStartBtn(2f));
@@ -866,6 +866,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		NetworkManager.Instance.StopCoroutine("DoCheckingTimeOut");
 		reset();
 		_isSearching = false;
+		onceIsEnough = false;
 		HomeStatesBarController.Instance.EnableBuyButton();
 		
 		if(PvPManager.Instance.IsPractice)

@@ -275,7 +275,7 @@ public class PvpTests : IDisposable
 	}
 
 	[Fact]
-	public void CancellingASearchLeavesTheRoomAndGivesTheStartButtonBack()
+	public void CancellingASearchLeavesTheRoomAndGivesTheStartButtonBackEachTime()
 	{
 		BootHome();
 		RunFor(0.3);
@@ -283,12 +283,15 @@ public class PvpTests : IDisposable
 		EnterRankedLobby();
 		RunUntil(() => PopupManager.Instance._middleButton.Tap());
 		PvPUIController lobby = PvPUIController.Instance;
-		RunUntil(() => lobby._startBtn.Tap());
-		RunUntil(() => PhotonNetwork.room != null);
-		Assert.Equal(Text("IDS_PVP_CANCEL"), lobby._startBtnText.Text);
-		Tap(lobby._startBtn);
-		RunUntil(() => lobby._startBtnText.Text == Text("IDS_PVP_BATTLE_START") && lobby._startBtn.controlIsEnabled);
-		Assert.Null(PhotonNetwork.room);
+		for (int search = 0; search < 2; search++)
+		{
+			RunUntil(() => lobby._startBtn.Tap());
+			RunUntil(() => PhotonNetwork.room != null);
+			Assert.Equal(Text("IDS_PVP_CANCEL"), lobby._startBtnText.Text);
+			Tap(lobby._startBtn);
+			RunUntil(() => lobby._startBtnText.Text == Text("IDS_PVP_BATTLE_START") && lobby._startBtn.controlIsEnabled);
+			Assert.Null(PhotonNetwork.room);
+		}
 	}
 
 	[Fact]
