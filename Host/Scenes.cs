@@ -113,6 +113,7 @@ public static class Scenes
 		pause.transform.parent = root.transform;
 		pause.transform.position = new Vector3(0f, 0f, 10f);
 		combat._pauseWindow = pause.AddComponent<PauseWindow>();
+		PauseLinks(combat._pauseWindow);
 		new GameObject("CameraController").AddComponent<CameraController>();
 		new GameObject("ParticleManager").AddComponent<ParticleManager>();
 		new GameObject("GameObjectPool").AddComponent<GameObjectPool>();
@@ -124,6 +125,32 @@ public static class Scenes
 		new GameObject("RecommendIAPPopup").AddComponent<RecommendIAPPopupController>();
 		new GameObject("MultiSummary").AddComponent<MultiSummaryController>();
 		new GameObject("PvPMessage").AddComponent<PvPMessageController>();
+	}
+
+	/// <summary>The pause window's four buttons in a column, linked for controller navigation (its HandControl), Resume first.</summary>
+	static void PauseLinks(PauseWindow window)
+	{
+		window._handControl = new GameObject("_handControl").AddComponent<HandControl>();
+		window._handControl.transform.parent = window.transform;
+		UIButton[] buttons = new UIButton[4];
+		ButtonLink above = null;
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i] = new GameObject("_button" + (i + 1)).AddComponent<UIButton>();
+			buttons[i].transform.parent = window.transform;
+			ButtonLink link = buttons[i].gameObject.AddComponent<ButtonLink>();
+			link._button = buttons[i];
+			link._up = above;
+			if (above == null)
+				window._handControl._defualtButton = link;
+			else
+				above._down = link;
+			above = link;
+		}
+		window._button1 = buttons[0];
+		window._button2 = buttons[1];
+		window._button3 = buttons[2];
+		window._button4 = buttons[3];
 	}
 
 	/// <summary>The action buttons in BUTTONID order, each named after its id, and a marker for each of them in every layout.</summary>

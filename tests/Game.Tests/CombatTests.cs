@@ -93,7 +93,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void ThePauseButtonShowsThePauseWindowAndResumeGoesOn()
+	public void ThePauseButtonShowsThePauseWindowAndResumeOrTheControllersPressGoesOn()
 	{
 		EnterStage("tower_01_level_01");
 		Assert.False(Combat._pauseWindow.IsShowing());
@@ -110,6 +110,13 @@ public class CombatTests
 		Assert.False(CombatController._inPause);
 		Engine.Wait(0.5f);
 		Assert.NotEqual(enemy, Combat.Enemys[0].transform.position);
+
+		// On a controller the attack button presses the menu's selected button, Resume (job 29).
+		Engine.Execute("tap _buttonInput/PAUSE");
+		Engine.Execute("button Attack down");
+		Engine.Frame();
+		Assert.False(CombatController._inPause);
+		Assert.False(Combat._pauseWindow.IsShowing());
 	}
 
 	[Fact]
