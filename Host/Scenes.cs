@@ -57,6 +57,12 @@ public static class Scenes
 		HomeUIController home = homeObject.AddComponent<HomeUIController>();
 		home._panelManager = panels;
 		panels.initialPanel = Panel(panels, "HomePanel", typeof(MainMenuController));
+		MainMenuController menu = panels.initialPanel.GetComponent<MainMenuController>();
+		menu._pvpTimerText = new GameObject("_pvpTimerText").AddComponent<SpriteText>();
+		menu._pvpTimerText.transform.parent = menu.transform;
+		menu._pvpTimer = new GameObject("_pvpTimer").AddComponent<TimerController>();
+		menu._pvpTimer.transform.parent = menu.transform;
+		menu._pvpTimer._text = menu._pvpTimerText;
 		foreach (string[] b in new[] { new[] { "_shopButton", "Shop", "GoToStore" }, new[] { "_inventoryButton", "Inventory", "GoToInventory" },
 			new[] { "_skillButton", "Skills", "GoToSkillUpgrade" }, new[] { "_optionButton", "Options", "GoToOption" } })
 			Button(panels.initialPanel.transform, b[0], b[1], home, b[2]);

@@ -412,6 +412,7 @@ public class PvpTests : IDisposable
 		RunFor(0.5);
 		Assert.False(pvp.IsRankClose);
 		Assert.Equal(Text("IDS_PVP_LOBBY"), menu._dailyMissionText.Text);
+		Assert.Matches(@"^00:00:[0-3]\d$", menu._pvpTimerText.Text);
 
 		// The clock runs out: the server has closed the tournament, the menu counts down to the next one.
 		_now = CloseAt.AddSeconds(5);
