@@ -115,6 +115,8 @@ public static class Scenes
 		combat._buttonInput = CombatButtons(root.transform);
 		combat._playerPrefab = Template(root.transform, "PlayerWarrior");
 		combat._playerPrefab.AddComponent<PlayerWarrior>();
+		combat._enemyPrefab = Template(root.transform, "Enemy");
+		combat._enemyPrefab.AddComponent<EnemyController>();
 		GameObject pause = new GameObject("_pauseWindow");
 		pause.transform.parent = root.transform;
 		pause.transform.position = new Vector3(0f, 0f, 10f);

@@ -126,17 +126,32 @@ public class ActionController : IObjectEW
 		return count;
 	}
 
+	/// <summary>
+	/// In a room, a hit on a copy of another peer's character goes to that peer, whose character
+	/// takes it and reports its hit points to the copies.
+	/// </summary>
 	public virtual void TakeDamage(float damage, ActionController attacker)
 	{
 		if (!IsAlive)
 		{
 			return;
 		}
-		SetHitPoints(_hp - damage * 100f / (100f + Defence), attacker);
+		if (!IsMine)
+		{
+			SendRPC(NetworkComponentController.HIT_METHOD, RPCMode.Others, damage);
+			return;
+		}
+		float hp = _hp - damage * 100f / (100f + Defence);
+		if (IsNetworkSyncEnabled)
+		{
+			// Sent ahead of the fall, so the other peers hear it before what the fall sets off.
+			SendRPC(NetworkComponentController.HIT_POINTS_METHOD, RPCMode.Others, Mathf.Max(0f, hp));
+		}
+		SetHitPoints(hp, attacker);
 	}
 
 	/// <summary>
-	/// New hit points; at zero the character falls. A copy of another peer's player takes the
+	/// New hit points; at zero the character falls. A copy of another peer's character takes the
 	/// value its owner reports.
 	/// </summary>
 	public void SetHitPoints(float hp, ActionController attacker)

@@ -275,13 +275,18 @@ public class CombatController : MonoBehaviour
 
 	/// <summary>
 	/// The enemies of the current wave, on a ring around the player; with no wave left the mission
-	/// is won.
+	/// is won. In a room the master client spawns them on every peer.
 	/// </summary>
 	void SpawnWave()
 	{
 		if (_waveIndex >= _waves.Count)
 		{
 			MissionFinished(true);
+			return;
+		}
+		bool inRoom = PGSNetworkManager.Instance.IsMultiplayerMode;
+		if (inRoom && !NetworkManager.IsMasterClient)
+		{
 			return;
 		}
 		List<string> ids = new List<string>();
@@ -312,6 +317,10 @@ public class CombatController : MonoBehaviour
 			}
 			enemy.Init(ids[i], _playerControllers);
 			_enemys.Add(enemy);
+			if (inRoom)
+			{
+				NetworkManager.Instance.BindNetworkComponent(go, ids[i], position, Quaternion.identity);
+			}
 		}
 	}
 
@@ -533,12 +542,16 @@ public class CombatController : MonoBehaviour
 		{
 			return;
 		}
-		_playerAcceptInput = false;
 		if (IsPvP)
 		{
 			onNextRound();
 			return;
 		}
+		if (player != _playerController)
+		{
+			return;
+		}
+		_playerAcceptInput = false;
 		PlayerLevelConfigData config = GetPlayerLevelConfig();
 		if (config == null || NetworkManager.Instance.IsPVPEnabled)
 		{

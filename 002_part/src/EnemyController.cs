@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// An enemy of a wave. It picks its target with THREAT_ACTOR (every player starts at the least
 /// threat, damage adds to it), walks to it and hits it when in reach, once every _attackInterval
-/// seconds. Its death drops its loot through its LootTrigger with the monster id.
+/// seconds. Its death drops its loot through its LootTrigger with the monster id. In a room the
+/// master client's enemies are the real ones; the other peers' copies follow them.
 /// </summary>
 public class EnemyController : ActionController
 {
@@ -65,7 +66,7 @@ public class EnemyController : ActionController
 
 	protected override void Update()
 	{
-		if (CombatController._inPause || !IsAlive)
+		if (CombatController._inPause || !IsAlive || !IsMine)
 		{
 			return;
 		}
@@ -110,12 +111,15 @@ public class EnemyController : ActionController
 
 	protected override void OnDie(ActionController killer)
 	{
-		LootTrigger trigger = GetComponent<LootTrigger>();
-		if (trigger == null)
+		if (IsMine)
 		{
-			trigger = gameObject.AddComponent<LootTrigger>();
+			LootTrigger trigger = GetComponent<LootTrigger>();
+			if (trigger == null)
+			{
+				trigger = gameObject.AddComponent<LootTrigger>();
+			}
+			trigger.Loot(_enemyId, LOOT_TYPE_STAGE, _lootHitPercent, _lootRollTime);
 		}
-		trigger.Loot(_enemyId, LOOT_TYPE_STAGE, _lootHitPercent, _lootRollTime);
 		CombatController.Instance.OnEnemyDie(this);
 		Destroy(gameObject);
 	}

@@ -137,35 +137,23 @@ public class PlayerWarrior : ActionController
 		DefenceBuffPercent = GameManager.Instance.LateGameConst.DefendBuffEffect;
 	}
 
-	/// <summary>
-	/// A hit on another peer's player goes to that peer; the owner takes it and reports its hit
-	/// points back.
-	/// </summary>
 	public override void TakeDamage(float damage, ActionController attacker)
 	{
-		if (!IsMine)
-		{
-			SendRPC(NetworkComponentController.HIT_METHOD, RPCMode.Others, damage);
-			return;
-		}
-		if (IsBlocking)
+		if (IsMine && IsBlocking)
 		{
 			return;
 		}
 		base.TakeDamage(damage, attacker);
-		if (IsNetworkSyncEnabled)
-		{
-			SendRPC(NetworkComponentController.HIT_POINTS_METHOD, RPCMode.Others, _hp);
-		}
 	}
 
 	/// <summary>
-	/// In PvP the copy of the other peer's player joins the fight as the opponent.
+	/// The copy of another peer's player joins the fight: the enemies' target in co-op, the
+	/// opponent in PvP.
 	/// </summary>
 	public override void OnNetworkInstance()
 	{
 		CombatController combat = CombatController.Instance;
-		if (!IsMine && combat.IsPvP && !combat.PlayerControllers.Contains(this))
+		if (!IsMine && !combat.PlayerControllers.Contains(this))
 		{
 			combat.PlayerControllers.Add(this);
 		}

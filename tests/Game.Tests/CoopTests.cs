@@ -402,41 +402,45 @@ public class CoopTests
 	}
 
 	[Fact]
-	public void ANetworkedSpawnBuildsTheObjectOnTheOtherPeerBoundToTheSameViewsAndOnlyTheOwnerSendsItsPlace()
+	public void EachPeersObjectsAreMadeOnTheOtherOnTheSameViewsAndOnlyTheOwnerMovesAndHitsThem()
 	{
 		int port = StartRoomServer();
 		StartAtHome(port);
 		using (Peer host = JoinPeersRoomAndStart(port))
 		{
-			// The other player's warrior: made here from the spawn RPC, on the views the sender allocated.
-			int owner = host.Actor;
-			host.Rpc(1, "OnRPCNetworkInstanceObjectByPhoton", "Others", 1,
-				ViewId(owner * 1000 + 1, owner), ViewId(owner * 1000 + 2, owner), ViewId(owner * 1000 + 3, owner),
-				new JsonData("PlayerWarrior"), Vector(3f, 0f, 4f), Rotation(0f, 90f, 0f));
-			NetworkComponentController remote = null;
-			RunUntil(() => (remote = UnityEngine.Object.FindObjectsOfType<NetworkComponentController>()
-				.FirstOrDefault(c => c._thisPhotonViewRPC.viewID != null && c.strViewID == "View " + (owner * 1000 + 3))) != null);
-			IObjectEW copy = remote.Observer;
-			Assert.Same(remote, copy.Networkcontroller);
-			Assert.Equal(new Vector3(3f, 0f, 4f), copy.transform.position);
-			Assert.False(copy.IsMine);
-
 			// The local warrior: bound to views of this player's own, and announced to the other player.
-			PlayerWarrior mine = CombatController.Instance.PlayerControllers.OfType<PlayerWarrior>().First(p => p != copy);
-			NetworkManager.Instance.BindNetworkComponent(mine.gameObject, "PlayerWarrior", new Vector3(1f, 0f, 1f), Quaternion.identity);
-			Assert.True(mine.IsMine);
+			PlayerWarrior mine = CombatController.Instance.PlayerController;
 			JsonData spawn = host.Await("rpc", m => (string)m["method"] == "OnRPCNetworkInstanceObjectByPhoton");
-			int rpcView = (int)spawn["args"][2]["view"];
-			Assert.Equal(mine.Networkcontroller.strViewID, "View " + rpcView);
+			Assert.True(mine.IsMine);
+			Assert.Equal(mine.Networkcontroller.strViewID, "View " + (int)spawn["args"][2]["view"]);
 			Assert.Equal(PhotonNetwork.player.ID, (int)spawn["args"][2]["owner"]);
 			Assert.Equal("PlayerWarrior", (string)spawn["args"][3]);
 
-			// Only the owner's copy sends its place; the other copy takes the place it is sent.
+			// Only the owner's copy sends its place.
 			int unreliable = (int)spawn["args"][1]["view"];
 			host.Await("rpc", m => (string)m["method"] == NetworkSyncController.SYNC_METHOD && (int)m["view"] == unreliable);
 			Assert.False(host.Got("rpc", m => (string)m["method"] == NetworkSyncController.SYNC_METHOD && (int)m["view"] != unreliable));
-			host.Rpc(owner * 1000 + 2, NetworkSyncController.SYNC_METHOD, "Others", 1, Vector(5f, 0f, 6f), Rotation(0f, 0f, 0f));
-			RunUntil(() => copy.transform.position == new Vector3(5f, 0f, 6f));
+
+			// The waves are the master client's: none of this peer's own; the host's enemy is made here on the host's views.
+			Assert.Empty(CombatController.Instance.Enemys);
+			int owner = host.Actor;
+			host.Rpc(1, "OnRPCNetworkInstanceObjectByPhoton", "Others", 1,
+				ViewId(owner * 1000 + 1, owner), ViewId(owner * 1000 + 2, owner), ViewId(owner * 1000 + 3, owner),
+				new JsonData("enemy_goblin"), Vector(1f, 0f, 0f), Rotation(0f, 90f, 0f));
+			RunUntil(() => CombatController.Instance.Enemys.Count == 1);
+			ActionController enemy = CombatController.Instance.Enemys[0];
+			Assert.Equal("View " + (owner * 1000 + 3), enemy.Networkcontroller.strViewID);
+			Assert.False(enemy.IsMine);
+			host.Rpc(owner * 1000 + 2, NetworkSyncController.SYNC_METHOD, "Others", 1, Vector(1.5f, 0f, 0f), Rotation(0f, 0f, 0f));
+			RunUntil(() => enemy.transform.position == new Vector3(1.5f, 0f, 0f));
+
+			// A strike on it goes to its owner, and it falls here when the owner reports it has.
+			Engine.Execute("button Attack down");
+			Engine.Execute("button Attack up");
+			host.Await("rpc", m => (string)m["method"] == NetworkComponentController.HIT_METHOD && (int)m["view"] == owner * 1000 + 3);
+			Assert.True(enemy.IsAlive);
+			host.Rpc(owner * 1000 + 3, NetworkComponentController.HIT_POINTS_METHOD, "Others", 1, new JsonData(0.0));
+			RunUntil(() => CombatController.Instance.Enemys.Count == 0);
 		}
 	}
 
