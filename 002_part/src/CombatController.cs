@@ -718,7 +718,7 @@ public class CombatController : MonoBehaviour
 		{
 			IntentionManager.Instance.onExitCombat();
 		}
-		if (NetworkManager.Instance.IsMultiplayerEnabled)
+		if (PGSNetworkManager.Instance.IsMultiplayerMode)
 		{
 			NetworkManager.Instance.LeaveRoom();
 		}
