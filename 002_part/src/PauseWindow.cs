@@ -135,7 +135,7 @@ public class PauseWindow : MonoBehaviour {
                 CombatController.Instance.Pause();
                 PopupManager.Instance.Close();
             }
-            else if (!IsShowing())
+            else if (IsShowing())
             {
                 OnResume();
             }

@@ -117,6 +117,12 @@ public class CombatTests
 		Engine.Frame();
 		Assert.False(CombatController._inPause);
 		Assert.False(Combat._pauseWindow.IsShowing());
+
+		// Past the menu tutorial, the back key closes the menu too.
+		Profile.TutorialUIFinished = true;
+		Engine.Execute("tap _buttonInput/PAUSE");
+		Engine.Execute("key Escape");
+		Assert.False(CombatController._inPause);
 	}
 
 	[Fact]
