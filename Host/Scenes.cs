@@ -96,7 +96,12 @@ public static class Scenes
 		Panel(panels, "PvPRewardListPanel", typeof(PvPRewardListController));
 		Panel(panels, "PvPRewardPanel", typeof(PvPRewardPanelControl));
 		Panel(panels, "ItemDetailPanel", typeof(ItemDetailController));
-		new GameObject("InventoryFilter").AddComponent<InventoryFilterController>();
+		// The filter's button and panel sit on the inventory screen, shown with it.
+		InventoryFilterController filter = new GameObject("InventoryFilter").AddComponent<InventoryFilterController>();
+		filter._filterButton = new GameObject("_filterButton").AddComponent<UIButton>();
+		filter._filterButton.transform.parent = home._inventoryBack.transform.parent;
+		filter._filterPanel = new GameObject("_filterPanel").AddComponent<UIPanel>();
+		filter._filterPanel.transform.parent = home._inventoryBack.transform.parent;
 		new GameObject("IapOneTimeRecommendPopup").AddComponent<IapOneTimeRecommendPopupController>();
 		new GameObject("DailyBonusUI").AddComponent<DailyBonusUIControler>();
 		new GameObject("IAPPackDetail").AddComponent<IAPPackDetailController>();
