@@ -677,13 +677,18 @@ public class CombatController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Home; a single-play stage opens the level select there, a multiplayer one the lobby.
+	/// Home; a single-play stage opens the level select there (the store, with its offer, after a
+	/// lost one), a multiplayer one the lobby.
 	/// </summary>
 	public void BackHome()
 	{
 		if (GameManager.Instance.SelectedGameMode == GameManager.GameMode.Multiplay)
 		{
 			GameManager.Instance.GoToLobby = true;
+		}
+		else if (GameManager.Instance.NeedTryShowFailRecommendInStore)
+		{
+			GameManager.Instance.GoToStore = true;
 		}
 		else
 		{

@@ -63,10 +63,18 @@ public class ItemDetailController : MonoBehaviour
 			_compare.Text = string.Format(LanguageTextManager.GetString("IDS_ITEM_EQUIPPED_SCORE"), ItemData.GetItemType(item) == ItemData.ItemType.Weapon ? atk : perfection);
 		}
 		_panel.BringIn();
+		if (HomeUIController.Instance != null)
+		{
+			HomeUIController.Instance.isShowingCompare = true;
+		}
 	}
 
 	public void Hide()
 	{
 		_panel.Dismiss();
+		if (HomeUIController.Instance != null)
+		{
+			HomeUIController.Instance.isShowingCompare = false;
+		}
 	}
 }

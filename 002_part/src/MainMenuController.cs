@@ -201,6 +201,8 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
 	    _multiplayerBtn.methodToInvoke = "OnClick_PVP";
 		// Toggle state 1 means collapsed, matching the hidden sub-buttons below.
 		_multiplayerBtn.SetToggleState(1);
+        _questBtn.scriptWithMethodToInvoke = this;
+        _questBtn.methodToInvoke = "onClickQuest";
         _questBtn.SetToggleState(1);
 		_rewanBtn.Hide(true);
 		

@@ -109,14 +109,26 @@ public class PopupManager : MonoBehaviour
 		ShowGeneralPopup(message, LanguageTextManager.GetString("IDS_BUTTON_OK"), this, "Close");
 	}
 
+	/// <summary>
+	/// Not enough currency; on the home screen the back key closes it first.
+	/// </summary>
 	public void ShowHcNotEnough()
 	{
-		showMessClosePopup(LanguageTextManager.GetString("IDS_HC_NOT_ENOUGH"));
+		ShowNotEnough("IDS_HC_NOT_ENOUGH");
 	}
 
 	public void ShowScNotEnough()
 	{
-		showMessClosePopup(LanguageTextManager.GetString("IDS_SC_NOT_ENOUGH"));
+		ShowNotEnough("IDS_SC_NOT_ENOUGH");
+	}
+
+	void ShowNotEnough(string textId)
+	{
+		showMessClosePopup(LanguageTextManager.GetString(textId));
+		if (HomeUIController.Instance != null)
+		{
+			HomeUIController.Instance.isShowingHcNotEnough = true;
+		}
 	}
 
 	/// <summary>
@@ -166,5 +178,9 @@ public class PopupManager : MonoBehaviour
 			_body = null;
 		}
 		_panel.Dismiss();
+		if (HomeUIController.Instance != null)
+		{
+			HomeUIController.Instance.isShowingHcNotEnough = false;
+		}
 	}
 }

@@ -44,6 +44,22 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void TheMainMenusTogglesOpenTheirPanelsOneAtATime()
+	{
+		StartAtHome();
+		MainMenuController menu = MainMenuController.Instance;
+		Engine.Execute("tap _storyBtn");
+		Assert.False(menu._singlePlayerBtn.IsHidden());
+		Engine.Execute("tap _multiplayerBtn");
+		Assert.True(menu._singlePlayerBtn.IsHidden());
+		Assert.False(menu._multiBtnLobby.IsHidden());
+		Engine.Execute("tap _questBtn");
+		Assert.False(menu._rewanBtn.IsHidden());
+		Engine.Execute("tap _questBtn");
+		Assert.True(menu._rewanBtn.IsHidden());
+	}
+
+	[Fact]
 	public void ScreensOpenAndCloseAndTheBackKeyAtHomeAsksToQuit()
 	{
 		StartAtHome();
@@ -142,14 +158,13 @@ public class HomeTests
 		Assert.Equal(LanguageTextManager.GetString("IDS_HC_NOT_ENOUGH"), PopupManager.Instance._message.Text);
 	}
 
+	/// <summary>A lost fight, which goes back to the store.</summary>
 	static void ReturnFromFailedLevelToStore()
 	{
 		GameManager.Instance.GotoState(GameManager.State.COMBAT);
 		Engine.Wait(0.2f);
-		GameManager.Instance.NeedTryShowFailRecommendInStore = true;
-		GameManager.Instance.GoToStore = true;
-		GameManager.Instance.GotoState(GameManager.State.HOME);
-		Engine.Wait(0.5f);
+		CombatController.Instance.MissionFinished(false);
+		Engine.Wait(CombatController.MISSION_FINISH_DELAY + 0.5f);
 	}
 
 	[Fact]
