@@ -78,6 +78,11 @@ public static class Scenes
 		Panel(panels, "MissionPanel", typeof(MissionUIController));
 		MBoxUIController box = Panel(panels, "MBoxPanel", typeof(MBoxUIController)).GetComponent<MBoxUIController>();
 		box._rewardSlot = Markers(box.transform, "_rewardSlot", new[] { "0", "1", "2" });
+		box._costText = new GameObject("_costText").AddComponent<SpriteText>();
+		box._costText.transform.parent = box.transform;
+		box._costAllText = new GameObject("_costAllText").AddComponent<SpriteText>();
+		box._costAllText.transform.parent = box.transform;
+		box._mboxPromotion = new Promotion { _priceTexts = new[] { box._costText, box._costAllText } };
 		Panel(panels, "LobbyPanel", typeof(LobbyController));
 		Panel(panels, "RoomPanel", typeof(RoomController));
 		home._serverCfg = Panel(panels, "ServerPanel", typeof(ServerCfgController));

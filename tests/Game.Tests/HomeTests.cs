@@ -168,6 +168,24 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void TheMysteryBoxChargesItsShownPriceAndAGiveUpHalvesTheNextOne()
+	{
+		StartAtHome();
+		Profile.CurrentHardCurrency = 100;
+		Engine.Execute("tap _dragonTitleButton");
+		MBoxUIController box = MBoxUIController.Instance;
+		Assert.Equal("10", box._costText.Text);
+		Engine.Execute("tap _openBtn");
+		Engine.Wait(14f);
+		Assert.Equal(90, Profile.CurrentHardCurrency);
+		Engine.Execute("tap _giveupBtn");
+		Engine.Wait(1f);
+		Assert.Equal("5", box._costText.Text);
+		Engine.Execute("tap _openBtn");
+		Assert.Equal(85, Profile.CurrentHardCurrency);
+	}
+
+	[Fact]
 	public void TheMysteryBoxDrawsByWeightAndGrantsTheDrawnEntry()
 	{
 		GameRun.Boot();
