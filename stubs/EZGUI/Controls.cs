@@ -109,8 +109,8 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 
 	public void RemoveInputDelegate(EZInputDelegate del) { _inputDelegate -= del; }
 
-	/// <summary>Whether a touch reaches it: enabled, not hidden, on an active object.</summary>
-	public bool Tappable { get { return controlIsEnabled && !IsHidden() && gameObject.activeInHierarchy; } }
+	/// <summary>Whether a touch reaches it: enabled, not hidden, on an active object in view.</summary>
+	public bool Tappable { get { return controlIsEnabled && !IsHidden() && gameObject.activeInHierarchy && UIKit.InView(this); } }
 
 	/// <summary>A press and release on the control, as a touch gives it. False when the control ignores it.</summary>
 	public bool Tap()

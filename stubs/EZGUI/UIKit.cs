@@ -5,9 +5,16 @@ using UnityEngine;
 
 internal static class UIKit
 {
+	/// <summary>Where the UI camera stands, looking along +z: what the game moves behind it (its screens' MoveOut) is out of view.</summary>
+	internal const float CameraZ = -5f;
+
+	internal static bool InView(Component c) { return c.transform.position.z >= CameraZ; }
+
 	/// <summary>A visible control's kind, text and state; null for anything else.</summary>
 	internal static string Describe(Component c)
 	{
+		if (!InView(c))
+			return null;
 		if (c is SpriteText label)
 			return label.IsHidden() || label.Text.Length == 0 ? null : "[SpriteText] \"" + label.Text + "\"";
 		if (c is AutoSpriteControlBase control && !control.IsHidden())
