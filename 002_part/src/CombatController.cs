@@ -84,6 +84,8 @@ public class CombatController : MonoBehaviour
 
 	int _curPvpRound;
 
+	bool _roundOver;
+
 	LevelData _levelData;
 
 	public static CombatController Instance
@@ -745,6 +747,7 @@ public class CombatController : MonoBehaviour
 			}
 		}
 		_playerAcceptInput = true;
+		_roundOver = false;
 	}
 
 	/// <summary>
@@ -768,10 +771,11 @@ public class CombatController : MonoBehaviour
 	/// </summary>
 	public void onNextRound()
 	{
-		if (_missionFinished)
+		if (_missionFinished || _roundOver)
 		{
 			return;
 		}
+		_roundOver = true;
 		_curPvpRound++;
 		_playerAcceptInput = false;
 		PvPManager pvp = PvPManager.Instance;
@@ -797,12 +801,20 @@ public class CombatController : MonoBehaviour
 		StartCoroutine(WaitForMissionFinish(MISSION_FINISH_DELAY));
 	}
 
+	/// <summary>
+	/// The round's time is up. The master client keeps the round clock, so its time-up ends the
+	/// round on the other peer too.
+	/// </summary>
 	public void roundTimeUp()
 	{
 		_playerAcceptInput = false;
 		foreach (ActionController controller in _playerControllers)
 		{
 			controller.SetMoveDirection(Vector3.zero);
+		}
+		if (IsPvP && NetworkManager.IsMasterClient)
+		{
+			_playerController.SendRPC(NetworkComponentController.ROUND_OVER_METHOD, RPCMode.Others);
 		}
 	}
 }

@@ -53,6 +53,18 @@ public class NetworkComponentController : MonoBehaviour
         ((ActionController)_observer).SetHitPoints(hp, null);
     }
 
+    /// <summary>
+    /// The master client's PvP round clock ran out: the round ends here too.
+    /// </summary>
+    public const string ROUND_OVER_METHOD = "OnRPCRoundOver";
+
+    [RPC]
+    void OnRPCRoundOver()
+    {
+        CombatController.Instance.roundTimeUp();
+        CombatController.Instance.onNextRound();
+    }
+
     /// 重置網路物件的Message
     public void Reset(){
         // Restarts only the sync controllers found in Awake. Ones added later are not included.

@@ -231,7 +231,7 @@ public class PvpTests : IDisposable
 	}
 
 	[Fact]
-	public void ASearchHostsARoomTheJoinerStartsTheMatchAndTwoRoundsWonSettleItAsAWin()
+	public void ASearchHostsARoomTheJoinerStartsTheMatchAndRoundsEndByAFallOrTheHostsClock()
 	{
 		BootHome();
 		RunFor(0.3);
@@ -261,13 +261,17 @@ public class PvpTests : IDisposable
 			Engine.Execute("button Attack up");
 			Assert.Equal(20.0, (double)rival.Await("rpc", m => (string)m["method"] == NetworkComponentController.HIT_METHOD)["args"][0]);
 
-			// The rival reports its fall twice: two rounds won, the match is a win and the fight goes back to the lobby.
-			for (int round = 1; round <= 2; round++)
-			{
-				RunUntil(() => CombatController.Instance.PlayerAcceptInput);
-				rival.Rpc(a * 1000 + 3, NetworkComponentController.HIT_POINTS_METHOD, "Others", prefix, new JsonData(0.0));
-				RunUntil(() => pvp.roundWinTimes == round);
-			}
+			// Round one: the rival reports its fall. Round two: this side's clock runs out, a draw here and, told so, on
+			// the rival's side. Round three: another fall; two rounds won of three settle the match as a win.
+			RunUntil(() => CombatController.Instance.PlayerAcceptInput);
+			rival.Rpc(a * 1000 + 3, NetworkComponentController.HIT_POINTS_METHOD, "Others", prefix, new JsonData(0.0));
+			RunUntil(() => pvp.roundWinTimes == 1);
+			RunUntil(() => CombatController.Instance.PlayerAcceptInput);
+			Engine.Wait(61f);
+			rival.Await("rpc", m => (string)m["method"] == NetworkComponentController.ROUND_OVER_METHOD);
+			Assert.Equal(1, pvp.roundDrawTimes);
+			RunUntil(() => CombatController.Instance.PlayerAcceptInput);
+			rival.Rpc(a * 1000 + 3, NetworkComponentController.HIT_POINTS_METHOD, "Others", prefix, new JsonData(0.0));
 			RunUntil(() => record.Win == 1);
 			RunUntil(() => Application.loadedLevelName == "home" && PvPUIController.Instance != null && PvPUIController.Instance.IsShowing);
 			Assert.Equal(pvp.MaxTimes - 1, pvp.LeftTimes);
