@@ -1,5 +1,6 @@
 // A plain stand-in for the game's room server (what the Photon stand-in in stubs/Photon talks to): rooms, players
 // and their custom properties in memory, over loopback TCP, one JSON object a line each way.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -71,7 +72,7 @@ public class RoomServer
 				lock (_lock)
 					Handle(c, JsonMapper.ToObject(line));
 		}
-		catch (IOException)
+		catch (Exception e) when (e is IOException || e is ObjectDisposedException)
 		{
 		}
 		lock (_lock)
@@ -262,7 +263,7 @@ public class RoomServer
 		{
 			c.Writer.WriteLine(message.ToJson());
 		}
-		catch (IOException)
+		catch (Exception e) when (e is IOException || e is ObjectDisposedException)
 		{
 			// Its own thread sees the client gone and takes it out.
 		}

@@ -42,7 +42,7 @@ public class CoopTests
 						lock (_received)
 							_received.Add(JsonMapper.ToObject(line));
 				}
-				catch (IOException)
+				catch (Exception e) when (e is IOException || e is ObjectDisposedException)
 				{
 				}
 			}) { IsBackground = true }.Start();
