@@ -8,7 +8,8 @@ using UnityEngine;
 /// enemies in reach, block (SKILL2) guards and locks its button, the potion buttons use a potion
 /// or buy one with hard currency, pause shows the pause window, the pad moves the player. All waves
 /// cleared wins the mission; the player's death offers a revive or loses it. The fight's start and
-/// end go to IntentionManager.
+/// end go to IntentionManager. In a co-op room the master client's waves are fought on every peer;
+/// a PvP match has two players and no waves, its rounds counted by PvPManager.
 /// </summary>
 public class CombatController : MonoBehaviour
 {
