@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A quest card: the quest, done or not, its reward, and the claim button of a finished quest.
-/// Claiming grants the reward and puts the next quest of the chain on the card.
+/// Claiming grants the reward and puts the next quest of the chain on the card. A daily quest's card
+/// counts down to the next daily draw (the main menu's clock) while the panel keeps it running.
 /// </summary>
 public class ItemMissionCardController : MonoBehaviour
 {
@@ -14,7 +15,11 @@ public class ItemMissionCardController : MonoBehaviour
 
 	public UIButton _claimButton;
 
+	public SpriteText _timer;
+
 	MissionData _data;
+
+	bool _isDaily;
 
 	void Awake()
 	{
@@ -29,6 +34,16 @@ public class ItemMissionCardController : MonoBehaviour
 		_state.Text = LanguageTextManager.GetString(profile.MissionHasGetReward(data.Id) ? "IDS_QUEST_CLAIMED" : profile.MissionIsFinished(data.Id) ? "IDS_QUEST_FINISHED" : "IDS_QUEST_OPEN");
 		_reward.Text = string.Format(LanguageTextManager.GetString("IDS_QUEST_REWARD"), data._rewardHc, data._rewardSc);
 		_claimButton.gameObject.SetActive(profile.MissionIsFinished(data.Id) && !profile.MissionHasGetReward(data.Id));
+		_isDaily = profile.DailyMissions.Contains(data.Id);
+		_timer.Hide(!_isDaily);
+	}
+
+	void Update()
+	{
+		if (_isDaily && MissionUIController.Instance.IsUpdateTimer && MainMenuController.Instance != null)
+		{
+			_timer.Text = string.Format(LanguageTextManager.GetString("IDS_QUEST_DAILY_RESET"), MainMenuController.Instance.getCountDownStr());
+		}
 	}
 
 	public void FreeData()

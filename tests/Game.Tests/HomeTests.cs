@@ -101,6 +101,8 @@ public class HomeTests
 		Engine.Execute("tap _missionBtn");
 		Engine.Wait(0.2f);
 		Assert.Matches(@"^\(\d/4\)$", MissionUIController.Instance._countText.Text);
+		ItemMissionCardController daily = GameObject.Find("Home/MissionPanel/_list/_itemPrefab0").GetComponent<ItemMissionCardController>();
+		Assert.Matches(@" \d\d:\d\d$", daily._timer.Text);
 		ItemMissionCardController card = GameObject.Find("Home/MissionPanel/_list").GetComponentsInChildren<ItemMissionCardController>()
 			.First(c => c._title.Text == "Reach Stage 2 of Tower I");
 		int coins = Profile.CurrentSoftCurrency;
