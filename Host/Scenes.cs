@@ -58,10 +58,8 @@ public static class Scenes
 		home._panelManager = panels;
 		panels.initialPanel = Panel(panels, "HomePanel", typeof(MainMenuController));
 		MainMenuController menu = panels.initialPanel.GetComponent<MainMenuController>();
-		menu._pvpTimerText = new GameObject("_pvpTimerText").AddComponent<SpriteText>();
-		menu._pvpTimerText.transform.parent = menu.transform;
-		menu._pvpTimer = new GameObject("_pvpTimer").AddComponent<TimerController>();
-		menu._pvpTimer.transform.parent = menu.transform;
+		menu._pvpTimerText = Child<SpriteText>(menu.transform, "_pvpTimerText");
+		menu._pvpTimer = Child<TimerController>(menu.transform, "_pvpTimer");
 		menu._pvpTimer._text = menu._pvpTimerText;
 		foreach (string[] b in new[] { new[] { "_shopButton", "Shop", "GoToStore" }, new[] { "_inventoryButton", "Inventory", "GoToInventory" },
 			new[] { "_skillButton", "Skills", "GoToSkillUpgrade" }, new[] { "_optionButton", "Options", "GoToOption" } })
@@ -78,10 +76,8 @@ public static class Scenes
 		Panel(panels, "MissionPanel", typeof(MissionUIController));
 		MBoxUIController box = Panel(panels, "MBoxPanel", typeof(MBoxUIController)).GetComponent<MBoxUIController>();
 		box._rewardSlot = Markers(box.transform, "_rewardSlot", new[] { "0", "1", "2" });
-		box._costText = new GameObject("_costText").AddComponent<SpriteText>();
-		box._costText.transform.parent = box.transform;
-		box._costAllText = new GameObject("_costAllText").AddComponent<SpriteText>();
-		box._costAllText.transform.parent = box.transform;
+		box._costText = Child<SpriteText>(box.transform, "_costText");
+		box._costAllText = Child<SpriteText>(box.transform, "_costAllText");
 		box._mboxPromotion = new Promotion { _priceTexts = new[] { box._costText, box._costAllText } };
 		Panel(panels, "LobbyPanel", typeof(LobbyController));
 		Panel(panels, "RoomPanel", typeof(RoomController));
@@ -103,18 +99,15 @@ public static class Scenes
 		Panel(panels, "ItemDetailPanel", typeof(ItemDetailController));
 		// The filter's button and panel sit on the inventory screen, shown with it.
 		InventoryFilterController filter = new GameObject("InventoryFilter").AddComponent<InventoryFilterController>();
-		filter._filterButton = new GameObject("_filterButton").AddComponent<UIButton>();
-		filter._filterButton.transform.parent = home._inventoryBack.transform.parent;
-		filter._filterPanel = new GameObject("_filterPanel").AddComponent<UIPanel>();
-		filter._filterPanel.transform.parent = home._inventoryBack.transform.parent;
+		filter._filterButton = Child<UIButton>(home._inventoryBack.transform.parent, "_filterButton");
+		filter._filterPanel = Child<UIPanel>(home._inventoryBack.transform.parent, "_filterPanel");
 		new GameObject("IapOneTimeRecommendPopup").AddComponent<IapOneTimeRecommendPopupController>();
 		new GameObject("DailyBonusUI").AddComponent<DailyBonusUIControler>();
 		new GameObject("IAPPackDetail").AddComponent<IAPPackDetailController>();
 		new GameObject("ItemPackDetail").AddComponent<ItemPackDetailController>();
 		new GameObject("GangnamPopup").AddComponent<GangnamPopupController>();
 		GameObject anchors = new GameObject("CameraAnchors");
-		new GameObject("towerSelection").transform.parent = anchors.transform;
-		anchors.transform.Find("towerSelection").gameObject.AddComponent<TowerViewAnimation>();
+		Child<TowerViewAnimation>(anchors.transform, "towerSelection");
 	}
 
 	/// <summary>The stage: the combat controller with its controls, HUD and pause window, the cameras, effects, pool, damage over time, loot and message line.</summary>
@@ -127,10 +120,8 @@ public static class Scenes
 		combat._playerPrefab.AddComponent<PlayerWarrior>();
 		combat._enemyPrefab = Template(root.transform, "Enemy");
 		combat._enemyPrefab.AddComponent<EnemyController>();
-		GameObject pause = new GameObject("_pauseWindow");
-		pause.transform.parent = root.transform;
-		pause.transform.position = new Vector3(0f, 0f, 10f);
-		combat._pauseWindow = pause.AddComponent<PauseWindow>();
+		combat._pauseWindow = Child<PauseWindow>(root.transform, "_pauseWindow");
+		combat._pauseWindow.transform.position = new Vector3(0f, 0f, 10f);
 		PauseLinks(combat._pauseWindow);
 		new GameObject("CameraController").AddComponent<CameraController>();
 		new GameObject("ParticleManager").AddComponent<ParticleManager>();
@@ -148,14 +139,12 @@ public static class Scenes
 	/// <summary>The pause window's four buttons in a column, linked for controller navigation (its HandControl), Resume first.</summary>
 	static void PauseLinks(PauseWindow window)
 	{
-		window._handControl = new GameObject("_handControl").AddComponent<HandControl>();
-		window._handControl.transform.parent = window.transform;
+		window._handControl = Child<HandControl>(window.transform, "_handControl");
 		UIButton[] buttons = new UIButton[4];
 		ButtonLink above = null;
 		for (int i = 0; i < buttons.Length; i++)
 		{
-			buttons[i] = new GameObject("_button" + (i + 1)).AddComponent<UIButton>();
-			buttons[i].transform.parent = window.transform;
+			buttons[i] = Child<UIButton>(window.transform, "_button" + (i + 1));
 			ButtonLink link = buttons[i].gameObject.AddComponent<ButtonLink>();
 			link._button = buttons[i];
 			link._up = above;
@@ -174,18 +163,15 @@ public static class Scenes
 	/// <summary>The action buttons in BUTTONID order, each named after its id, and a marker for each of them in every layout.</summary>
 	static ButtonInput CombatButtons(Transform parent)
 	{
-		GameObject go = new GameObject("_buttonInput");
-		go.transform.parent = parent;
-		ButtonInput input = go.AddComponent<ButtonInput>();
+		ButtonInput input = Child<ButtonInput>(parent, "_buttonInput");
+		GameObject go = input.gameObject;
 		int count = (int)ButtonInput.BUTTONID.MAX;
 		string[] buttons = new string[count];
 		input.btns = new UIButton[count];
 		for (int i = 0; i < count; i++)
 		{
 			buttons[i] = ((ButtonInput.BUTTONID)i).ToString();
-			GameObject button = new GameObject(buttons[i]);
-			button.transform.parent = go.transform;
-			input.btns[i] = button.AddComponent<UIButton>();
+			input.btns[i] = Child<UIButton>(go.transform, buttons[i]);
 		}
 		input._chargeCDMask = CooldownMask(go.transform, "_chargeCDMask");
 		input._specialCDMask = CooldownMask(go.transform, "_specialCDMask");
@@ -204,10 +190,7 @@ public static class Scenes
 	/// <summary>A cooldown mask: a sprite drawn by its renderer, which the buttons switch on and off.</summary>
 	static PackedSprite CooldownMask(Transform parent, string name)
 	{
-		GameObject mask = new GameObject(name);
-		mask.transform.parent = parent;
-		mask.AddComponent<Renderer>();
-		return mask.AddComponent<PackedSprite>();
+		return Child<Renderer>(parent, name).gameObject.AddComponent<PackedSprite>();
 	}
 
 	/// <summary>Places with the given names, grouped under one object.</summary>
@@ -224,10 +207,17 @@ public static class Scenes
 		return markers;
 	}
 
+	/// <summary>A child object of that name holding a new component of that type.</summary>
+	static T Child<T>(Transform parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		return go.AddComponent<T>();
+	}
+
 	static UIButton Button(Transform parent, string name, string text, MonoBehaviour script, string method)
 	{
-		UIButton button = new GameObject(name).AddComponent<UIButton>();
-		button.transform.parent = parent;
+		UIButton button = Child<UIButton>(parent, name);
 		button.Text = text;
 		button.scriptWithMethodToInvoke = script;
 		button.methodToInvoke = method;
@@ -237,8 +227,7 @@ public static class Scenes
 	/// <summary>A Shop/Inventory tab that brings in the panel holding the given back button.</summary>
 	static UIPanelTab Tab(Transform parent, string name, UIPanelManager panels, UIButton back)
 	{
-		UIPanelTab tab = new GameObject(name).AddComponent<UIPanelTab>();
-		tab.transform.parent = parent;
+		UIPanelTab tab = Child<UIPanelTab>(parent, name);
 		tab.panelManager = panels;
 		tab.panel = back.transform.parent.GetComponent<UIPanelBase>();
 		return tab;
@@ -268,10 +257,8 @@ public static class Scenes
 	{
 		GameObject template = Template(parent, "NetworkSyncComponent");
 		NetworkComponentController controller = template.AddComponent<NetworkComponentController>();
-		GameObject unreliable = new GameObject("_thisPhotonViewUnreliable");
-		unreliable.transform.parent = template.transform;
-		controller._thisPhotonViewUnreliable = unreliable.AddComponent<PhotonView>();
-		unreliable.AddComponent<NetworkSyncController>();
+		controller._thisPhotonViewUnreliable = Child<PhotonView>(template.transform, "_thisPhotonViewUnreliable");
+		controller._thisPhotonViewUnreliable.gameObject.AddComponent<NetworkSyncController>();
 		controller._thisPhotonViewRPC = template.AddComponent<PhotonView>();
 		return template;
 	}
@@ -284,25 +271,18 @@ public static class Scenes
 			rank._nameMats[i] = new Material();
 		GameObject row = Template(rank.transform, "RankRow");
 		row.AddComponent<PvPRankItemController>();
-		GameObject name = new GameObject("_name");
-		name.transform.parent = row.transform;
-		name.AddComponent<Renderer>();
-		row.GetComponent<PvPRankItemController>()._name = name;
+		row.GetComponent<PvPRankItemController>()._name = Child<Renderer>(row.transform, "_name").gameObject;
 		rank._itemPrefab = row;
 	}
 
 	/// <summary>The server region list and the template of its rows: a list item holding the region's toggle and its on-line text.</summary>
 	static void ServerList(ServerCfgController servers)
 	{
-		new GameObject("ServerList").AddComponent<UIScrollList>().transform.parent = servers.transform;
+		Child<UIScrollList>(servers.transform, "ServerList");
 		GameObject row = Template(servers.transform, "ServerButton");
 		row.AddComponent<UIListItem>();
-		GameObject toggle = new GameObject("toggle");
-		toggle.transform.parent = row.transform;
-		toggle.AddComponent<UIStateToggleBtn>();
-		GameObject onLine = new GameObject("onLine");
-		onLine.transform.parent = row.transform;
-		onLine.AddComponent<SpriteText>();
+		Child<UIStateToggleBtn>(row.transform, "toggle");
+		Child<SpriteText>(row.transform, "onLine");
 		servers._serverBtnPrefab = row;
 	}
 
@@ -317,9 +297,8 @@ public static class Scenes
 	/// Panels other than the first are dismissed when the scene starts.</summary>
 	static UIPanel Panel(UIPanelManager panels, string name, params Type[] screens)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = panels.transform;
-		UIPanel panel = go.AddComponent<UIPanel>();
+		UIPanel panel = Child<UIPanel>(panels.transform, name);
+		GameObject go = panel.gameObject;
 		foreach (Type screen in screens)
 		{
 			Component c = go.AddComponent(screen);
