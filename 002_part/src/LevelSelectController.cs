@@ -40,16 +40,8 @@ public class LevelSelectController : MonoBehaviour
 		_levelButtons.Clear();
 		foreach (LevelData level in GameManager.Instance.LevelManager.GetSortedLevelList(GameManager.Instance.SelectedTowerId))
 		{
-			GameObject go = (GameObject)Instantiate(_levelButtonPrefab);
-			go.name = level._levelId;
-			go.transform.parent = _panel.transform;
-			UIButton button = go.GetComponent<UIButton>();
-			button.Text = LanguageTextManager.GetString(level._name) + " " + level._difficulty;
-			button.scriptWithMethodToInvoke = this;
-			button.methodToInvoke = "OnLevelTapped";
-			button.controlIsEnabled = GameManager.Instance.PlayerProfile.IsLevelUnLocked(level._levelId);
-			button.AddInputDelegate(OnLevelInput);
-			_levelButtons.Add(button);
+			_levelButtons.Add(UiUtils.ListButton(_levelButtonPrefab, _panel.transform, level._levelId, LanguageTextManager.GetString(level._name) + " " + level._difficulty,
+				GameManager.Instance.PlayerProfile.IsLevelUnLocked(level._levelId), this, "OnLevelTapped", OnLevelInput));
 		}
 	}
 

@@ -48,16 +48,8 @@ public class StageSelectController : MonoBehaviour
 			{
 				continue;
 			}
-			GameObject go = (GameObject)Instantiate(_towerButtonPrefab);
-			go.name = level._towerId;
-			go.transform.parent = _panel.transform;
-			UIButton button = go.GetComponent<UIButton>();
-			button.Text = LanguageTextManager.GetString(level._towerName);
-			button.scriptWithMethodToInvoke = this;
-			button.methodToInvoke = "OnTowerTapped";
-			button.controlIsEnabled = GameManager.Instance.PlayerProfile.IsTowerUnLocked(level._towerId);
-			button.AddInputDelegate(OnTowerInput);
-			_towerButtons.Add(button);
+			_towerButtons.Add(UiUtils.ListButton(_towerButtonPrefab, _panel.transform, level._towerId, LanguageTextManager.GetString(level._towerName),
+				GameManager.Instance.PlayerProfile.IsTowerUnLocked(level._towerId), this, "OnTowerTapped", OnTowerInput));
 		}
 		_panel.BringIn();
 	}

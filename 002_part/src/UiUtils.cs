@@ -27,4 +27,23 @@ public class UiUtils
 		button.scriptWithMethodToInvoke = script;
 		button.methodToInvoke = method;
 	}
+
+	/// <summary>
+	/// A copy of the template under the parent, named after the entry it stands for, with its text,
+	/// enabled as given; a tap invokes the method on the script, and the input delegate sees which
+	/// copy the touch was released on.
+	/// </summary>
+	public static UIButton ListButton(GameObject template, Transform parent, string name, string text, bool enabled, MonoBehaviour script, string method, EZInputDelegate input)
+	{
+		GameObject go = (GameObject)Object.Instantiate(template);
+		go.name = name;
+		go.transform.parent = parent;
+		UIButton button = go.GetComponent<UIButton>();
+		button.Text = text;
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = method;
+		button.controlIsEnabled = enabled;
+		button.AddInputDelegate(input);
+		return button;
+	}
 }
