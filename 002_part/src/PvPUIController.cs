@@ -656,7 +656,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		if (_isInRoom && !_hasStart && NetworkManager.Instance._isServer && PhotonNetwork.playerList.Length >= PvPManager.Instance.PlayerCount)
 		{
 			startLevel();
-			startPvPLevel();
+			NetworkManager.Instance.StartLevel();
 		}
 	}
 
