@@ -112,18 +112,32 @@ public class AutoSpriteControlBase : SpriteBase, IUIObject
 	/// <summary>Whether a touch reaches it: enabled, not hidden, on an active object in view.</summary>
 	public bool Tappable { get { return controlIsEnabled && !IsHidden() && gameObject.activeInHierarchy && UIKit.InView(this); } }
 
-	/// <summary>A press and release on the control, as a touch gives it. False when the control ignores it.</summary>
+	/// <summary>A press and release on the control in one go. False when the control ignores it.</summary>
 	public bool Tap()
+	{
+		if (!Press())
+			return false;
+		Release();
+		return true;
+	}
+
+	/// <summary>A finger down on the control. False when the control ignores it.</summary>
+	internal bool Press()
 	{
 		if (!Tappable)
 			return false;
 		Send(POINTER_INFO.INPUT_EVENT.PRESS);
 		OnPress();
+		return true;
+	}
+
+	/// <summary>The finger lifted: the release, then methodToInvoke on scriptWithMethodToInvoke.</summary>
+	internal void Release()
+	{
 		Send(POINTER_INFO.INPUT_EVENT.RELEASE);
 		OnRelease();
 		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
 			scriptWithMethodToInvoke.Invoke(methodToInvoke, delay);
-		return true;
 	}
 
 	void Send(POINTER_INFO.INPUT_EVENT evt)
@@ -165,7 +179,12 @@ public class UIButton : AutoSpriteControlBase
 
 	protected override void OnPress() { _state = CONTROL_STATE.ACTIVE; }
 
-	protected override void OnRelease() { _state = CONTROL_STATE.NORMAL; }
+	/// <summary>Back to normal, unless the press got the control disabled meanwhile.</summary>
+	protected override void OnRelease()
+	{
+		if (_state == CONTROL_STATE.ACTIVE)
+			_state = CONTROL_STATE.NORMAL;
+	}
 }
 
 /// <summary>A row of a list.</summary>

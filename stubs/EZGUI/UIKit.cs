@@ -36,7 +36,10 @@ internal static class UIKit
 		AutoSpriteControlBase hit = found.Find(c => c.Tappable);
 		if (hit != null)
 		{
-			hit.Tap();
+			// A finger holds the control down for a frame before it lifts, so what polls the control's state sees the press.
+			hit.Press();
+			Engine.Frame();
+			hit.Release();
 			Engine.Frame();
 		}
 		else

@@ -24,6 +24,7 @@ public class UiTests
 	public void APopupButtonRunsItsMethodOnItsScriptUnlessItIsDisabledHiddenOrClosed()
 	{
 		GameRun.Boot();
+		Engine.Frame();
 		Receiver receiver = NewReceiver();
 		PopupManager popup = PopupManager.Instance;
 		popup.ShowGeneralPopup("Are you sure?", "Yes", receiver, "Confirm");
