@@ -130,6 +130,12 @@ public static class Scenes
 		new GameObject("LootManager").AddComponent<LootManager>();
 		new GameObject("MessageController").AddComponent<MessageController>();
 		new GameObject("ComboCounter").AddComponent<ComboCounter>();
+		EZCriticalBar critical = new GameObject("EZCriticalBar").AddComponent<EZCriticalBar>();
+		critical._UIShowLife = 1f;
+		critical._startScale = 0.5f;
+		critical._finaleScale = 1f;
+		critical._criticalPanel = Child<PackedSprite>(critical.transform, "_criticalPanel");
+		critical._criticalPanel.Hide(true);
 		new GameObject("ObjectManager").AddComponent<ObjectManager>();
 		new GameObject("RecommendIAPPopup").AddComponent<RecommendIAPPopupController>();
 		new GameObject("MultiSummary").AddComponent<MultiSummaryController>();

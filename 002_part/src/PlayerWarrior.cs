@@ -90,11 +90,18 @@ public class PlayerWarrior : ActionController
 	}
 
 	/// <summary>
-	/// Hits the enemies in reach with attack times the multiplier; each hit adds rage.
+	/// Hits the enemies in reach with attack times the multiplier, more when the combo makes it a
+	/// critical strike; each hit adds rage.
 	/// </summary>
 	public int Strike(float multiplier, float reachMultiplier)
 	{
+		ComboCounter combo = ComboCounter.Instance;
+		if (combo.NextIsCritical)
+		{
+			multiplier *= ComboCounter.CRITICAL_DAMAGE;
+		}
 		int hits = HitInReach(CombatController.Instance.Opponents, Attack * multiplier, _reach * reachMultiplier);
+		combo.CountStrike(hits > 0);
 		_rage = Mathf.Min(MAX_RAGE, _rage + hits * RAGE_PER_HIT);
 		return hits;
 	}

@@ -55,6 +55,26 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void TappingAttackHitsAndARunOfHitsEndsInACriticalOneWithItsBanner()
+	{
+		EnterStage("tower_01_level_01");
+		ActionController near = Combat.Enemys[0];
+		near.transform.position = Player.transform.position + new Vector3(1f, 0f, 0f);
+		PackedSprite banner = EZCriticalBar.Instance._criticalPanel;
+
+		for (int i = 0; i < ComboCounter.HITS_FOR_CRITICAL; i++)
+		{
+			Assert.True(banner.IsHidden());
+			near.Heal(near.MaxHitPoints);
+			Engine.Execute("tap ATTACK");
+		}
+
+		Assert.Equal(near.MaxHitPoints - Player.Attack * ComboCounter.CRITICAL_DAMAGE, near.HitPoints, 3);
+		Assert.False(banner.IsHidden());
+		Assert.Equal("0", banner.CurrentAnim);
+	}
+
+	[Fact]
 	public void AnEnemysDeathDropsCoinsThatThePlayerPicksUp()
 	{
 		EnterStage("tower_01_level_00_tutorial");
