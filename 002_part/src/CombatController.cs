@@ -404,7 +404,8 @@ public class CombatController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Guards for BLOCK_TIME and locks the block button for BLOCK_LOCK_TIME.
+	/// Guards for BLOCK_TIME and locks the block button for BLOCK_LOCK_TIME; a block ends the block
+	/// tutorial.
 	/// </summary>
 	public void PressBlockButton()
 	{
@@ -419,6 +420,7 @@ public class CombatController : MonoBehaviour
 		{
 			TutorialManager.Instance.IsTutorialBlockFinish = true;
 			TutorialManager.Instance.IsTutorialBlock = false;
+			_buttonInput.DestroyBlockArrow();
 			GameManager.Instance.Save();
 		}
 	}

@@ -61,13 +61,19 @@ public class TutorialManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A press of the control the level tutorial waits for moves it on.
+	/// A press of the control the level tutorial waits for moves it on. After its last step the
+	/// block tutorial begins, an arrow pointing at the block button, until the player blocks.
 	/// </summary>
 	public void OnPressButton(int mask)
 	{
 		if (IsTutorialLevel && _levelStep < LEVEL_STEPS.Length && LEVEL_STEPS[_levelStep] == mask)
 		{
 			_levelStep++;
+			if (_levelStep == LEVEL_STEPS.Length && !IsTutorialBlockFinish)
+			{
+				IsTutorialBlock = true;
+				CombatController.Instance._buttonInput.ShowBlockArrow();
+			}
 		}
 	}
 

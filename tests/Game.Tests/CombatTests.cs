@@ -215,6 +215,27 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void TheTutorialFightsStepsLeadToTheBlockStepWhichHoldingTheBlockButtonEnds()
+	{
+		EnterStage("tower_01_level_00_tutorial");
+		TutorialManager tutorial = TutorialManager.Instance;
+		Engine.Execute("axis Horizontal 1");
+		Engine.Execute("axis Horizontal 0");
+		Press("Attack");
+		Press("Skill1");
+		Assert.True(tutorial.IsTutorialBlock);
+
+		Press("Skill2");
+		Assert.False(Player.IsBlocking);
+		Engine.Execute("tap SKILL2");
+		Assert.True(Player.IsBlocking);
+		Assert.False(tutorial.IsTutorialBlock);
+
+		GameRun.Boot(System.Environment.GetEnvironmentVariable("GAME_DATA_DIR"));
+		Assert.True(TutorialManager.Instance.IsTutorialBlockFinish);
+	}
+
+	[Fact]
 	public void ClearingTheLastWaveFinishesTheMissionAndUnlocksTheNextLevel()
 	{
 		EnterStage("tower_01_level_01");
