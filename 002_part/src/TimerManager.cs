@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Countdowns that call TimerCallBack.onTimeUp(id, passTime) when they run out. register counts
-/// game time, which stops while the game is paused; registerReal counts real time.
+/// game time, which stops while the game is paused; registerReal counts real time. A callback's
+/// new timer replaces its pending one of the same id.
 /// </summary>
 public class TimerManager : MonoBehaviour
 {
@@ -60,6 +61,7 @@ public class TimerManager : MonoBehaviour
 		e.repeat = repeat;
 		e.isReal = isReal;
 		e.startTime = Now(isReal);
+		_events.RemoveAll(old => old.callback == callback && old.id == id);
 		_events.Add(e);
 	}
 

@@ -467,8 +467,17 @@ public class PvpTests : IDisposable
 		Assert.True(profile.HasGetPvPDailyReward);
 		Assert.Equal(PvpServer.DailyScore, PvPManager.Instance.Score);
 
+		// Unlinked and linked again, the day's end is counted once: it moves on by one day.
+		Engine.Execute("tap _backBtn");
+		Engine.Execute("tap _optionButton");
+		Engine.Execute("tap _unbindBtn");
+		RunUntil(() => PopupManager.Instance._middleButton.Tap());
+		Engine.Execute("tap _backButton");
+		EnterRankedLobby();
+		int dayEnd = profile.TodayEndTime;
 		_now = Wednesday.AddSeconds(5);
 		Engine.Wait(60.5f);
+		Assert.Equal(dayEnd + 86400, profile.TodayEndTime);
 		Assert.Equal(0, profile.DailyPvPTime);
 		Assert.False(profile.HasGetPvPDailyReward);
 		Assert.False(profile.HasGetPvPTimeReward);
