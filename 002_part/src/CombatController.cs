@@ -143,11 +143,6 @@ public class CombatController : MonoBehaviour
 		get { return _waves.Count; }
 	}
 
-	public bool IsMissionFinished
-	{
-		get { return _missionFinished; }
-	}
-
 	void Awake()
 	{
 		_instance = this;

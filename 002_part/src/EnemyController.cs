@@ -27,11 +27,6 @@ public class EnemyController : ActionController
 
 	float _nextAttackTime;
 
-	public string EnemyId
-	{
-		get { return _enemyId; }
-	}
-
 	public THREAT_ACTOR Threat
 	{
 		get { return _threat; }

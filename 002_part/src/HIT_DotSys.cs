@@ -1,13 +1,6 @@
 /// <summary>
-/// A damage over time on a character: so much damage a second for so many seconds.
+/// A damage over time, as the hit cores' GetDot and RefreshState take it; no hit makes one.
 /// </summary>
 public class HIT_DotSys
 {
-	public ActionController _target;
-
-	public ActionController _source;
-
-	public float _damagePerSecond;
-
-	public float _timeLeft;
 }

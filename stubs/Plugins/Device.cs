@@ -1,7 +1,6 @@
-// Stand-in for the device bridges: build settings, first launch, exit prompt, device ids, machine name, cloud support, Base64.
+// Stand-in for the device bridges: build settings, first launch, exit prompt, device ids, machine name, cloud support.
 using System;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 
 /// <summary>The platform bridge; the plug-in namespace's class below adds its UI.</summary>
@@ -82,32 +81,12 @@ public static class PluginICloud
 	public static bool IsSystemSupport { get { return false; } }
 }
 
+// The game imports these namespaces and takes nothing from them; a namespace exists only through a type in it.
 namespace ACEFrameworkWeb.Utils
 {
-	public static class Utils
-	{
-		/// <summary>The text's bytes in the named encoding, as Base64.</summary>
-		public static string EncodeBase64(string encoding, string text)
-		{
-			return Convert.ToBase64String(Encoding.GetEncoding(encoding).GetBytes(text));
-		}
-
-		/// <summary>Base64 back to text in the named encoding; null when the input is not Base64.</summary>
-		public static string DecodeBase64(string encoding, string base64)
-		{
-			try
-			{
-				return Encoding.GetEncoding(encoding).GetString(Convert.FromBase64String(base64));
-			}
-			catch (FormatException)
-			{
-				return null;
-			}
-		}
-	}
+	internal static class Namespace { }
 }
 
-// The game imports these namespaces and takes nothing from them; a namespace exists only through a type in it.
 namespace Zenmetor.Events
 {
 	internal static class Namespace { }

@@ -241,13 +241,12 @@ public class CombatTests
 		EnterStage("tower_01_level_01");
 		int coins = Profile.CurrentSoftCurrency;
 		Assert.Equal(2, Combat.WaveCount);
-		for (int i = 0; i < 100 && !Combat.IsMissionFinished; i++)
+		for (int i = 0; i < 100 && !Profile.IsLevelUnLocked("tower_01_level_02"); i++)
 		{
 			BringEnemiesClose();
 			Press("Attack");
 		}
 
-		Assert.True(Combat.IsMissionFinished);
 		Assert.True(Profile.IsLevelUnLocked("tower_01_level_02"));
 		Assert.True(Profile.CurrentSoftCurrency >= coins + 100);
 
@@ -272,7 +271,6 @@ public class CombatTests
 
 		Player.TakeDamage(100000f, null);
 		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_GIVE_UP"));
-		Assert.True(Combat.IsMissionFinished);
 		Assert.True(GameManager.Instance.NeedTryShowFailRecommendInStore);
 		Assert.False(Profile.IsLevelUnLocked("tower_01_level_02"));
 	}
