@@ -6,9 +6,9 @@ using System.Collections.Generic;
 /// </summary>
 public class PlayerInventory
 {
-	public int NextUid { get; set; } = 1;
+	public int NextUid = 1;
 
-	public List<ItemInfo> Items { get; set; } = new List<ItemInfo>();
+	public List<ItemInfo> Items = new List<ItemInfo>();
 
 	public ItemInfo CreateItemInfo()
 	{

@@ -10,11 +10,11 @@ public class PlayerProfile
 
 	public int CurrentSoftCurrency { get; set; }
 
-	public int CurrentLevel { get; set; } = 1;
+	public int CurrentLevel = 1;
 
-	public Dictionary<string, int> LevelUnlocked { get; set; } = new Dictionary<string, int>();
+	public Dictionary<string, int> LevelUnlocked = new Dictionary<string, int>();
 
-	public Dictionary<string, int> TowerUnlocked { get; set; } = new Dictionary<string, int>();
+	public Dictionary<string, int> TowerUnlocked = new Dictionary<string, int>();
 
 	public int ShowHardModePopup { get; set; }
 
@@ -24,9 +24,9 @@ public class PlayerProfile
 
 	public string OpenUDID { get; set; }
 
-	public bool IsValid { get; set; } = true;
+	public bool IsValid = true;
 
-	public PlayerInventory PlayerInventory { get; set; } = new PlayerInventory();
+	public PlayerInventory PlayerInventory = new PlayerInventory();
 
 	/// <summary>
 	/// The inventory uid of the weapon in hand, 0 for none.
@@ -36,7 +36,7 @@ public class PlayerProfile
 	/// <summary>
 	/// Armour slot (EW_EQUIP_TYPE name) to the inventory uid of the piece worn there.
 	/// </summary>
-	public Dictionary<string, int> EquippedArmors { get; set; } = new Dictionary<string, int>();
+	public Dictionary<string, int> EquippedArmors = new Dictionary<string, int>();
 
 	public bool IsMBoxHalf { get; set; }
 
@@ -49,18 +49,18 @@ public class PlayerProfile
 	/// <summary>
 	/// Quest id to MissionManager.MISSION_FINISHED or MISSION_REWARDED.
 	/// </summary>
-	public Dictionary<string, int> MissionStates { get; set; } = new Dictionary<string, int>();
+	public Dictionary<string, int> MissionStates = new Dictionary<string, int>();
 
 	/// <summary>
 	/// Quest chain (its asset's name) to the id of its open quest.
 	/// </summary>
-	public Dictionary<string, string> CurrentMissions { get; set; } = new Dictionary<string, string>();
+	public Dictionary<string, string> CurrentMissions = new Dictionary<string, string>();
 
-	public List<string> SeenMissions { get; set; } = new List<string>();
+	public List<string> SeenMissions = new List<string>();
 
-	public List<string> DailyMissions { get; set; } = new List<string>();
+	public List<string> DailyMissions = new List<string>();
 
-	public string DailyMissionDate { get; set; } = string.Empty;
+	public string DailyMissionDate = string.Empty;
 
 	public bool TutorialLevelFinished { get; set; }
 
@@ -187,14 +187,14 @@ public class PlayerProfile
 
 	public string CurrentTitleId { get; set; }
 
-	public List<string> AwardedTitles { get; set; } = new List<string>();
+	public List<string> AwardedTitles = new List<string>();
 
 	public int SkillPoints { get; set; }
 
 	/// <summary>
 	/// Skill id to its level.
 	/// </summary>
-	public Dictionary<string, int> SkillLevels { get; set; } = new Dictionary<string, int>();
+	public Dictionary<string, int> SkillLevels = new Dictionary<string, int>();
 
 	public int getAllSkillLevel()
 	{
@@ -209,7 +209,7 @@ public class PlayerProfile
 	/// <summary>
 	/// The in-app products bought, oldest first (lower-case SKUs).
 	/// </summary>
-	public List<string> IapBought { get; set; } = new List<string>();
+	public List<string> IapBought = new List<string>();
 
 	/// <summary>
 	/// The one-time offer: whether it was shown and bought, its product and when it was shown
@@ -219,16 +219,16 @@ public class PlayerProfile
 
 	public bool IsIapRecommendBought { get; set; }
 
-	public string IapRecommendId { get; set; } = string.Empty;
+	public string IapRecommendId = string.Empty;
 
-	public string IapRecommendStartTime { get; set; } = string.Empty;
+	public string IapRecommendStartTime = string.Empty;
 
 	public bool HavePopupGuangnum { get; set; }
 
 	/// <summary>
 	/// The day ("yyyy-MM-dd") the daily bonus was last given.
 	/// </summary>
-	public string DailyBonusDate { get; set; } = string.Empty;
+	public string DailyBonusDate = string.Empty;
 
 	/// <summary>
 	/// Records a delivered in-app purchase; price, discount and currency are the store's and are
