@@ -124,7 +124,9 @@ public class HttpManager : MonoBehaviour, TimerCallBack
     void Start()
     {
         _macAddr = GetUserInfo.GetMacaddress();
-        _gcID = Glu.Plugins.ASocial.PlayGameServices.GetPlayerID() ?? string.Empty;
+        _gcID = Glu.Plugins.ASocial.PlayGameServices.GetPlayerID();
+        if (string.IsNullOrEmpty(_gcID))
+            _gcID = string.Empty;
     }
 
 
