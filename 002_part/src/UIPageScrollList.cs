@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// A list that shows a page of rows over many more items: the rows are made once from a prefab
 /// and, as the list scrolls, filled again with the items now in view (EventFreeData for the item
-/// a row leaves, EventFillData for the one it shows).
+/// a row leaves, EventFillData for the one it shows). A swipe over it turns a page.
 /// </summary>
 public class UIPageScrollList : MonoBehaviour
 {
@@ -35,6 +35,8 @@ public class UIPageScrollList : MonoBehaviour
 	bool _isReachHead;
 
 	bool _isUseSound = true;
+
+	Vector2 _swipeStart;
 
 	/// <summary>The rows in use: a page, or fewer when there are fewer items.</summary>
 	public int Count
@@ -127,6 +129,20 @@ public class UIPageScrollList : MonoBehaviour
 		if (_isReachHead && _top == 0)
 		{
 			_isReachHead = false;
+		}
+		// A steep swipe turns a page: upward to the items after, downward to those before. While
+		// the list's touch area is off (the screens' tutorial locks it) it stays where it is.
+		if (Input.touchCount == 1 && collider.enabled)
+		{
+			Touch touch = Input.GetTouch(0);
+			if (touch.phase == TouchPhase.Began)
+			{
+				_swipeStart = touch.position;
+			}
+			else if (touch.phase == TouchPhase.Ended && Mathf.Abs(touch.position.y - _swipeStart.y) > Mathf.Abs(touch.position.x - _swipeStart.x))
+			{
+				ScrollToItemIndex(_top + (touch.position.y > _swipeStart.y ? _visibleCount : -_visibleCount), 0f);
+			}
 		}
 	}
 
