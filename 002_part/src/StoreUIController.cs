@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The store screen: the store's entries with their prices, what the player owns of each, and
-/// the worn equipment's values. Nothing is sold here during the screens' tutorial.
+/// the worn equipment's values. A row's tap buys its entry; nothing is sold here during the
+/// screens' tutorial.
 /// </summary>
 public class StoreUIController : ShopScreen
 {
@@ -21,6 +22,8 @@ public class StoreUIController : ShopScreen
 	public bool isShowingCurreny;
 
 	List<StoreData> _entries = new List<StoreData>();
+
+	Dictionary<IUIObject, StoreData> _rowEntries = new Dictionary<IUIObject, StoreData>();
 
 	bool _isTutorial;
 
@@ -48,6 +51,10 @@ public class StoreUIController : ShopScreen
 		_entries = new List<StoreData>(StoreDataManager.Instance.GetStoreDataListByLang()._dataTable);
 		_entries.RemoveAll(e => e._isIap || e._items.Length == 0 || (e._hcCost == 0 && e._scCost == 0));
 		_list.Init(_entries.Count, _itemPrefab);
+		for (int i = 0; i < _list._visibleCount; i++)
+		{
+			((UIButton)_list.GetItem(i)).AddInputDelegate(OnRowInput);
+		}
 		_list.EventFillData = FillRow;
 		_list.RefreshListItems();
 		RefreshBasicValue();
@@ -61,6 +68,39 @@ public class StoreUIController : ShopScreen
 		int owned = GameManager.Instance.PlayerProfile.PlayerInventory.Items.FindAll(i => i._itemId == entry.Items[0].ItemID).ConvertAll(i => i._count).Sum();
 		((UIButton)row).Text = entry._displayName + "  " + price + "  " + string.Format(LanguageTextManager.GetString("IDS_OWNED"), owned);
 		((UIButton)row).controlIsEnabled = !_isTutorial;
+		_rowEntries[row] = entry;
+	}
+
+	void OnRowInput(ref POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
+		{
+			Buy(_rowEntries[ptr.targetObj]);
+		}
+	}
+
+	/// <summary>
+	/// Pays the entry's price and adds its first item, as many as the entry holds, with the values a
+	/// bought piece of equipment brings; or tells which currency is short.
+	/// </summary>
+	void Buy(StoreData entry)
+	{
+		PlayerProfile profile = GameManager.Instance.PlayerProfile;
+		Cost cost = UiUtils.GetStoreItemBuyCost(entry);
+		if (profile.TryApplyCost(cost, "Buy " + entry._displayName, "DEBIT_IN_APP_PURCHASE", "Buy " + entry._displayName))
+		{
+			ItemData itemData = GameManager.Instance.ItemDatabase[entry.Items[0].ItemID];
+			profile.PlayerInventory.AddItem(itemData, profile.PlayerInventory.CreateItemInfo(), UiUtils.GetAttList(itemData), entry.Items[0].Count);
+			RefreshOwnCount();
+		}
+		else if (cost.HardCurrency > 0)
+		{
+			PopupManager.Instance.ShowHcNotEnough();
+		}
+		else
+		{
+			PopupManager.Instance.ShowScNotEnough();
+		}
 	}
 
 	/// <summary>

@@ -160,6 +160,26 @@ public class HomeTests
 		Assert.Equal(LanguageTextManager.GetString("IDS_HC_NOT_ENOUGH"), PopupManager.Instance._message.Text);
 	}
 
+	[Fact]
+	public void AStoreRowsTapBuysItsEntryOrSaysTheCurrencyIsShortAndASwipeTurnsThePage()
+	{
+		StartAtHome();
+		Profile.CurrentSoftCurrency = 300;
+		Engine.Execute("tap Shop");
+		Engine.Execute("tap _itemPrefab0");
+		Assert.Equal(50, Profile.CurrentSoftCurrency);
+		Assert.Equal(5, Profile.PlayerInventory.GetDrugCount(0));
+		Assert.EndsWith("own 5", GameObject.Find("Home/StorePanel/_list/_itemPrefab0").GetComponent<UIButton>().Text);
+
+		Engine.Execute("touch 0 Began 100 100");
+		Engine.Execute("touch 0 Ended 100 300");
+		Assert.StartsWith("Broad Sword", GameObject.Find("Home/StorePanel/_list/_itemPrefab4").GetComponent<UIButton>().Text);
+		Engine.Execute("tap _itemPrefab4");
+		Assert.Equal(50, Profile.CurrentSoftCurrency);
+		Assert.Equal(0, Profile.PlayerInventory.GetWeaponAndArmorCount());
+		Assert.Equal(LanguageTextManager.GetString("IDS_SC_NOT_ENOUGH"), PopupManager.Instance._message.Text);
+	}
+
 	/// <summary>A lost fight, which goes back to the store.</summary>
 	static void ReturnFromFailedLevelToStore()
 	{
