@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The home screen's bar of hard and soft currency. While IsLockRefresh is set the shown amounts
-/// stay as they were, so a purchase shows only once its result is revealed.
+/// The home screen's bar of hard and soft currency, whose buy button opens the store's pack view.
+/// While IsLockRefresh is set the shown amounts stay as they were, so a purchase shows only once
+/// its result is revealed.
 /// </summary>
 public class HomeStatesBarController : MonoBehaviour
 {
@@ -29,6 +30,13 @@ public class HomeStatesBarController : MonoBehaviour
 		_hcText.transform.parent = _panel.transform;
 		_scText.transform.parent = _panel.transform;
 		_buyButton.transform.parent = _panel.transform;
+		UiUtils.Wire(_buyButton, this, "OnBuyTapped", "IDS_BUTTON_BUY");
+	}
+
+	void OnBuyTapped()
+	{
+		HomeUIController.Instance.GoToStore();
+		StoreUIController.Instance.isShowingCurreny = true;
 	}
 
 	void Update()

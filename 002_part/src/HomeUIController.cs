@@ -1009,6 +1009,7 @@ public class HomeUIController : MonoBehaviour
         isShowingMultiplayLobby = false;
         isShowingOptions = false;
         isShowingMysteryBox = false;
+        StoreUIController.Instance.isShowingCurreny = false;
 
         NetworkManager.Instance.IsPVPEnabled = false;
         NetworkManager.Instance.IsShowDisconnectMsg = false;

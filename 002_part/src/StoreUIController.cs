@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The store screen: the store's entries with their prices, what the player owns of each, and
-/// the worn equipment's values. A row's tap buys its entry; nothing is sold here during the
-/// screens' tutorial.
+/// the worn equipment's values, or in its pack view the in-app packs. A row's tap buys its entry;
+/// nothing is sold here during the screens' tutorial.
 /// </summary>
 public class StoreUIController : ShopScreen
 {
@@ -19,7 +19,7 @@ public class StoreUIController : ShopScreen
 
 	public UIPanelBase _filterPanel;
 
-	public bool isShowingCurreny;
+	bool _isShowingCurreny;
 
 	List<StoreData> _entries = new List<StoreData>();
 
@@ -30,6 +30,23 @@ public class StoreUIController : ShopScreen
 	public static StoreUIController Instance
 	{
 		get { return _instance; }
+	}
+
+	/// <summary>
+	/// The pack view: while set, the list holds the in-app packs that billing sells, each with its
+	/// price and sale mark, and a row's tap asks billing for it; cleared, the store's entries again.
+	/// </summary>
+	public bool isShowingCurreny
+	{
+		get { return _isShowingCurreny; }
+		set
+		{
+			if (value != _isShowingCurreny)
+			{
+				_isShowingCurreny = value;
+				ReSetupStore();
+			}
+		}
 	}
 
 	protected override void Awake()
@@ -44,12 +61,12 @@ public class StoreUIController : ShopScreen
 	}
 
 	/// <summary>
-	/// Lists the entries sold for currency (not the in-app packs).
+	/// Lists the entries sold for currency, or in the pack view the in-app packs.
 	/// </summary>
 	public void ReSetupStore()
 	{
 		_entries = new List<StoreData>(StoreDataManager.Instance.GetStoreDataListByLang()._dataTable);
-		_entries.RemoveAll(e => e._isIap || e._items.Length == 0 || (e._hcCost == 0 && e._scCost == 0));
+		_entries.RemoveAll(e => _isShowingCurreny ? !e._isIap || !IAPManager.Instance.CheckPriceExist(e.IapCost.IapId) : e._isIap || e._items.Length == 0 || (e._hcCost == 0 && e._scCost == 0));
 		_list.Init(_entries.Count, _itemPrefab);
 		for (int i = 0; i < _list._visibleCount; i++)
 		{
@@ -63,17 +80,29 @@ public class StoreUIController : ShopScreen
 	void FillRow(IUIListObject row, int index)
 	{
 		StoreData entry = _entries[index];
-		Cost cost = UiUtils.GetStoreItemBuyCost(entry);
-		string price = cost.HardCurrency > 0 ? string.Format(LanguageTextManager.GetString("IDS_PRICE_HC"), cost.HardCurrency) : string.Format(LanguageTextManager.GetString("IDS_PRICE_SC"), cost.SoftCurrency);
-		int owned = GameManager.Instance.PlayerProfile.PlayerInventory.Items.FindAll(i => i._itemId == entry.Items[0].ItemID).ConvertAll(i => i._count).Sum();
-		((UIButton)row).Text = entry._displayName + "  " + price + "  " + string.Format(LanguageTextManager.GetString("IDS_OWNED"), owned);
+		if (_isShowingCurreny)
+		{
+			string id = entry.IapCost.IapId;
+			((UIButton)row).Text = entry._displayName + "  " + IAPManager.Instance.GetProductPriceStr(id) + (IAPManager.Instance.IsIapProductOnSale(id) ? "  " + LanguageTextManager.GetString("IDS_SALE") : string.Empty);
+		}
+		else
+		{
+			Cost cost = UiUtils.GetStoreItemBuyCost(entry);
+			string price = cost.HardCurrency > 0 ? string.Format(LanguageTextManager.GetString("IDS_PRICE_HC"), cost.HardCurrency) : string.Format(LanguageTextManager.GetString("IDS_PRICE_SC"), cost.SoftCurrency);
+			int owned = GameManager.Instance.PlayerProfile.PlayerInventory.Items.FindAll(i => i._itemId == entry.Items[0].ItemID).ConvertAll(i => i._count).Sum();
+			((UIButton)row).Text = entry._displayName + "  " + price + "  " + string.Format(LanguageTextManager.GetString("IDS_OWNED"), owned);
+		}
 		((UIButton)row).controlIsEnabled = !_isTutorial;
 		_rowEntries[row] = entry;
 	}
 
 	void OnRowInput(ref POINTER_INFO ptr)
 	{
-		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE && _isShowingCurreny)
+		{
+			IAPManager.Instance.BuyProduct(_rowEntries[ptr.targetObj].IapCost.IapId);
+		}
+		else if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
 		{
 			Buy(_rowEntries[ptr.targetObj]);
 		}
