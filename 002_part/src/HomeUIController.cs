@@ -348,6 +348,7 @@ public class HomeUIController : MonoBehaviour
             {
                 isShowingAnyPopUp = false;
                 PopupManager.Instance.Close();
+                IapOneTimeRecommendPopupController.Instance.Close();
                 if (isShowingStore)
                 {
                     GoToStore();

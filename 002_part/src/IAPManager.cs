@@ -452,6 +452,10 @@ public class IAPManager : MonoBehaviour
         }        
         
         PopupManager.Instance.Close();
+        if (null != HomeUIController.Instance)
+        {
+            HomeUIController.Instance.isShowingAnyPopUp = false;
+        }
     }
     
     void ShowFailedMessage()
@@ -469,6 +473,11 @@ public class IAPManager : MonoBehaviour
 
         string msg = LanguageTextManager.GetString("IDS_IAP_PURCHASE_FAILED");
         PopupManager.Instance.ShowGeneralPopup(msg, LanguageTextManager.GetString("IDS_BUTTON_OK"), this, "ClosePop");
+        // On the home screen the back key closes this popup first.
+        if (null != HomeUIController.Instance)
+        {
+            HomeUIController.Instance.isShowingAnyPopUp = true;
+        }
     }
 
     void HandlePurchaseSuccess(string successProductID)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The one-time offer at home: the pack's name, what it gives and its price, with a later and a
-/// buy button that call the methods given in Setup.
+/// buy button that call the methods given in Setup. While it is up the back key closes it first.
 /// </summary>
 public class IapOneTimeRecommendPopupController : MonoBehaviour
 {
@@ -71,10 +71,12 @@ public class IapOneTimeRecommendPopupController : MonoBehaviour
 	public void Show()
 	{
 		_panel.BringIn();
+		HomeUIController.Instance.isShowingAnyPopUp = true;
 	}
 
 	public void Close()
 	{
 		_panel.Dismiss();
+		HomeUIController.Instance.isShowingAnyPopUp = false;
 	}
 }

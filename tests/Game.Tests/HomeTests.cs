@@ -180,6 +180,27 @@ public class HomeTests
 		Assert.Equal(LanguageTextManager.GetString("IDS_SC_NOT_ENOUGH"), PopupManager.Instance._message.Text);
 	}
 
+	[Fact]
+	public void TheBarsBuyButtonOpensThePackViewWhoseUnpaidPurchaseThePopupAndThenTheViewCloseOnTheBackKey()
+	{
+		StartAtHome();
+		int hc = Profile.CurrentHardCurrency;
+		Engine.Execute("tap Shop");
+		Engine.Execute("tap _buyButton");
+		Assert.StartsWith("10 gems", GameObject.Find("Home/StorePanel/_list/_itemPrefab0").GetComponent<UIButton>().Text);
+		Engine.Execute("tap _itemPrefab1");
+		Engine.Frame();
+		Assert.Equal(LanguageTextManager.GetString("IDS_IAP_PURCHASE_FAILED"), PopupManager.Instance._message.Text);
+		Assert.Equal(hc, Profile.CurrentHardCurrency);
+
+		Engine.Execute("key Escape");
+		Assert.False(PopupManager.Instance._panel.gameObject.activeSelf);
+		Assert.True(StoreUIController.Instance.isShowingCurreny);
+		Engine.Execute("key Escape");
+		Assert.False(StoreUIController.Instance.isShowingCurreny);
+		Assert.True(Shown("HomePanel"));
+	}
+
 	/// <summary>A lost fight, which goes back to the store.</summary>
 	static void ReturnFromFailedLevelToStore()
 	{

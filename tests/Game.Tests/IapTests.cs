@@ -169,6 +169,14 @@ public class IapTests
 		Assert.False(offer._panel.gameObject.activeSelf);
 		Assert.False(Iap.TryShowIapOneTimeRecommend());
 
+		// Past the screens' tutorial, the back key closes it first.
+		TutorialManager.Instance.IsTutorialUIFInish = true;
+		Profile.IsIapRecommendShowed = false;
+		Assert.True(Iap.TryShowIapOneTimeRecommend());
+		Engine.Execute("key Escape");
+		Assert.False(offer._panel.gameObject.activeSelf);
+		Assert.False(PopupManager.Instance._panel.gameObject.activeSelf);
+
 		// Shown again only for the buy button's sake: it asks billing, which answers unpaid.
 		Profile.IsIapRecommendShowed = false;
 		Assert.True(Iap.TryShowIapOneTimeRecommend());
