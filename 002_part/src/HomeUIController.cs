@@ -621,6 +621,7 @@ public class HomeUIController : MonoBehaviour
             if (GameManager.Instance.NeedTryShowFailRecommendInStore)
             {
                 GameManager.Instance.NeedTryShowFailRecommendInStore = false;
+                IntentionManager.Instance.onEnterLevelRecommend();
                 string stageId = GameManager.Instance.SelectedStageId;
                 LevelRecommendData recData = GameManager.Instance.GetLevelRecommendData(stageId);
                 int hpCount = GameManager.Instance.PlayerProfile.PlayerInventory.GetDrugCount(0);
@@ -793,9 +794,14 @@ public class HomeUIController : MonoBehaviour
         
     }
 
+    /// <summary>
+    /// Closes the failed level's offer (its cancel) or the message after its buy; the funnel hears
+    /// that the offer was left, and whether it was bought.
+    /// </summary>
     public void ClosePopup()
     {
         PopupManager.Instance.Close();
+        IntentionManager.Instance.onExitLevelRecommend(GameManager.Instance.SelectedStageId);
 
     }
 
@@ -824,6 +830,7 @@ public class HomeUIController : MonoBehaviour
             PopupManager.Instance.ShowGeneralPopup(message, okLable, this, "ClosePopup");
             StoreUIController.Instance.RefreshOwnCount();
             PluginManager.Instance.trackHcConsume(PluginManager.HcSource.E_HCS_RECOMMEND, " ", PluginManager.HcConsumeType2.popup, PluginManager.HcConsumeType3.rage, cost.HardCurrency);
+            IntentionManager.Instance.IsBuyRecommned = true;
         }
         else
         {
@@ -839,6 +846,7 @@ public class HomeUIController : MonoBehaviour
                 PopupManager.Instance.ShowScNotEnough();
             }
         }
+        IntentionManager.Instance.onExitLevelRecommend(GameManager.Instance.SelectedStageId);
     }
 
     public void BuyRecommendHpPotion()
@@ -867,11 +875,13 @@ public class HomeUIController : MonoBehaviour
             StoreUIController.Instance.RefreshOwnCount();
             string stageId = GameManager.Instance.SelectedStageId;
             FlurryManager.Instance.SendEvent_BuyRecommendHpPotionInPopup(stageId,currentLevel);
+            IntentionManager.Instance.IsBuyRecommned = true;
         }
         else
         {
             PopupManager.Instance.ShowScNotEnough();
         }
+        IntentionManager.Instance.onExitLevelRecommend(GameManager.Instance.SelectedStageId);
     }
 
     public void BuyAndEquipLevelRecommendArmor()
@@ -938,6 +948,7 @@ public class HomeUIController : MonoBehaviour
             string okLable = LanguageTextManager.GetString("IDS_BUTTON_OK");
             PopupManager.Instance.ShowGeneralPopup(message, okLable, this, "ClosePopup");
             PluginManager.Instance.trackHcConsume(PluginManager.HcSource.E_HCS_RECOMMEND, itemData._nameId, PluginManager.HcConsumeType2.popup, PluginManager.HcConsumeType3.armor, data.BuyCost.HardCurrency);
+            IntentionManager.Instance.IsBuyRecommned = true;
         }
         else
         {
@@ -951,6 +962,7 @@ public class HomeUIController : MonoBehaviour
                 PopupManager.Instance.ShowScNotEnough();
             }
         }
+        IntentionManager.Instance.onExitLevelRecommend(GameManager.Instance.SelectedStageId);
     }
     IEnumerator DelayHandleGCInvite(float time)
     {

@@ -72,10 +72,15 @@ public class IapOneTimeRecommendPopupController : MonoBehaviour
 	{
 		_panel.BringIn();
 		HomeUIController.Instance.isShowingAnyPopUp = true;
+		IntentionManager.Instance.startIapFlow(false);
 	}
 
 	public void Close()
 	{
+		if (_panel.gameObject.activeSelf)
+		{
+			IntentionManager.Instance.endIapFlow();
+		}
 		_panel.Dismiss();
 		HomeUIController.Instance.isShowingAnyPopUp = false;
 	}

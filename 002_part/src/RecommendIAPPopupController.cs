@@ -93,11 +93,13 @@ public class RecommendIAPPopupController : MonoBehaviour
 	public void Show()
 	{
 		_panel.BringIn();
+		IntentionManager.Instance.startIapFlow(true);
 	}
 
 	public void Hide()
 	{
 		_panel.Dismiss();
+		IntentionManager.Instance.endIapFlow();
 		CombatController.Instance.isShowingRecommendedIAPPopUp = false;
 	}
 }

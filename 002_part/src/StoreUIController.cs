@@ -35,6 +35,7 @@ public class StoreUIController : ShopScreen
 	/// <summary>
 	/// The pack view: while set, the list holds the in-app packs that billing sells, each with its
 	/// price and sale mark, and a row's tap asks billing for it; cleared, the store's entries again.
+	/// Opening and leaving it start and end the funnel's purchase flow.
 	/// </summary>
 	public bool isShowingCurreny
 	{
@@ -44,6 +45,14 @@ public class StoreUIController : ShopScreen
 			if (value != _isShowingCurreny)
 			{
 				_isShowingCurreny = value;
+				if (value)
+				{
+					IntentionManager.Instance.startIapFlow(false);
+				}
+				else
+				{
+					IntentionManager.Instance.endIapFlow();
+				}
 				ReSetupStore();
 			}
 		}

@@ -148,7 +148,9 @@ public class HomeTests
 		ReturnFromFailedLevelToStore();
 		Assert.Contains("Iron Helm", PopupManager.Instance._message.Text);
 
+		PluginCalls.Recorded.Clear();
 		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_BUY_EQUIP"));
+		Assert.DoesNotContain(PluginCalls.Recorded, c => c.Contains("RECOMMEND_NOT_BOUGHT"));
 		Assert.Equal(5, Profile.CurrentHardCurrency);
 		Assert.True(Profile.EquippedArmors.ContainsKey("HELM"));
 		Assert.Equal("armor_helm_02", Profile.PlayerInventory.GetItem(Profile.EquippedArmors["HELM"])._itemId);
@@ -158,6 +160,7 @@ public class HomeTests
 		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_BUY_EQUIP"));
 		Assert.Equal(5, Profile.CurrentHardCurrency);
 		Assert.Equal(LanguageTextManager.GetString("IDS_HC_NOT_ENOUGH"), PopupManager.Instance._message.Text);
+		Assert.Contains("Flurry.LogEvent RECOMMEND_NOT_BOUGHT id=tower_01_level_03", PluginCalls.Recorded);
 	}
 
 	[Fact]
@@ -196,9 +199,11 @@ public class HomeTests
 		Engine.Execute("key Escape");
 		Assert.False(PopupManager.Instance._panel.gameObject.activeSelf);
 		Assert.True(StoreUIController.Instance.isShowingCurreny);
+		PluginCalls.Recorded.Clear();
 		Engine.Execute("key Escape");
 		Assert.False(StoreUIController.Instance.isShowingCurreny);
 		Assert.True(Shown("HomePanel"));
+		Assert.Contains("Flurry.LogEvent IAP_EXIT in_game=False", PluginCalls.Recorded);
 	}
 
 	/// <summary>A lost fight, which goes back to the store.</summary>
