@@ -79,6 +79,7 @@ public static class Scenes
 		box._costText = Child<SpriteText>(box.transform, "_costText");
 		box._costAllText = Child<SpriteText>(box.transform, "_costAllText");
 		box._mboxPromotion = new Promotion { _priceTexts = new[] { box._costText, box._costAllText } };
+		box._tipItems = new[] { Child<MBoxFlyCardController>(box.transform, "_tipItem0"), Child<MBoxFlyCardController>(box.transform, "_tipItem1") };
 		Panel(panels, "LobbyPanel", typeof(LobbyController));
 		Panel(panels, "RoomPanel", typeof(RoomController));
 		home._serverCfg = Panel(panels, "ServerPanel", typeof(ServerCfgController));

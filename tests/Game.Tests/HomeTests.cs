@@ -216,13 +216,16 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void TheMysteryBoxChargesItsShownPriceAndAGiveUpHalvesTheNextOne()
+	public void TheMysteryBoxsTipItemShowsItsDetailAndAnOpenChargesTheShownPriceHalvedAfterAGiveUp()
 	{
 		StartAtHome();
 		Profile.CurrentHardCurrency = 100;
 		Engine.Execute("tap _dragonTitleButton");
 		MBoxUIController box = MBoxUIController.Instance;
 		Assert.Equal("10", box._costText.Text);
+		Engine.Execute("tap _tipItem1/_detailButton");
+		Assert.Equal("Iron Helm", ItemDetailController.Instance._name.Text);
+		Engine.Execute("tap _closeButton");
 		Engine.Execute("tap _openBtn");
 		Engine.Wait(14f);
 		Assert.Equal(90, Profile.CurrentHardCurrency);
