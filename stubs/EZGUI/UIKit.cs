@@ -10,7 +10,7 @@ internal static class UIKit
 
 	internal static bool InView(Component c) { return c.transform.position.z >= CameraZ; }
 
-	/// <summary>A visible control's kind, text and state; null for anything else.</summary>
+	/// <summary>A visible control's kind, text and state, a visible plain sprite's kind; null for anything else.</summary>
 	internal static string Describe(Component c)
 	{
 		if (!InView(c))
@@ -20,6 +20,8 @@ internal static class UIKit
 		if (c is AutoSpriteControlBase control && !control.IsHidden())
 			return "[" + control.Kind + "]" + (control.Text.Length > 0 ? " \"" + control.Text + "\"" : "") + (control.controlIsEnabled ? "" : " (disabled)")
 				+ (control is UIButton b && b.controlState == UIButton.CONTROL_STATE.OVER ? " (highlighted)" : "");
+		if (c is SpriteRoot sprite && !(c is AutoSpriteControlBase) && !sprite.IsHidden() && Array.TrueForAll(c.GetComponents<Renderer>(), r => r.enabled))
+			return "[" + c.GetType().Name + "]";
 		return null;
 	}
 
