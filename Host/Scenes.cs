@@ -61,6 +61,16 @@ public static class Scenes
 		menu._pvpTimerText = Child<SpriteText>(menu.transform, "_pvpTimerText");
 		menu._pvpTimer = Child<TimerController>(menu.transform, "_pvpTimer");
 		menu._pvpTimer._text = menu._pvpTimerText;
+		// The quest toggle's panel, closed at the start: behind the camera until onClickQuest moves it 500 forward.
+		menu._missionTrans = Child<Transform>(menu.transform, "_missionTrans");
+		menu._missionTrans.localPosition = new Vector3(0f, 0f, -500f);
+		menu._missionBtn = Child<UIButton>(menu._missionTrans, "_missionBtn");
+		menu._missionText = Child<SpriteText>(menu._missionTrans, "_missionText");
+		menu._newQuestFlag = Child<PackedSprite>(menu._missionTrans, "_newQuestFlag");
+		menu._rewardQuestFlag = Child<PackedSprite>(menu._missionTrans, "_rewardQuestFlag");
+		menu._rewanBtn = Child<UIButton>(menu._missionTrans, "_rewanBtn");
+		menu._rewanText = Child<SpriteText>(menu._missionTrans, "_rewanText");
+		menu._newRewanBtnFlag = Child<PackedSprite>(menu._missionTrans, "_newRewanBtnFlag");
 		foreach (string[] b in new[] { new[] { "_shopButton", "Shop", "GoToStore" }, new[] { "_inventoryButton", "Inventory", "GoToInventory" },
 			new[] { "_skillButton", "Skills", "GoToSkillUpgrade" }, new[] { "_optionButton", "Options", "GoToOption" } })
 			Button(panels.initialPanel.transform, b[0], b[1], home, b[2]);

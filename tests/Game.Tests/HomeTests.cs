@@ -98,6 +98,7 @@ public class HomeTests
 		StartAtHome();
 		Profile.UnlockLevel("tower_01_level_02", 0);
 		MissionManager.Instance.CheckMission();
+		Engine.Execute("tap _questBtn");
 		Engine.Execute("tap _missionBtn");
 		Engine.Wait(0.2f);
 		Assert.Matches(@"^\(\d/4\)$", MissionUIController.Instance._countText.Text);
