@@ -131,6 +131,10 @@ public static class Scenes
 		combat._playerPrefab.AddComponent<PlayerWarrior>();
 		combat._enemyPrefab = Template(root.transform, "Enemy");
 		combat._enemyPrefab.AddComponent<EnemyController>();
+		LootTrigger loot = combat._enemyPrefab.AddComponent<LootTrigger>();
+		loot._lootFireAnchors = new[] { LootAnchor(loot.transform, 1f, 0f), LootAnchor(loot.transform, -1f, 0f), LootAnchor(loot.transform, 0f, 1f) };
+		loot._moneyLootPosControl = new MoneyLootPosControl { _endPos = Child<Transform>(loot.transform, "_endPos"), _timeSeconds = 1f };
+		loot._moneyLootPosControl._endPos.localPosition = new Vector3(0f, 0f, -1f);
 		combat._pauseWindow = Child<PauseWindow>(root.transform, "_pauseWindow");
 		combat._pauseWindow.transform.position = new Vector3(0f, 0f, 10f);
 		PauseLinks(combat._pauseWindow);
@@ -138,7 +142,7 @@ public static class Scenes
 		new GameObject("ParticleManager").AddComponent<ParticleManager>();
 		new GameObject("GameObjectPool").AddComponent<GameObjectPool>();
 		new GameObject("DotManager").AddComponent<DotManager>();
-		new GameObject("LootManager").AddComponent<LootManager>();
+		new GameObject("LootManager").AddComponent<LootManager>()._lootForce = new[] { new Vector3(0f, 5f, 2f), new Vector3(2f, 5f, 0f), new Vector3(-2f, 5f, 0f), new Vector3(0f, 5f, -2f) };
 		new GameObject("MessageController").AddComponent<MessageController>();
 		new GameObject("ComboCounter").AddComponent<ComboCounter>();
 		EZCriticalBar critical = new GameObject("EZCriticalBar").AddComponent<EZCriticalBar>();
@@ -175,6 +179,14 @@ public static class Scenes
 		window._button2 = buttons[1];
 		window._button3 = buttons[2];
 		window._button4 = buttons[3];
+	}
+
+	/// <summary>A place beside the enemy that a drop is fired towards, at 4 a second.</summary>
+	static LootFireAnchor LootAnchor(Transform enemy, float x, float z)
+	{
+		Transform anchor = Child<Transform>(enemy, "_anchorPos");
+		anchor.localPosition = new Vector3(x, 1f, z);
+		return new LootFireAnchor { _anchorPos = anchor, _fireSpeed = 4f };
 	}
 
 	/// <summary>The action buttons in BUTTONID order, each named after its id, and a marker for each of them in every layout.</summary>

@@ -604,8 +604,12 @@ namespace UnityEngine
 						for (int i = 0; i < copy.Length; i++)
 							if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object m))
 								copy.SetValue(m, i);
+							else if (Plain(copy.GetValue(i)))
+								copy.SetValue(CopyPlain(copy.GetValue(i), map), i);
 						f.SetValue(c, copy);
 					}
+					else if (Plain(value))
+						f.SetValue(c, CopyPlain(value, map));
 					else if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
 					{
 						IList copy = (IList)Activator.CreateInstance(value.GetType());
@@ -614,6 +618,22 @@ namespace UnityEngine
 						f.SetValue(c, copy);
 					}
 				}
+		}
+
+		/// <summary>An object of one of the game's serializable classes: the copy gets its own, as Unity's Instantiate gives it.</summary>
+		static bool Plain(object value)
+		{
+			return value != null && !(value is Object) && value.GetType().IsClass && value.GetType().IsSerializable && value.GetType().Assembly != typeof(object).Assembly;
+		}
+
+		/// <summary>A copy of a serializable object whose references into the copied tree point at the copies.</summary>
+		static object CopyPlain(object value, Dictionary<Object, Object> map)
+		{
+			object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+			foreach (FieldInfo f in copy.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (f.GetValue(copy) is Object o && map.TryGetValue(o, out Object m))
+					f.SetValue(copy, m);
+			return copy;
 		}
 
 		// ---- the host's commands ----

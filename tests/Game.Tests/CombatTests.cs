@@ -75,7 +75,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void AnEnemysDeathDropsCoinsThatThePlayerPicksUp()
+	public void AnEnemysDeathDropsCoinsThatFlyOutAndThePlayerPicksUp()
 	{
 		EnterStage("tower_01_level_00_tutorial");
 		int coins = Profile.CurrentSoftCurrency;
@@ -85,9 +85,12 @@ public class CombatTests
 			Press("Attack");
 		}
 		Assert.Empty(Combat.Enemys);
-		Assert.NotNull(Object.FindObjectOfType<ParticleLoot>());
+		ParticleLoot coin = Object.FindObjectOfType<ParticleLoot>();
+		Vector3 fell = coin.transform.position;
+		Engine.Wait(0.5f);
+		Assert.True(Vector3.Distance(fell + new Vector3(0f, 0f, -0.5f), coin.transform.position) < 0.1f);
 
-		Engine.Wait(1.5f);
+		Engine.Wait(1f);
 
 		Assert.Null(Object.FindObjectOfType<ParticleLoot>());
 		GameManager game = GameManager.Instance;
