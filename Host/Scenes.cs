@@ -1,6 +1,7 @@
 // The engine's part of the start: which root objects, with which game components, each scene holds
 // (scenes are not written as files; the Unity stand-in gives their serialized fields what the scene would).
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Scenes
@@ -202,6 +203,14 @@ public static class Scenes
 			buttons[i] = ((ButtonInput.BUTTONID)i).ToString();
 			input.btns[i] = Child<UIButton>(go.transform, buttons[i]);
 		}
+		// The split-screen potion buttons, with their icons and counts, are shown only on the TV layout.
+		input._btn5_ap = Child<UIButton>(go.transform, "_btn5_ap");
+		input._hcIcon1_ap = Child<PackedSprite>(input._btn5_ap.transform, "_hcIcon1_ap");
+		input._hpCount_ap = Child<SpriteText>(input._btn5_ap.transform, "_hpCount_ap");
+		input._btn6_ap = Child<UIButton>(go.transform, "_btn6_ap");
+		input._hcIcon2_ap = Child<PackedSprite>(input._btn6_ap.transform, "_hcIcon2_ap");
+		input._rageCount_ap = Child<SpriteText>(input._btn6_ap.transform, "_rageCount_ap");
+		input.uiObj_ShowInTV = new List<GameObject> { input._btn5_ap.gameObject, input._btn6_ap.gameObject };
 		input._chargeCDMask = CooldownMask(go.transform, "_chargeCDMask");
 		input._specialCDMask = CooldownMask(go.transform, "_specialCDMask");
 		input._defenseCDMask = CooldownMask(go.transform, "_defenseCDMask");
