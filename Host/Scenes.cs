@@ -104,7 +104,7 @@ public static class Scenes
 		Panel(panels, "UpgradeSuccessPanel");
 		Panel(panels, "DeconstructPanel");
 		Panel(panels, "BlackSmithPanel");
-		Panel(panels, "PvPPanel", typeof(PvPUIController));
+		PvPLobby(Panel(panels, "PvPPanel", typeof(PvPUIController)).GetComponent<PvPUIController>());
 		RankRows(Panel(panels, "PvPRankPanel", typeof(PvPRankController)).GetComponent<PvPRankController>());
 		Panel(panels, "PvPRewardListPanel", typeof(PvPRewardListController));
 		Panel(panels, "PvPRewardPanel", typeof(PvPRewardPanelControl));
@@ -311,6 +311,27 @@ public static class Scenes
 		row.AddComponent<PvPRankItemController>();
 		row.GetComponent<PvPRankItemController>()._name = Child<Renderer>(row.transform, "_name").gameObject;
 		rank._itemPrefab = row;
+	}
+
+	/// <summary>The PvP lobby's two groups, which PvPUIController switches on and off: the ranked lobby's controls and the practice lobby's.</summary>
+	static void PvPLobby(PvPUIController pvp)
+	{
+		pvp._lobbyObj = Child<Transform>(pvp.transform, "_lobbyObj").gameObject;
+		Group(pvp, pvp._lobbyObj.transform, "_rankText", "_rankNum", "_winText", "_winNum", "_powerNum", "_scoreNum", "_rankBtn", "_addPower", "_addPowerText", "_energyText", "_maxText", "_rewardBtn", "_rewardSign");
+		pvp._practiceObj = Child<Transform>(pvp.transform, "_practiceObj").gameObject;
+		Group(pvp, pvp._practiceObj.transform, "_practicePowerNum", "_practiceDes");
+	}
+
+	/// <summary>Children of the group named after the screen's fields, each holding its field's component.</summary>
+	static void Group(MonoBehaviour screen, Transform group, params string[] fields)
+	{
+		foreach (string name in fields)
+		{
+			System.Reflection.FieldInfo field = screen.GetType().GetField(name);
+			GameObject go = new GameObject(name);
+			go.transform.parent = group;
+			field.SetValue(screen, go.AddComponent(field.FieldType));
+		}
 	}
 
 	/// <summary>The server region list and the template of its rows: a list item holding the region's toggle and its on-line text.</summary>

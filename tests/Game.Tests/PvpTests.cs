@@ -191,6 +191,17 @@ public class PvpTests : IDisposable
 	}
 
 	[Fact]
+	public void ThePracticeLobbyShowsItsHintAndNoneOfTheRankedControls()
+	{
+		BootHome();
+		MainMenuController.Instance.gotoPvPGameCenter();
+		PvPUIController lobby = PvPUIController.Instance;
+		Assert.True(lobby.IsShowing);
+		Assert.True(lobby._practiceDes.gameObject.activeInHierarchy);
+		Assert.False(lobby._rankBtn.gameObject.activeInHierarchy || lobby._energyText.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
 	public void SettlingAMatchSendsTheMatchResultAndMovesScoreEnergyAndCoins()
 	{
 		BootHome();
