@@ -313,13 +313,22 @@ public static class Scenes
 		rank._itemPrefab = row;
 	}
 
-	/// <summary>The PvP lobby's two groups, which PvPUIController switches on and off: the ranked lobby's controls and the practice lobby's.</summary>
+	/// <summary>The PvP lobby's two groups, which PvPUIController switches on and off: the ranked lobby's controls with its five energy slots, and the practice lobby's.</summary>
 	static void PvPLobby(PvPUIController pvp)
 	{
 		pvp._lobbyObj = Child<Transform>(pvp.transform, "_lobbyObj").gameObject;
 		Group(pvp, pvp._lobbyObj.transform, "_rankText", "_rankNum", "_winText", "_winNum", "_powerNum", "_scoreNum", "_rankBtn", "_addPower", "_addPowerText", "_energyText", "_maxText", "_rewardBtn", "_rewardSign");
 		pvp._practiceObj = Child<Transform>(pvp.transform, "_practiceObj").gameObject;
 		Group(pvp, pvp._practiceObj.transform, "_practicePowerNum", "_practiceDes");
+		// An energy slot is drawn full in view once played forward, and empty behind the camera where it is placed.
+		pvp._energys = new UIMove[5];
+		for (int i = 0; i < pvp._energys.Length; i++)
+		{
+			pvp._energys[i] = Child<UIMove>(pvp._lobbyObj.transform, "_energy" + i);
+			pvp._energys[i].gameObject.AddComponent<PackedSprite>();
+			pvp._energys[i].transform.localPosition = new Vector3(i, 0f, -10f);
+			pvp._energys[i]._positions = new[] { new Vector3(i, 0f, 0f) };
+		}
 	}
 
 	/// <summary>Children of the group named after the screen's fields, each holding its field's component.</summary>

@@ -2,13 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// Moves a piece of the UI between its positions: play(n) takes it to position n over _time
-/// seconds (reverse goes back to the start, immediately skips the motion).
+/// seconds (reverse goes back to where the scene placed it, immediately skips the motion).
 /// </summary>
 public class UIMove : MonoBehaviour
 {
 	public Vector3[] _positions;
 
 	public float _time = 0.5f;
+
+	Vector3 _start;
 
 	Vector3 _from;
 
@@ -28,12 +30,16 @@ public class UIMove : MonoBehaviour
 		play(index, reverse, false);
 	}
 
+	void Awake()
+	{
+		_start = transform.localPosition;
+	}
+
 	public void play(int index, bool reverse, bool immediately)
 	{
-		Vector3 start = _positions.Length > 0 ? _positions[0] : transform.localPosition;
 		Vector3 end = index < _positions.Length ? _positions[index] : transform.localPosition;
 		_from = transform.localPosition;
-		_to = reverse ? start : end;
+		_to = reverse ? _start : end;
 		_elapsed = 0f;
 		_isPlaying = !immediately;
 		if (immediately)
