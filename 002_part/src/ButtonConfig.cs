@@ -10,4 +10,14 @@ public class ButtonConfig
 	public MonoBehaviour script;
 
 	public string _method;
+
+	/// <summary>
+	/// Labels the button and points its tap at the method.
+	/// </summary>
+	public void ApplyTo(UIButton button)
+	{
+		button.Text = _text;
+		button.scriptWithMethodToInvoke = script;
+		button.methodToInvoke = _method;
+	}
 }

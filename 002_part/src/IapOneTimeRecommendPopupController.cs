@@ -46,8 +46,8 @@ public class IapOneTimeRecommendPopupController : MonoBehaviour
 
 	public void Setup(ButtonConfig later, ButtonConfig buy, StoreData data)
 	{
-		SetButton(_laterButton, later);
-		SetButton(_buyButton, buy);
+		later.ApplyTo(_laterButton);
+		buy.ApplyTo(_buyButton);
 		_nameText.Text = LanguageTextManager.GetString(data._displayName);
 		_countText.Text = data.IapCost._hcCount > 0
 			? string.Format(LanguageTextManager.GetString("IDS_NAME_CREDITS"), StringUtils.GetSplitNumberString(data.IapCost._hcCount))
@@ -59,13 +59,6 @@ public class IapOneTimeRecommendPopupController : MonoBehaviour
 		}
 		_icon = Instantiate(data.StoreIcon) as GameObject;
 		_icon.transform.parent = _iconSlot;
-	}
-
-	static void SetButton(UIButton button, ButtonConfig config)
-	{
-		button.Text = config._text;
-		button.scriptWithMethodToInvoke = config.script;
-		button.methodToInvoke = config._method;
 	}
 
 	public void Show()

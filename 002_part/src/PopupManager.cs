@@ -77,9 +77,7 @@ public class PopupManager : MonoBehaviour
 		button.gameObject.SetActive(config != null);
 		if (config != null)
 		{
-			button.Text = config._text;
-			button.scriptWithMethodToInvoke = config.script;
-			button.methodToInvoke = config._method;
+			config.ApplyTo(button);
 			button.controlIsEnabled = true;
 		}
 	}

@@ -76,9 +76,7 @@ public class RecommendIAPPopupController : MonoBehaviour
 		name.Text = item._displayName;
 		count.Text = item._itemCount;
 		free.Text = item._freeItemCount;
-		button.Text = item._buttonConfig._text;
-		button.scriptWithMethodToInvoke = item._buttonConfig.script;
-		button.methodToInvoke = item._buttonConfig._method;
+		item._buttonConfig.ApplyTo(button);
 		if (oldIcon != null)
 		{
 			Destroy(oldIcon);

@@ -33,9 +33,7 @@ public class StateMessagePopupManager : MonoBehaviour
 		_button.gameObject.SetActive(button != null);
 		if (button != null)
 		{
-			_button.Text = button._text;
-			_button.scriptWithMethodToInvoke = button.script;
-			_button.methodToInvoke = button._method;
+			button.ApplyTo(_button);
 		}
 		_panel.BringIn();
 	}
