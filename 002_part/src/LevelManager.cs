@@ -269,6 +269,7 @@ public class LevelManager : IEnumerable<LevelData>
 		if (!findLevel)
 		{
 			GameManager.Instance.PlayerProfile.UnlockTower(nextTowerId);
+			GameManager.Instance.PlayerProfile.UnlockLevel(GetLevel(nextTowerId, "NORMAL", 1), (int)LevelPlayerState.LEVEL_UNLOCK_NOT_SHOWED);
 		}
 	}
 	

@@ -24,14 +24,14 @@ public class CombatTests
 		Engine.Frame();
 	}
 
-	static void Press(string button)
+	internal static void Press(string button)
 	{
 		Engine.Execute("button " + button + " down");
 		Engine.Execute("button " + button + " up");
 	}
 
 	/// <summary>Puts every enemy beside the player, within its reach.</summary>
-	static void BringEnemiesClose()
+	internal static void BringEnemiesClose()
 	{
 		foreach (ActionController enemy in Combat.Enemys)
 		{

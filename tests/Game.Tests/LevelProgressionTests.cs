@@ -48,6 +48,28 @@ public class LevelProgressionTests
 	}
 
 	[Fact]
+	public void WinningATowersLastStageOpensTheNextTowerWithItsFirstStagePlayable()
+	{
+		Profile.UnlockLevel("tower_01_level_03", 0);
+		GameManager.Instance.SelectedStageId = "tower_01_level_03";
+		GameManager.Instance.GotoState(GameManager.State.COMBAT);
+		Engine.Frame();
+		for (int i = 0; i < 300 && !CombatController.Instance.IsMissionFinished; i++)
+		{
+			CombatTests.BringEnemiesClose();
+			CombatTests.Press("Attack");
+		}
+		Engine.Wait(2.5f);
+		foreach (string control in new[] { "_backButton", "tower_02", "tower_02_level_01" })
+		{
+			Engine.Execute("tap " + control);
+		}
+		Engine.Wait(0.5f);
+		Assert.Equal("combat", Application.loadedLevelName);
+		Assert.Equal("tower_02_level_01", GameManager.Instance.SelectedStageId);
+	}
+
+	[Fact]
 	public void HardModeTurnsLevelAndTowerIdsIntoTheirHardVariants()
 	{
 		GameManager.Instance.IsHardMode = true;
