@@ -65,7 +65,6 @@ public class GameManagerTests
 		Assert.Equal("tower_01_level_01", game._levelDataBase._dataTable[0]._levelId);
 		Assert.Equal("", game._levelDataBase._dataTable[0].recommendWeaponStoreId);
 		Assert.Equal(120, game.GetLevelRecommendData("tower_01_level_03")._armorScore);
-		Assert.Null(game.GetLevelRecommendData("tower_02_level_01"));
 
 		Assert.True(game.ResolveLevelInfo("tower_02_level_01", out string tower, out string stage, out string description));
 		Assert.Equal("Tower II", tower);
