@@ -142,13 +142,14 @@ public class StoreUIController : ShopScreen
 	}
 
 	/// <summary>
-	/// The worn weapon's and armour's scores.
+	/// The worn weapon's and armour's scores, and the rows with what the player owns.
 	/// </summary>
 	public void RefreshBasicValue()
 	{
 		int perfection, atk;
 		GameManager.Instance.PlayerProfile.getEquippedItemScore(out perfection, out atk);
 		_basicValue.Text = string.Format(LanguageTextManager.GetString("IDS_BASIC_VALUE"), atk, perfection);
+		_list.RefreshListItems();
 	}
 
 	public void RefreshOwnCount()

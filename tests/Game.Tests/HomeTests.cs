@@ -155,6 +155,7 @@ public class HomeTests
 		Assert.Equal(5, Profile.CurrentHardCurrency);
 		Assert.True(Profile.EquippedArmors.ContainsKey("HELM"));
 		Assert.Equal("armor_helm_02", Profile.PlayerInventory.GetItem(Profile.EquippedArmors["HELM"])._itemId);
+		Assert.EndsWith("own 1", GameObject.Find("Home/StorePanel/_list/_itemPrefab2").GetComponent<UIListItem>().Text);
 
 		Profile.EquippedArmors.Clear();
 		ReturnFromFailedLevelToStore();
