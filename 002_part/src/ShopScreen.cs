@@ -23,6 +23,7 @@ public class ShopScreen : MonoBehaviour
 	void OnMBoxTapped()
 	{
 		HomeUIController.Instance.GoToMBox();
+		MBoxUIController.Instance.From = this is StoreUIController ? MBoxUIController.FROM_STORE : MBoxUIController.FROM_INVEN;
 	}
 
 	public void SetupMoreGamesButton()

@@ -66,6 +66,9 @@ public class HomeTests
 		Engine.Execute("tap Shop");
 		Assert.True(Shown("StorePanel"));
 		Assert.False(Shown("HomePanel"));
+		Engine.Execute("tap Home/StorePanel/_mboxButton");
+		Engine.Execute("key Escape");
+		Assert.True(Shown("StorePanel"));
 		Engine.Execute("key Escape");
 		Assert.True(Shown("HomePanel"));
 
