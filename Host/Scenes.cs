@@ -53,6 +53,10 @@ public static class Scenes
 	{
 		new GameObject("HomeStatesBar").AddComponent<HomeStatesBarController>();
 		new GameObject("PlayerSimple").AddComponent<PlayerSimple>();
+		// Made before the home object so that the PvP lobby and its leaderboard update before HomeUIController: the back
+		// key on the leaderboard's prize detail finds isShowingCompare still set there, and only the detail closes.
+		new GameObject("PvPPanel");
+		new GameObject("PvPRankPanel");
 		GameObject homeObject = new GameObject("Home");
 		UIPanelManager panels = homeObject.AddComponent<UIPanelManager>();
 		HomeUIController home = homeObject.AddComponent<HomeUIController>();
@@ -361,12 +365,13 @@ public static class Scenes
 		return go.AddComponent<T>();
 	}
 
-	/// <summary>A panel under the panel manager, holding the screens that run it; a screen's _panel field is that panel.
-	/// Panels other than the first are dismissed when the scene starts.</summary>
+	/// <summary>A panel under the panel manager (a root object of that name made earlier is moved there), holding the
+	/// screens that run it; a screen's _panel field is that panel. Panels other than the first are dismissed when the scene starts.</summary>
 	static UIPanel Panel(UIPanelManager panels, string name, params Type[] screens)
 	{
-		UIPanel panel = Child<UIPanel>(panels.transform, name);
-		GameObject go = panel.gameObject;
+		GameObject go = GameObject.Find("/" + name) ?? new GameObject(name);
+		go.transform.parent = panels.transform;
+		UIPanel panel = go.AddComponent<UIPanel>();
 		foreach (Type screen in screens)
 		{
 			Component c = go.AddComponent(screen);

@@ -379,6 +379,15 @@ public class PvpTests : IDisposable
 		Assert.Equal("#12", own._rank.Text);
 		Assert.Equal(ASocial.PlayGameServices.GetDisplayName(), own._failText.Text);
 		Assert.False(rank._rankAnchor.GetChild(2).gameObject.activeSelf);
+
+		// The back key closes the prize detail alone, then the board, and leaves the lobby open.
+		Tap(rank._detailBtn);
+		Engine.Execute("key Escape");
+		Assert.True(rank.isShow());
+		Assert.False(HomeUIController.Instance.isShowingCompare);
+		Engine.Execute("key Escape");
+		Assert.False(rank.isShow());
+		Assert.True(PvPUIController.Instance.IsShowing);
 	}
 
 	[Fact]
