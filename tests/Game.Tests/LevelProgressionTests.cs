@@ -54,7 +54,7 @@ public class LevelProgressionTests
 		GameManager.Instance.SelectedStageId = "tower_01_level_03";
 		GameManager.Instance.GotoState(GameManager.State.COMBAT);
 		Engine.Frame();
-		for (int i = 0; i < 300 && !CombatController.Instance.IsMissionFinished; i++)
+		for (int i = 0; i < 300 && !Profile.IsTowerUnLocked("tower_02"); i++)
 		{
 			CombatTests.BringEnemiesClose();
 			CombatTests.Press("Attack");
