@@ -322,6 +322,7 @@ public class PvpTests : IDisposable
 
 		profile.CurrentHardCurrency = cost - 1;
 		Tap(PvPUIController.Instance._addPower);
+		Assert.Contains(cost + " gems", popup._message.Text);
 		Tap(popup._leftButton);
 		Assert.Equal(Text("IDS_HC_NOT_ENOUGH"), popup._message.Text);
 		RunFor(0.5);
