@@ -484,6 +484,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		_isSearching = true;
 		_stateText.Text = LanguageTextManager.GetString("IDS_PVP_CONNECTING");
 		_rooms.Clear();
+		_searchTime = 0;
 		_rankBtn.controlIsEnabled = false;
 		_rewardBtn.controlIsEnabled = false;
 		

@@ -290,7 +290,7 @@ public class PvpTests : IDisposable
 	}
 
 	[Fact]
-	public void CancellingASearchLeavesTheRoomAndGivesTheStartButtonBackEachTime()
+	public void CancellingASearchLeavesTheRoomAndGivesTheStartButtonBackEachTimeAndALaterSearchJoinsAWaitingRoom()
 	{
 		BootHome();
 		RunFor(0.3);
@@ -306,6 +306,16 @@ public class PvpTests : IDisposable
 			Tap(lobby._startBtn);
 			RunUntil(() => lobby._startBtnText.Text == Text("IDS_PVP_BATTLE_START") && lobby._startBtn.controlIsEnabled);
 			Assert.Null(PhotonNetwork.room);
+		}
+
+		// A later search in the same visit still looks at the room list and joins a waiting player's room.
+		using (CoopTests.Peer waiting = new CoopTests.Peer(RoomPort, "_pvp_mode"))
+		{
+			waiting.Create("waiting", PvPManager.Instance.getLevelId(), 2);
+			RunUntil(() => PhotonNetwork.GetRoomList().Length == 1);
+			Tap(lobby._startBtn);
+			RunUntil(() => PhotonNetwork.room != null);
+			Assert.Equal("waiting", PhotonNetwork.room.name);
 		}
 	}
 
