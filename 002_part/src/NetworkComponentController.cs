@@ -35,16 +35,18 @@ public class NetworkComponentController : MonoBehaviour
     public bool lerpEnabled = false;
 
     /// <summary>
-    /// A hit on a player's copy, sent to its owner, and the owner's hit points sent back to the
-    /// copies; the RPC view beside this controller takes them for the observer.
+    /// A hit on a copy of another peer's character (a player, or the master client's enemy), sent
+    /// to its owner, who takes it from the sender's player; and the owner's hit points sent back
+    /// to the copies. The RPC view beside this controller takes them for the observer.
     /// </summary>
     public const string HIT_METHOD = "OnRPCHit";
     public const string HIT_POINTS_METHOD = "OnRPCHitPoints";
 
     [RPC]
-    void OnRPCHit(float damage)
+    void OnRPCHit(float damage, PhotonMessageInfo info)
     {
-        ((ActionController)_observer).TakeDamage(damage, null);
+        ActionController attacker = CombatController.Instance.PlayerControllers.Find(p => p.Networkcontroller._thisPhotonViewRPC.owner == info.sender);
+        ((ActionController)_observer).TakeDamage(damage, attacker);
     }
 
     [RPC]

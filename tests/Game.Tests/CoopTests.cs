@@ -445,6 +445,32 @@ public class CoopTests
 	}
 
 	[Fact]
+	public void APartnersHitOnTheHostsEnemyDrawsTheEnemyToThePartner()
+	{
+		int port = StartRoomServer();
+		StartAtHome(port);
+		using (Peer partner = new Peer(port))
+		{
+			GoToLobby();
+			HostRoom();
+			partner.Join(PhotonNetwork.room.name);
+			RunUntil(() => RoomController.Instance._startButton.activeSelf);
+			Engine.Execute("tap _startButton");
+			JsonData spawn = partner.Await("rpc", m => (string)m["method"] == "OnRPCNetworkInstanceObjectByPhoton" && (string)m["args"][3] != "PlayerWarrior");
+			int a = partner.Actor, prefix = (int)spawn["prefix"], view = (int)spawn["args"][2]["view"];
+			partner.Rpc(1, "OnRPCNetworkInstanceObjectByPhoton", "Others", prefix, ViewId(a * 1000 + 1, a), ViewId(a * 1000 + 2, a),
+				ViewId(a * 1000 + 3, a), new JsonData("PlayerWarrior"), Vector(0f, 0f, 0f), Rotation(0f, 0f, 0f));
+			RunUntil(() => CombatController.Instance.PlayerControllers.Count == 2);
+			EnemyController enemy = (EnemyController)CombatController.Instance.Enemys.Find(e => e.Networkcontroller.strViewID == "View " + view);
+			Assert.Equal(CombatController.Instance.PlayerController, enemy.Threat.CurrentActor);
+
+			partner.Rpc(view, NetworkComponentController.HIT_METHOD, "MasterClient", prefix, new JsonData(5.0));
+			RunUntil(() => enemy.HitPoints < enemy.MaxHitPoints);
+			Assert.Equal(CombatController.Instance.PlayerControllers[1], enemy.Threat.CurrentActor);
+		}
+	}
+
+	[Fact]
 	public void TheFunnelIsTrackedFromTheLobbyThroughTheRoomIntoCombat()
 	{
 		int port = StartRoomServer();
