@@ -61,6 +61,7 @@ public class NetworkManager : MonoBehaviour {
 		Attack,
 		Defense,
 		Title,
+		PVPSCORE,
 		INVALID
 	}
 
@@ -409,6 +410,7 @@ public class NetworkManager : MonoBehaviour {
 		// Level is published as a string, beside the title id.
 		_playerInfo.Add(PlayerCustomPropertiesType.Level.ToString(), GameManager.Instance.PlayerProfile.CurrentLevel.ToString());
 		_playerInfo.Add(PlayerCustomPropertiesType.Title.ToString(), GameManager.Instance.GetCurrentTitleData()._id);
+		_playerInfo.Add(PlayerCustomPropertiesType.PVPSCORE.ToString(), PvPManager.Instance.Score.ToString());
 		
 		PhotonNetwork.player.SetCustomProperties(_playerInfo);
 	}
@@ -978,6 +980,9 @@ public class NetworkManager : MonoBehaviour {
 		if( ! IsPhotonEnabled ) {
 			Network.Connect(guid);
 		}
+		// Set before joining, the player info goes with the join: a PvP host starts the match as
+		// soon as the joiner arrives and reads its score then.
+		SetPlayerInfo();
 		PhotonNetwork.JoinRoom(roomName);
 		if(!IsPVPEnabled|| (PvPManager.Instance.IsPractice && PvPManager.Instance.IsUsingGameCenter)){
 			PopupManager.Instance.Close();

@@ -452,6 +452,12 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
         
         _isPvPFighting = true;
 
+		foreach (PhotonPlayer player in PhotonNetwork.playerList)
+		{
+			if (!player.isLocal)
+				_otherRankScore = Convert.ToInt32(player.customProperties[NetworkManager.PlayerCustomPropertiesType.PVPSCORE.ToString()]);
+		}
+
 		if(!IsPractice){
 			int reward = 0; int otherReward = 0;
 			computeScore(Result.E_LOSE, out reward, out otherReward);

@@ -485,6 +485,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		_stateText.Text = LanguageTextManager.GetString("IDS_PVP_CONNECTING");
 		_rooms.Clear();
 		_searchTime = 0;
+		PvPManager.Instance.ResetOtherData();
 		_rankBtn.controlIsEnabled = false;
 		_rewardBtn.controlIsEnabled = false;
 		

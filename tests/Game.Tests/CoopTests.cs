@@ -102,12 +102,12 @@ public class CoopTests
 			Actor = (int)Await("joined", m => (string)m["room"]["name"] == room)["actor"];
 		}
 
-		public void Join(string room)
+		public void Join(string room, JsonData props = null)
 		{
 			JsonData op = Op("join");
 			op["room"] = room;
 			op["name"] = "peer";
-			op["playerProps"] = Object();
+			op["playerProps"] = props ?? Object();
 			Send(op);
 			Actor = (int)Await("joined", m => (string)m["room"]["name"] == room)["actor"];
 		}

@@ -258,7 +258,9 @@ public class PvpTests : IDisposable
 		RunUntil(() => PhotonNetwork.room != null && PhotonNetwork.isMasterClient);
 		using (CoopTests.Peer rival = new CoopTests.Peer(RoomPort, "_pvp_mode"))
 		{
-			rival.Join(PhotonNetwork.room.name);
+			JsonData props = new JsonData();
+			props["PVPSCORE"] = PvpServer.DailyScore.ToString();
+			rival.Join(PhotonNetwork.room.name, props);
 			JsonData mine = rival.Await("rpc", m => (string)m["method"] == "OnRPCNetworkInstanceObjectByPhoton");
 			Assert.Equal("combat", Application.loadedLevelName);
 			Assert.False(PhotonNetwork.room.open);
@@ -286,6 +288,9 @@ public class PvpTests : IDisposable
 			RunUntil(() => record.Win == 1);
 			RunUntil(() => Application.loadedLevelName == "home" && PvPUIController.Instance != null && PvPUIController.Instance.IsShowing);
 			Assert.Equal(pvp.MaxTimes - 1, pvp.LeftTimes);
+
+			// A win over a player of equal score: 3 * 51 points.
+			Assert.Equal(PvpServer.DailyScore + 153, record.Score);
 		}
 	}
 
