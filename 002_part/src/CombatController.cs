@@ -544,6 +544,10 @@ public class CombatController : MonoBehaviour
 		}
 		if (IsPvP)
 		{
+			if (player != _playerController)
+			{
+				GameManager.Instance.PlayerProfile.PvPKillCount++;
+			}
 			onNextRound();
 			return;
 		}

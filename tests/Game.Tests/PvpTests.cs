@@ -289,8 +289,9 @@ public class PvpTests : IDisposable
 			RunUntil(() => Application.loadedLevelName == "home" && PvPUIController.Instance != null && PvPUIController.Instance.IsShowing);
 			Assert.Equal(pvp.MaxTimes - 1, pvp.LeftTimes);
 
-			// A win over a player of equal score: 3 * 51 points.
+			// A win over a player of equal score: 3 * 51 points; both of the rival's falls are reported as kills.
 			Assert.Equal(PvpServer.DailyScore + 153, record.Score);
+			Assert.Equal(2, Social.ReportedScores["leaderboard_pvp_kill"]);
 		}
 	}
 
