@@ -9,6 +9,7 @@ using System.Threading;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// Co-op (jobs 13-16): the server region, the lobby and rooms over the room server (stubs/Server, started
@@ -171,28 +172,6 @@ public class CoopTests
 		JsonData d = Object();
 		d["q"] = Array(x, y, z);
 		return d;
-	}
-
-	/// <summary>Runs frames until the condition holds; fails after five seconds of real time.</summary>
-	static void RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(5);
-		while (!done())
-		{
-			Assert.True(DateTime.UtcNow < end, "timed out");
-			Engine.Frame();
-			Thread.Sleep(2);
-		}
-	}
-
-	static int StartRoomServer()
-	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		new RoomServer(port).Start();
-		return port;
 	}
 
 	/// <summary>A fresh start at home past the menu tutorial, with the first level open, talking to the room server on that port.</summary>

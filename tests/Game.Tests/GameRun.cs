@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -23,5 +26,35 @@ public static class GameRun
 		Scenes.Register();
 		Application.LoadLevel("boot");
 		Engine.Frame();
+	}
+
+	public static int FreePort()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
+	/// <summary>The room server stand-in on a free loopback port.</summary>
+	public static int StartRoomServer()
+	{
+		int port = FreePort();
+		new RoomServer(port).Start();
+		return port;
+	}
+
+	/// <summary>Runs frames a few milliseconds apart, so that the servers' replies come in, until the condition holds;
+	/// fails after ten seconds of real time.</summary>
+	public static void RunUntil(Func<bool> done)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (!done())
+		{
+			Assert.True(DateTime.UtcNow < end, "timed out");
+			Engine.Frame();
+			Thread.Sleep(5);
+		}
 	}
 }

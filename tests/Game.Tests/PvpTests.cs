@@ -7,6 +7,7 @@ using System.Threading;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>
 /// Ranked PvP (jobs 17 and 20 to 25) through the program's own classes, against the ranking server stand-in started
@@ -38,22 +39,6 @@ public class PvpTests : IDisposable
 		_server.Dispose();
 	}
 
-	static int FreePort()
-	{
-		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
-	}
-
-	static int StartRoomServer()
-	{
-		int port = FreePort();
-		new RoomServer(port).Start();
-		return port;
-	}
-
 	/// <summary>A start (or, with an earlier run's folder, a restart) signed out, then the home screen.</summary>
 	string BootHome(string dataFolder = null)
 	{
@@ -70,18 +55,6 @@ public class PvpTests : IDisposable
 		game.GotoState(GameManager.State.HOME);
 		RunUntil(() => MainMenuController.Instance != null && PvPUIController.Instance != null);
 		return dataFolder;
-	}
-
-	/// <summary>Runs frames a few milliseconds apart, so that the server's replies come in, until the condition holds.</summary>
-	static void RunUntil(Func<bool> done)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(10);
-		while (!done())
-		{
-			Assert.True(DateTime.UtcNow < end, "timed out");
-			Engine.Frame();
-			Thread.Sleep(5);
-		}
 	}
 
 	/// <summary>Runs frames a few milliseconds apart for that long on the clock, so that replies on their way come in.</summary>
