@@ -22,7 +22,7 @@ public class FlurryManager : MonoBehaviour
 	/// <summary>
 	/// Logs the event with its values, given as name, value, name, value, ...
 	/// </summary>
-	static void Send(string eventId, params object[] values)
+	public static void Send(string eventId, params object[] values)
 	{
 		Dictionary<string, string> parameters = new Dictionary<string, string>();
 		for (int i = 0; i + 1 < values.Length; i += 2)

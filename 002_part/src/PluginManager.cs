@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Glu.Plugins;
 using UnityEngine;
 
@@ -63,12 +62,7 @@ public class PluginManager : MonoBehaviour
 	/// </summary>
 	static void Track(string eventId, params object[] values)
 	{
-		Dictionary<string, string> parameters = new Dictionary<string, string>();
-		for (int i = 0; i + 1 < values.Length; i += 2)
-		{
-			parameters[(string)values[i]] = values[i + 1] == null ? string.Empty : values[i + 1].ToString();
-		}
-		AStats.Flurry.LogEvent(eventId, parameters);
+		FlurryManager.Send(eventId, values);
 	}
 
 	public void ShowAd(bool show)
