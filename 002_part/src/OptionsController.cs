@@ -4,7 +4,7 @@ using UnityEngine;
 /// The options screen: music and sound switches, the PvP user id with its unbind button, and
 /// the cloud save part where the device has one.
 /// </summary>
-public class OptionsController : MonoBehaviour
+public class OptionsController : MoreGamesScreen
 {
 	static OptionsController _instance;
 
@@ -19,8 +19,6 @@ public class OptionsController : MonoBehaviour
 	public UIButton _unbindBtn;
 
 	public UIButton _iCloudButton;
-
-	public UIButton _moreGamesButton;
 
 	public UIButton _backButton;
 
@@ -71,16 +69,6 @@ public class OptionsController : MonoBehaviour
 	void OnUnbindTapped()
 	{
 		HttpManager.Instance.requestUnbind();
-	}
-
-	public void SetupMoreGamesButton()
-	{
-		UiUtils.Wire(_moreGamesButton, this, "OnMoreGamesTapped", "IDS_MORE_GAMES");
-	}
-
-	void OnMoreGamesTapped()
-	{
-		PluginManager.Instance.ShowPlayHaven("more_games");
 	}
 
 	public void BackButtonTapped()

@@ -4,11 +4,9 @@ using UnityEngine;
 /// What the inventory and store screens share: the mystery box button, hidden during the screens'
 /// tutorial, and the more-games button.
 /// </summary>
-public class ShopScreen : MonoBehaviour
+public class ShopScreen : MoreGamesScreen
 {
 	public UIButton _mboxButton;
-
-	public UIButton _moreGamesButton;
 
 	protected virtual void Awake()
 	{
@@ -24,15 +22,5 @@ public class ShopScreen : MonoBehaviour
 	{
 		HomeUIController.Instance.GoToMBox();
 		MBoxUIController.Instance.From = this is StoreUIController ? MBoxUIController.FROM_STORE : MBoxUIController.FROM_INVEN;
-	}
-
-	public void SetupMoreGamesButton()
-	{
-		UiUtils.Wire(_moreGamesButton, this, "OnMoreGamesTapped", "IDS_MORE_GAMES");
-	}
-
-	void OnMoreGamesTapped()
-	{
-		PluginManager.Instance.ShowPlayHaven("more_games");
 	}
 }
