@@ -17,8 +17,6 @@ public class LevelSelectController : MonoBehaviour
 
 	List<UIButton> _levelButtons = new List<UIButton>();
 
-	string _tappedLevel;
-
 	public static LevelSelectController Instance
 	{
 		get { return _instance; }
@@ -41,21 +39,13 @@ public class LevelSelectController : MonoBehaviour
 		foreach (LevelData level in GameManager.Instance.LevelManager.GetSortedLevelList(GameManager.Instance.SelectedTowerId))
 		{
 			_levelButtons.Add(UiUtils.ListButton(_levelButtonPrefab, _panel.transform, level._levelId, LanguageTextManager.GetString(level._name) + " " + level._difficulty,
-				GameManager.Instance.PlayerProfile.IsLevelUnLocked(level._levelId), this, "OnLevelTapped", OnLevelInput));
-		}
-	}
-
-	void OnLevelInput(ref POINTER_INFO ptr)
-	{
-		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
-		{
-			_tappedLevel = ptr.targetObj.gameObject.name;
+				GameManager.Instance.PlayerProfile.IsLevelUnLocked(level._levelId), this, "OnLevelTapped"));
 		}
 	}
 
 	void OnLevelTapped()
 	{
-		GameManager.Instance.SelectedStageId = _tappedLevel;
+		GameManager.Instance.SelectedStageId = UiUtils.TappedListButton;
 		HomeUIController.Instance.isShowingStageSelect = false;
 		if (GameManager.Instance.SelectedGameMode == GameManager.GameMode.Multiplay)
 		{

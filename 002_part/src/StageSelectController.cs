@@ -49,24 +49,14 @@ public class StageSelectController : MonoBehaviour
 				continue;
 			}
 			_towerButtons.Add(UiUtils.ListButton(_towerButtonPrefab, _panel.transform, level._towerId, LanguageTextManager.GetString(level._towerName),
-				GameManager.Instance.PlayerProfile.IsTowerUnLocked(level._towerId), this, "OnTowerTapped", OnTowerInput));
+				GameManager.Instance.PlayerProfile.IsTowerUnLocked(level._towerId), this, "OnTowerTapped"));
 		}
 		_panel.BringIn();
 	}
 
-	string _tappedTower;
-
-	void OnTowerInput(ref POINTER_INFO ptr)
-	{
-		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
-		{
-			_tappedTower = ptr.targetObj.gameObject.name;
-		}
-	}
-
 	void OnTowerTapped()
 	{
-		GameManager.Instance.SelectedTowerId = _tappedTower;
+		GameManager.Instance.SelectedTowerId = UiUtils.TappedListButton;
 		GameManager.Instance.IsHardMode = false;
 		HomeUIController.Instance.isShowingTowerSelect = false;
 		HomeUIController.Instance.GoToLevelSelect();

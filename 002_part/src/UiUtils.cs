@@ -29,11 +29,16 @@ public class UiUtils
 	}
 
 	/// <summary>
-	/// A copy of the template under the parent, named after the entry it stands for, with its text,
-	/// enabled as given; a tap invokes the method on the script, and the input delegate sees which
-	/// copy the touch was released on.
+	/// The name of the list button the last touch was released on.
 	/// </summary>
-	public static UIButton ListButton(GameObject template, Transform parent, string name, string text, bool enabled, MonoBehaviour script, string method, EZInputDelegate input)
+	public static string TappedListButton;
+
+	/// <summary>
+	/// A copy of the template under the parent, named after the entry it stands for, with its text,
+	/// enabled as given; a tap invokes the method on the script, which finds the copy's name in
+	/// TappedListButton.
+	/// </summary>
+	public static UIButton ListButton(GameObject template, Transform parent, string name, string text, bool enabled, MonoBehaviour script, string method)
 	{
 		GameObject go = (GameObject)Object.Instantiate(template);
 		go.name = name;
@@ -43,7 +48,15 @@ public class UiUtils
 		button.scriptWithMethodToInvoke = script;
 		button.methodToInvoke = method;
 		button.controlIsEnabled = enabled;
-		button.AddInputDelegate(input);
+		button.AddInputDelegate(OnListButtonInput);
 		return button;
+	}
+
+	static void OnListButtonInput(ref POINTER_INFO ptr)
+	{
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
+		{
+			TappedListButton = ptr.targetObj.gameObject.name;
+		}
 	}
 }
