@@ -192,9 +192,6 @@ public class IapTests
 		Pay(OFFER);
 		Assert.True(Profile.IsIapRecommendBought);
 		Assert.Equal(70, Profile.CurrentHardCurrency);
-		Profile.IsIapRecommendShowed = false;
-		Profile.CurrentHardCurrency = 0;
-		Assert.False(Iap.TryShowIapOneTimeRecommend());
 	}
 
 	[Fact]

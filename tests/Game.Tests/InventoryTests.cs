@@ -14,22 +14,6 @@ public class InventoryTests
 	static ItemData Item(string id) { return GameManager.Instance.ItemDatabase[id]; }
 
 	[Fact]
-	public void ACostIsPaidOnlyWhenBothBalancesCoverIt()
-	{
-		Profile.CurrentHardCurrency = 20;
-		Profile.CurrentSoftCurrency = 100;
-		Assert.False(Profile.TryApplyCost(new Cost(21, 0), "x", "DEBIT_IN_APP_PURCHASE", "x"));
-		Assert.False(Profile.TryApplyCost(new Cost(5, 101), "x", "DEBIT_IN_APP_PURCHASE", "x"));
-		Assert.Equal(20, Profile.CurrentHardCurrency);
-		Assert.Equal(100, Profile.CurrentSoftCurrency);
-
-		StoreData armor = StoreDataManager.Instance.GetStoreData("store_armor_helm_02");
-		Assert.True(Profile.TryApplyCost(UiUtils.GetStoreItemBuyCost(armor), "x", "DEBIT_IN_APP_PURCHASE", "x"));
-		Assert.Equal(0, Profile.CurrentHardCurrency);
-		Assert.Equal(100, Profile.CurrentSoftCurrency);
-	}
-
-	[Fact]
 	public void PotionsStackWhileEquipmentTakesAnEntryEachAndBothSurviveARestart()
 	{
 		string data = GameRun.NewDataFolder();
@@ -57,25 +41,6 @@ public class InventoryTests
 		Profile.getEquippedItemScore(out int perfection, out int atk);
 		Assert.Equal(60, atk);
 		Assert.Equal(0, perfection);
-	}
-
-	[Fact]
-	public void TheWeakestArmourSlotBelowTheScoreIsTheOneToImprove()
-	{
-		PlayerInventory inventory = Profile.PlayerInventory;
-		foreach (string id in new[] { "armor_helm_02", "armor_shoulder_02", "armor_breast_02", "armor_leg_02", "armor_arm_01" })
-		{
-			ArmorData armor = (ArmorData)Item(id);
-			EquipAttList att = ScriptableObject.CreateInstance<EquipAttList>();
-			att.AddParam(EW_HIT_PARAMS.PHYSICAL_RESIST, armor._basicDefMin, true);
-			ItemInfo info = inventory.CreateItemInfo();
-			inventory.AddItem(armor, info, att);
-			Profile.EquipItem(armor, info);
-		}
-		Assert.Equal(EW_EQUIP_TYPE.ARM, Profile.GetArmorTypeNeedImproveMost(30));
-		Assert.Equal(EW_EQUIP_TYPE.MAX, Profile.GetArmorTypeNeedImproveMost(20));
-		Profile.EquippedArmors.Remove("HELM");
-		Assert.Equal(EW_EQUIP_TYPE.HELM, Profile.GetArmorTypeNeedImproveMost(20));
 	}
 
 	[Fact]

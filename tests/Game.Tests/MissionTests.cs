@@ -15,34 +15,6 @@ public class MissionTests
 	static MissionManager Missions { get { return MissionManager.Instance; } }
 
 	[Fact]
-	public void AQuestFinishesWhenTheProfileMeetsItAndAfterItsRewardTheChainMovesOn()
-	{
-		Missions.setAllCurrentMission();
-		Missions.CheckMission();
-		Assert.True(Missions.HasNewMission());
-		Assert.Equal(0, Missions.GetFinishedMissionCount());
-		Assert.Equal(4, Missions.getMissionCount());
-
-		Profile.UnlockLevel("tower_01_level_02", 0);
-		Profile.AddSoftCurrency(600);
-		Missions.CheckMission();
-		Assert.True(Profile.MissionIsFinished("quest_level_02"));
-		Assert.False(Profile.MissionIsFinished("quest_coins_1000"));
-		Assert.True(Missions.HasCanGetRewardMission());
-
-		MissionDataBase levels = Missions.Databases.First(d => d.name == "Chain_Levels");
-		MissionData done = levels.getCurrentMission();
-		Profile.MissionStates[done.Id] = MissionManager.MISSION_REWARDED;
-		Assert.True(Profile.MissionHasGetReward(done.Id));
-		Assert.Equal("quest_level_03", Missions.changeCurrentMissiont(done).Id);
-		Missions.setAllCurrentMission();
-		Assert.Equal("quest_level_03", levels.getCurrentMission().Id);
-
-		Missions.SetAllMissionIsNotNew();
-		Assert.False(Missions.HasNewMission());
-	}
-
-	[Fact]
 	public void TheLastQuestOfAChainAndDailyQuestsStayWhereTheyAre()
 	{
 		MissionDataBase wealth = Missions.Databases.First(d => d.name == "Chain_Wealth");

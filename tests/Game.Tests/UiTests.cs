@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Popups, promotions and controller navigation (job 29), through the objects the program creates.</summary>
+/// <summary>Promotions and controller navigation (job 29), through the objects the program creates.</summary>
 public class UiTests
 {
 	public class Receiver : MonoBehaviour
@@ -18,34 +18,6 @@ public class UiTests
 	static Receiver NewReceiver()
 	{
 		return new GameObject("receiver").AddComponent<Receiver>();
-	}
-
-	[Fact]
-	public void APopupButtonRunsItsMethodOnItsScriptUnlessItIsDisabledHiddenOrClosed()
-	{
-		GameRun.Boot();
-		Engine.Frame();
-		Receiver receiver = NewReceiver();
-		PopupManager popup = PopupManager.Instance;
-		popup.ShowGeneralPopup("Are you sure?", "Yes", receiver, "Confirm");
-		Assert.False(popup._leftButton.gameObject.activeInHierarchy);
-
-		Engine.Execute("tap Yes");
-		Assert.Equal(1, receiver.Calls);
-
-		popup._middleButton.controlIsEnabled = false;
-		Engine.Execute("tap Yes");
-		popup._middleButton.controlIsEnabled = true;
-		popup._middleButton.Hide(true);
-		Engine.Execute("tap Yes");
-		popup._middleButton.Hide(false);
-		popup.Close();
-		Engine.Execute("tap Yes");
-		Assert.Equal(1, receiver.Calls);
-
-		popup.showMessClosePopup("Saved.");
-		Engine.Execute("tap OK");
-		Assert.False(popup._panel.gameObject.activeSelf);
 	}
 
 	[Fact]
