@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Combat (jobs 26-28, 30, 31): a stage entered through GameManager and fought with the host's commands.</summary>
+/// <summary>Combat (jobs 26-28, 30, 31, 33): a stage entered through GameManager and fought with the host's commands.</summary>
 public class CombatTests
 {
 	public CombatTests()
@@ -146,6 +146,19 @@ public class CombatTests
 		Engine.Execute("tap _buttonInput/PAUSE");
 		Engine.Execute("key Escape");
 		Assert.False(CombatController._inPause);
+	}
+
+	/// <summary>Split screen is switched off by its own Awake: its key asks for it in vain, and the buttons take the phone layout.</summary>
+	[Fact]
+	public void SplitScreenStaysOffAndTheButtonsTakeThePhoneLayout()
+	{
+		GameManager.Instance.SelectedStageId = "tower_01_level_01";
+		GameManager.Instance.GotoState(GameManager.State.COMBAT);
+		ButtonInput input = Combat._buttonInput;
+		input.btnPosPvEDefaultPhone[0].position = new Vector3(1f, 2f, 0f);
+		Engine.Execute("key KeypadEnter");
+		Assert.False(AirPlayManager.Instance.SplitScreenEnabled);
+		Assert.Equal(new Vector3(1f, 2f, 0f), input.btns[0].transform.position);
 	}
 
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start and the home screen (jobs 1, 3-6, 10), through the scenes the program builds.</summary>
+/// <summary>The start and the home screen (jobs 1, 3-7, 10), through the scenes the program builds.</summary>
 public class HomeTests
 {
 	static PlayerProfile Profile { get { return GameManager.Instance.PlayerProfile; } }
@@ -209,6 +209,41 @@ public class HomeTests
 		Assert.False(StoreUIController.Instance.isShowingCurreny);
 		Assert.True(Shown("HomePanel"));
 		Assert.Contains("Flurry.LogEvent IAP_EXIT in_game=False", PluginCalls.Recorded);
+	}
+
+	[Fact]
+	public void WithNoArmourSlotBelowTheLevelsScoreTheStoreOffersHpPotionsAndBuyingChargesTheirPrice()
+	{
+		StartAtHome();
+		GameManager.Instance.SelectedStageId = "tower_01_level_01";
+		foreach (string id in new[] { "armor_helm_02", "armor_shoulder_02", "armor_breast_02", "armor_leg_02", "armor_arm_01" })
+		{
+			ItemInfo piece = Profile.PlayerInventory.CreateItemInfo();
+			piece._params = new[] { 40f };
+			Profile.PlayerInventory.AddItem(GameManager.Instance.ItemDatabase[id], piece, 1);
+			Profile.EquipItem(GameManager.Instance.ItemDatabase[id], piece);
+		}
+		Profile.CurrentSoftCurrency = 1000;
+		ReturnFromFailedLevelToStore();
+		Engine.Execute("tap " + LanguageTextManager.GetString("IDS_BUTTON_BUY"));
+		Assert.Equal(3, Profile.PlayerInventory.GetDrugCount(0));
+		Assert.Equal(1000 - 3 * 50, Profile.CurrentSoftCurrency);
+	}
+
+	[Fact]
+	public void TheSpecialEquipmentOfferShowsOnceOnStoreEntry()
+	{
+		StartAtHome();
+		Profile.HavePopupGuangnum = false;
+		UIPanel offer = GangnamPopupController.Instance._panel;
+		Engine.Execute("tap Shop");
+		Assert.True(offer.gameObject.activeSelf);
+		Engine.Execute("tap GangnamPopup/_panel/_closeButton");
+		Assert.False(offer.gameObject.activeSelf);
+		Engine.Execute("key Escape");
+		Engine.Execute("tap Shop");
+		Assert.True(Shown("StorePanel"));
+		Assert.False(offer.gameObject.activeSelf);
 	}
 
 	/// <summary>A lost fight, which goes back to the store.</summary>
