@@ -167,7 +167,8 @@ public class PvpTests : IDisposable
 	public void ThePracticeLobbyShowsItsHintAndNoneOfTheRankedControls()
 	{
 		BootHome();
-		MainMenuController.Instance.gotoPvPGameCenter();
+		Engine.Execute("tap _multiplayerBtn");
+		Engine.Execute("tap _multiBtnGameCenter");
 		PvPUIController lobby = PvPUIController.Instance;
 		Assert.True(lobby.IsShowing);
 		Assert.True(lobby._practiceDes.gameObject.activeInHierarchy);
