@@ -176,6 +176,8 @@ public class CombatController : MonoBehaviour
 			GameManager.Instance.SelectedTowerId = _levelData._towerId;
 		}
 		TutorialManager.Instance.IsTutorialLevel = _levelData != null && _levelData._difficulty.ToUpper() == "TUTORIAL";
+		// The block step ends with the tutorial fight it began in, so a fight lost or left in it swallows no presses.
+		TutorialManager.Instance.IsTutorialBlock = false;
 		if (IntentionManager.Instance != null)
 		{
 			IntentionManager.Instance.IsArena = IsArenaLevel();

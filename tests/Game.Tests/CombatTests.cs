@@ -252,6 +252,21 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void AFightAfterATutorialFightLeftInItsBlockStepTakesThePlayersPresses()
+	{
+		EnterStage("tower_01_level_00_tutorial");
+		Engine.Execute("axis Horizontal 1");
+		Engine.Execute("axis Horizontal 0");
+		Press("Attack");
+		Press("Skill1");
+		GameManager.Instance.GotoState(GameManager.State.HOME);
+		Engine.Frame();
+		EnterStage("tower_01_level_01");
+		Press("Skill2");
+		Assert.True(Player.IsBlocking);
+	}
+
+	[Fact]
 	public void ClearingTheLastWaveFinishesTheMissionAndUnlocksTheNextLevel()
 	{
 		EnterStage("tower_01_level_01");
