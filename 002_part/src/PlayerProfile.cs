@@ -6,9 +6,9 @@ using System.Collections.Generic;
 /// </summary>
 public class PlayerProfile
 {
-	public int CurrentHardCurrency { get; set; }
+	public int CurrentHardCurrency;
 
-	public int CurrentSoftCurrency { get; set; }
+	public int CurrentSoftCurrency;
 
 	public int CurrentLevel = 1;
 
@@ -16,13 +16,13 @@ public class PlayerProfile
 
 	public Dictionary<string, int> TowerUnlocked = new Dictionary<string, int>();
 
-	public int ShowHardModePopup { get; set; }
+	public int ShowHardModePopup;
 
-	public int ServerAreaId { get; set; }
+	public int ServerAreaId;
 
-	public bool ServerAreaHaveSelected { get; set; }
+	public bool ServerAreaHaveSelected;
 
-	public string OpenUDID { get; set; }
+	public string OpenUDID;
 
 	public bool IsValid = true;
 
@@ -31,20 +31,20 @@ public class PlayerProfile
 	/// <summary>
 	/// The inventory uid of the weapon in hand, 0 for none.
 	/// </summary>
-	public int EquippedWeapon { get; set; }
+	public int EquippedWeapon;
 
 	/// <summary>
 	/// Armour slot (EW_EQUIP_TYPE name) to the inventory uid of the piece worn there.
 	/// </summary>
 	public Dictionary<string, int> EquippedArmors = new Dictionary<string, int>();
 
-	public bool IsMBoxHalf { get; set; }
+	public bool IsMBoxHalf;
 
-	public bool IsMBox5Half { get; set; }
+	public bool IsMBox5Half;
 
-	public int MBoxHalfTime { get; set; }
+	public int MBoxHalfTime;
 
-	public int MBox5HalfTime { get; set; }
+	public int MBox5HalfTime;
 
 	/// <summary>
 	/// Quest id to MissionManager.MISSION_FINISHED or MISSION_REWARDED.
@@ -62,13 +62,13 @@ public class PlayerProfile
 
 	public string DailyMissionDate = string.Empty;
 
-	public bool TutorialLevelFinished { get; set; }
+	public bool TutorialLevelFinished;
 
-	public bool TutorialBlockFinished { get; set; }
+	public bool TutorialBlockFinished;
 
-	public bool TutorialAPFinished { get; set; }
+	public bool TutorialAPFinished;
 
-	public bool TutorialUIFinished { get; set; }
+	public bool TutorialUIFinished;
 
 	public bool MissionIsFinished(string id)
 	{
@@ -185,11 +185,11 @@ public class PlayerProfile
 		return true;
 	}
 
-	public string CurrentTitleId { get; set; }
+	public string CurrentTitleId;
 
 	public List<string> AwardedTitles = new List<string>();
 
-	public int SkillPoints { get; set; }
+	public int SkillPoints;
 
 	/// <summary>
 	/// Skill id to its level.
@@ -215,15 +215,15 @@ public class PlayerProfile
 	/// The one-time offer: whether it was shown and bought, its product and when it was shown
 	/// ("year,month,day,hour,minute,second").
 	/// </summary>
-	public bool IsIapRecommendShowed { get; set; }
+	public bool IsIapRecommendShowed;
 
-	public bool IsIapRecommendBought { get; set; }
+	public bool IsIapRecommendBought;
 
 	public string IapRecommendId = string.Empty;
 
 	public string IapRecommendStartTime = string.Empty;
 
-	public bool HavePopupGuangnum { get; set; }
+	public bool HavePopupGuangnum;
 
 	/// <summary>
 	/// The day ("yyyy-MM-dd") the daily bonus was last given.
@@ -243,21 +243,21 @@ public class PlayerProfile
 	/// PvP: when the ranking server's current day ends (its seconds since 1970). A later end from
 	/// the server starts a new day and clears the daily flags below.
 	/// </summary>
-	public int TodayEndTime { get; set; }
+	public int TodayEndTime;
 
 	/// <summary>
 	/// PvP matches settled today.
 	/// </summary>
-	public int DailyPvPTime { get; set; }
+	public int DailyPvPTime;
 
-	public bool HasGetPvPTimeReward { get; set; }
+	public bool HasGetPvPTimeReward;
 
-	public bool HasGetPvPDailyReward { get; set; }
+	public bool HasGetPvPDailyReward;
 
 	/// <summary>
 	/// PvP energy refills bought today.
 	/// </summary>
-	public int AddPowerTimes { get; set; }
+	public int AddPowerTimes;
 
-	public int PvPKillCount { get; set; }
+	public int PvPKillCount;
 }
