@@ -82,7 +82,6 @@ public class StoreUIController : ShopScreen
 			((UIButton)_list.GetItem(i)).AddInputDelegate(OnRowInput);
 		}
 		_list.EventFillData = FillRow;
-		_list.RefreshListItems();
 		RefreshBasicValue();
 	}
 
@@ -107,11 +106,15 @@ public class StoreUIController : ShopScreen
 
 	void OnRowInput(ref POINTER_INFO ptr)
 	{
-		if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE && _isShowingCurreny)
+		if (ptr.evt != POINTER_INFO.INPUT_EVENT.RELEASE)
+		{
+			return;
+		}
+		if (_isShowingCurreny)
 		{
 			IAPManager.Instance.BuyProduct(_rowEntries[ptr.targetObj].IapCost.IapId);
 		}
-		else if (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
+		else
 		{
 			Buy(_rowEntries[ptr.targetObj]);
 		}
@@ -149,7 +152,7 @@ public class StoreUIController : ShopScreen
 		int perfection, atk;
 		GameManager.Instance.PlayerProfile.getEquippedItemScore(out perfection, out atk);
 		_basicValue.Text = string.Format(LanguageTextManager.GetString("IDS_BASIC_VALUE"), atk, perfection);
-		_list.RefreshListItems();
+		RefreshOwnCount();
 	}
 
 	public void RefreshOwnCount()
