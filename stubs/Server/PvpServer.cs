@@ -113,27 +113,41 @@ public class PvpServer : IDisposable
 			}
 			try
 			{
-				string body;
-				using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+				try
 				{
-					body = reader.ReadToEnd();
+					string body;
+					using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+					{
+						body = reader.ReadToEnd();
+					}
+					string reply;
+					lock (_lock)
+					{
+						reply = Answer(FormField(body, "data"));
+					}
+					byte[] bytes = Encoding.UTF8.GetBytes(reply);
+					context.Response.ContentType = "text/plain";
+					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 				}
-				string reply;
-				lock (_lock)
+				catch (Exception e) when (!Gone(e))
 				{
-					reply = Answer(FormField(body, "data"));
+					Console.WriteLine("PvP server: " + e.Message);
+					context.Response.StatusCode = 500;
 				}
-				byte[] bytes = Encoding.UTF8.GetBytes(reply);
-				context.Response.ContentType = "text/plain";
-				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
 			}
-			catch (Exception e)
+			catch (Exception e) when (Gone(e))
 			{
-				Console.WriteLine("PvP server: " + e.Message);
-				context.Response.StatusCode = 500;
+				// The caller went away, or the server was stopped, while it was answered: that request alone ends.
+				context.Response.Abort();
 			}
-			context.Response.Close();
 		}
+	}
+
+	/// <summary>Whether the failure is the connection's: its caller gone, or the server stopped.</summary>
+	static bool Gone(Exception e)
+	{
+		return e is HttpListenerException || e is IOException || e is ObjectDisposedException;
 	}
 
 	static string FormField(string body, string name)
