@@ -89,6 +89,7 @@ public class EZCriticalBar : MonoBehaviour
         {
             _currUIShowLife = 0f;
             _showUI = false;
+            ShowUI(false);
         }
     }
 

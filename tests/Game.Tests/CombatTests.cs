@@ -72,6 +72,10 @@ public class CombatTests
 		Assert.Equal(near.MaxHitPoints - Player.Attack * ComboCounter.CRITICAL_DAMAGE, near.HitPoints, 3);
 		Assert.False(banner.IsHidden());
 		Assert.Equal("0", banner.CurrentAnim);
+
+		// Called off while it shows, the banner goes at once.
+		EZCriticalBar.Instance.Show(false);
+		Assert.True(banner.IsHidden());
 	}
 
 	[Fact]
