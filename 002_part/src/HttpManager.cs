@@ -132,9 +132,10 @@ public class HttpManager : MonoBehaviour, TimerCallBack
 
     void Update()
     {
-        // Only one request is in flight at a time. The flags are reset before the coroutine starts
-        // so that an earlier timeout or cancel does not end the new send at once.
-        if (_queue.Count != 0 && _isSending == false)
+        // Only one request is in flight at a time: the next starts once the last send has ended
+        // and released its WWW. The flags are reset before the coroutine starts so that an earlier
+        // timeout or cancel does not end the new send at once.
+        if (_queue.Count != 0 && _isSending == false && _currentWWW == null)
         {
             LinkedListNode<HttpMeta> tmp = _queue.First;
             _isSending = true;
@@ -337,11 +338,12 @@ public class HttpManager : MonoBehaviour, TimerCallBack
             return;
         }
 
-        // Re-queues the stored meta. Its entry stays in _resendDict until a successful reply
-        // removes it in send.
+        // Re-queues the stored meta and drops its entry, so a failure of the resend registers
+        // the next resend.
         if (_resendDict.ContainsKey(id) == true)
         {
             request(_resendDict[id]);
+            _resendDict.Remove(id);
         }
     }
     #endregion

@@ -66,11 +66,11 @@ public class TimerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Removes every timer, game or real, of the callback.
+	/// Removes every game-time timer of the callback; its real-time ones go by removeEventReal.
 	/// </summary>
 	public void removeAllOfOne(TimerCallBack callback)
 	{
-		_events.RemoveAll(e => e.callback == callback);
+		_events.RemoveAll(e => e.callback == callback && !e.isReal);
 	}
 
 	/// <summary>

@@ -456,6 +456,40 @@ public class PvpTests : IDisposable
 	}
 
 	[Fact]
+	public void TheTournamentClockIsAskedForAgainEveryHalfMinuteWhileItTimesOutAndARequestBehindItWaits()
+	{
+		BootHome();
+		EnterRankedLobby();
+		RunUntil(() => PvPManager.Instance.Score == PvpServer.DailyScore);
+		PvPUIController.Instance.hide();
+		MainMenuController menu = MainMenuController.Instance;
+		RunUntil(() => menu._pvpTimer.curTime > 0f);
+		LateGameConst settings = GameManager.Instance.LateGameConst;
+		string live = settings.PVPServerAddrLive;
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		string silentAddress = "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/v1/private/pvp";
+		_now = _now.AddHours(1);
+
+		// The ask goes to a server that never answers, another request waits behind it; it times out, and so does the
+		// ask again half a minute later. The third ask, to the live server, brings the clock an hour on.
+		settings.PVPServerAddrLive = silentAddress;
+		HttpManager.Instance.requestRankTime();
+		Engine.Frame();
+		settings.PVPServerAddrLive = live;
+		HttpManager.Instance.requestIsBindID();
+		Engine.Wait(20.5f);
+		RunFor(0.5);
+		settings.PVPServerAddrLive = silentAddress;
+		Engine.Wait(50.5f);
+		settings.PVPServerAddrLive = live;
+		float before = menu._pvpTimer.curTime;
+		Engine.Wait(30.5f);
+		RunUntil(() => menu._pvpTimer.curTime < before - 3000f);
+		silent.Stop();
+	}
+
+	[Fact]
 	public void TheDaysScoreComesOnceADayAndTheDaysEndClearsTheDailyFlags()
 	{
 		_now = Wednesday.AddSeconds(-60);
