@@ -334,8 +334,12 @@ public class PvPRankController : MonoBehaviour, CountDownCallBack
         // The last-week tab appears only when last week's scores exist.
         _lastWeekTab.gameObject.SetActive(PvPManager.Instance.LastWeekScores != null);
 
+        // Opens on this week, as clickThisWeek leaves it, whichever tab it was closed on.
+        _isThisWeek = true;
         _thisWeekTab.Value = true;
         _lastWeekTab.Value = false;
+        _slideBar.show(true);
+        _timer.hide(false);
 
         _endText.Hide(true);
         _selfController.gameObject.SetActive(true);

@@ -453,6 +453,17 @@ public class PvpTests : IDisposable
 		Assert.Equal("100", PvPRewardPanelControl.Instance._hc.Text);
 		RunUntil(() => PvPManager.Instance.Score == PvpServer.DailyScore);
 		Assert.Null(_server.Find("local_player").Award);
+
+		// The board left on last week's tab opens again on this week's, with its page bar.
+		Tap(PvPUIController.Instance._rankBtn);
+		PvPRankController rank = PvPRankController.Instance;
+		RunUntil(() => rank.isShow() && rank._gcUI.IsFinishLoading);
+		Tap(rank._lastWeekTab);
+		Assert.True(rank._slideBar._knob.IsHidden());
+		Tap(rank._back);
+		Tap(PvPUIController.Instance._rankBtn);
+		Assert.True(rank.isShow());
+		Assert.False(rank._slideBar._knob.IsHidden());
 	}
 
 	[Fact]
