@@ -65,7 +65,7 @@ public class RoomCardListController : MonoBehaviour {
 		_randomRoomCount = GameManager.Instance.LateGameConst.GET_RANDOM_ROOMS_COUNT;
 	}
 	
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		if(_roomCardBox)
 		{
@@ -184,7 +184,7 @@ public class RoomCardListController : MonoBehaviour {
 			RoomInfo[] roomList = (RoomInfo[])PhotonNetwork.GetRoomList();
 			
 			//对列表进行乱序处理
-			if(_randomRoomCount < 0)
+			if(_randomRoomCount > 0)
 			{
 				
 			

@@ -311,6 +311,32 @@ public class CoopTests
 	}
 
 	[Fact]
+	public void TheLobbyShufflesMoreOpenRoomsThanItShowsSoEachComesUp()
+	{
+		int port = StartRoomServer();
+		StartAtHome(port);
+		List<Peer> hosts = new List<Peer>();
+		for (int i = 0; i < GameManager.Instance.LateGameConst.GET_RANDOM_ROOMS_COUNT + 1; i++)
+		{
+			hosts.Add(new Peer(port));
+			hosts[i].Create("400" + i, LEVEL, 2);
+		}
+		GoToLobby();
+		RoomCardListController list = LobbyController.Instance._roomCardListController;
+		RunUntil(() => list.RoomsInfo.Count == hosts.Count);
+		HashSet<string> shown = new HashSet<string>();
+		for (int i = 0; i < 10; i++)
+		{
+			list.UpdateRoomCard();
+			Engine.Frame();
+			foreach (RoomCardBoxController card in LobbyController.Instance.GetComponentsInChildren<RoomCardBoxController>())
+				shown.Add(card._roomName.Text);
+		}
+		Assert.Equal(hosts.Count, shown.Count);
+		hosts.ForEach(host => host.Dispose());
+	}
+
+	[Fact]
 	public void AnEmptyLobbySaysSoAndShowsARoomHostedLater()
 	{
 		int port = StartRoomServer();
