@@ -1231,10 +1231,11 @@ public class HomeUIController : MonoBehaviour
     public void gotoPvPLobby()
     {
         PvPManager.Instance.IsPractice = false;
+        NetworkManager.Instance.IsPVPEnabled = true;
         SoundManager.Instance.PlaySoundEffect("ui_button_normal01");
         // With bundles enabled, version info is checked first and CheckDownloadFinish opens the
-        // lobby afterwards. IsPractice is set above before the check, so the check routes to the
-        // right lobby.
+        // lobby afterwards. IsPractice and IsPVPEnabled are set above before the check, so the
+        // check routes to the right lobby.
         if (AppManager.Instance != null && AppManager.Instance.BundlesEnabled && !_dontChcekForceUpdate)
         {
             ShowWaitingCheck();
@@ -1279,6 +1280,7 @@ public class HomeUIController : MonoBehaviour
     {
         SoundManager.Instance.PlaySoundEffect("ui_button_normal01");
         PvPManager.Instance.IsPractice = true;
+        NetworkManager.Instance.IsPVPEnabled = true;
         if (AppManager.Instance != null && AppManager.Instance.BundlesEnabled && !_dontChcekForceUpdate)
         {
             ShowWaitingCheck();

@@ -79,7 +79,7 @@ public class LevelManager : IEnumerable<LevelData>
 	/// </summary>
 	public static bool isUnlockHardMode()
 	{
-		bool b = GameManager.Instance.PlayerProfile.IsLevelUnLocked("tower_01_level_06_hard");
+		bool b = GameManager.Instance.PlayerProfile.IsLevelUnLocked("tower_01_level_06_h");
 		if (GameManager.Instance.PlayerProfile.ShowHardModePopup == 0)
 		{
 			GameManager.Instance.PlayerProfile.ShowHardModePopup = 1;	

@@ -747,10 +747,11 @@ public class MBoxUIController : MonoBehaviour
                 _rewardList.GetItem(i).gameObject.GetComponent<MBoxItemController>().setNotSelect();
             }
 
-            // Pass k, counting from 0, aims at _dataList.Count*(k+1) + reward - 2, so each stop
-            // lands further down the stretched list. The pointer is increased before startShine,
-            // which reads the entry at _scrollPointer - 1.
-            _rewardList.ScrollToItemIndex(_dataList.Count * 1 * (_scrollPointer + 1) + _rewardIndexs[_scrollPointer] - 2, _openAllScrollTime - 1f);
+            // Pass k, counting from 0, aims at _dataList.Count + _randomList.Count*k + reward - 2,
+            // so each stop lands one pass of the random rows further down the stretched list, on a
+            // row that shows the reward. The pointer is increased before startShine, which reads
+            // the entry at _scrollPointer - 1.
+            _rewardList.ScrollToItemIndex(_dataList.Count + _randomList.Count * 1 * _scrollPointer + _rewardIndexs[_scrollPointer] - 2, _openAllScrollTime - 1f);
             _scrollPointer++;
             yield return new WaitForSeconds(_openAllScrollTime);
             yield return StartCoroutine(startShine());

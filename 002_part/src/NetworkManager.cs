@@ -23,8 +23,9 @@ public class NetworkManager : MonoBehaviour {
 	}
 	public static bool IsMasterClient {
 		get {
-			// Reads the room-creator flag from the Play Game Services participant in every mode.
-			return PGSNetworkManager.Instance.LocalParticipant.IsRoomCreator;
+			// Play Game Services rooms read the participant's room-creator flag, Photon rooms the
+			// master client.
+			return PGSNetworkManager.UsingPGS ? PGSNetworkManager.Instance.LocalParticipant.IsRoomCreator : PhotonNetwork.isMasterClient;
 		}
 	}
 
@@ -1052,6 +1053,7 @@ public class NetworkManager : MonoBehaviour {
 				yield break;
 			}
 			yield return new WaitForSeconds(0.2f);
+			timeElapsedConnecting += 0.2f;
 		}
 		if( PhotonNetwork.connectionState == ConnectionState.Disconnected) {
 			// Connects only from a fully disconnected state; any other state ends the coroutine

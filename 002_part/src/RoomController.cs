@@ -98,6 +98,10 @@ public class RoomController : MonoBehaviour {
 				{
 					type = NetworkManager.RoomCustomPropertiesType.LevelID;
 				}
+				else
+				{
+					type = NetworkManager.RoomCustomPropertiesType.INVALID;
+				}
 				
 				string value = roomProperties[key].ToString();
 				switch (type)
