@@ -1214,8 +1214,8 @@ public class ButtonInput : MonoBehaviour
             btns[(int)BUTTONID.SKILL4].Hide(true);
         }
 
-        // Picks the starting layout from split-screen state.
-        if (AirPlayManager.Instance.SplitScreenEnabled)
+        // Picks the starting layout from split-screen state: the TV layout with split screen on.
+        if (!AirPlayManager.Instance.SplitScreenEnabled)
         {
             SetBtnPosDefault();
         }

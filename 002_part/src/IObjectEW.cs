@@ -233,7 +233,7 @@ public class IObjectEW : MonoBehaviour
         // that name. A namespace-qualified type is therefore found only if the packet carries its
         // full name.
         MonoBehaviour test = (MonoBehaviour) this.gameObject.GetComponent(p.GetComponentName());
-        Type type = test.GetType();
+        Type type = test != null ? test.GetType() : null;
         if (type != null && type.FullName == p.GetComponentName()) {
             // Any public or non-public instance method can be invoked. Exceptions are logged and
             // reported as false.

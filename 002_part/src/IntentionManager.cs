@@ -245,8 +245,9 @@ public class IntentionManager : MonoBehaviour
             if (isOtherHost) {
                 PluginManager.Instance.trackInGameSuccess();
                 _networkState = NetworkState.none;
+            } else {
+                PluginManager.Instance.trackInGameFail("In_Game_Drop_Other", "Player_Disconnected_From_Photon");
             }
-            PluginManager.Instance.trackInGameFail("In_Game_Drop_Other", "Player_Disconnected_From_Photon");
         }
     }
 

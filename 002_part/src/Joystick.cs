@@ -333,8 +333,8 @@ public class Joystick : MonoBehaviour
 				{
 					TutorialManager.Instance.OnPressButton(FingerMask.TouchMask.MoveButton);
 				}
-				// Only the finger that started the drag moves the stick. Another in-area touch
-				// still ends the loop.
+				// Only the finger that started the drag moves the stick. Another in-area touch is
+				// passed over, and the loop goes on to the stick's finger.
 				if (touch.fingerId == _fingerId)
 				{
 					if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
@@ -418,6 +418,10 @@ public class Joystick : MonoBehaviour
 							MovePad(true, _position);
 						}
 					}
+				}
+				else
+				{
+					continue;
 				}
 			}
 			else

@@ -55,9 +55,8 @@ public class ParticleLoot : MonoBehaviour
 			{
 				component.LootObjCount = _moneyCount;
 			}
-			// If _lootObject is null, this object is never destroyed.
-			Object.Destroy(base.gameObject);
 		}
+		Object.Destroy(base.gameObject);
 	}
 
 	private void Update()

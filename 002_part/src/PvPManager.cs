@@ -628,7 +628,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
 
     public int getSearchRoom(List<RoomInfo> rooms) 
     {
-        bool usePowerScore = PvPTimes <= 5 && CheatManager._isPvPUsePowerToSearch || IsPractice;
+        bool usePowerScore = UsePowerScoreForPvP();
         if (usePowerScore)
         {
             rooms.Sort(comparePower);
@@ -895,7 +895,6 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
 
             _nextRecoverPowerTime = hm.getInt("remain_recover_time");
 
-            _canGetDaillyScore = _nextReceiveScoreTime <= 0;
             _state = PvPState.E_OK;
             PvPUIController.Instance._needToCheckEnergy = false;
 
@@ -904,6 +903,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
                 _nextReceiveScoreTime = hm.getInt("remain_receive_time");
                 TimerManager.Instance.register(_nextReceiveScoreTime, this, NEXT_SCORE_ID, false);
             }
+            _canGetDaillyScore = _nextReceiveScoreTime <= 0;
 
             if (_leftTimes < _dataList._maxPower)
             {
@@ -1159,7 +1159,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
         _ids = new string[arr.Count];
         _scores = new int[arr.Count];
 
-        _lastIds = new string[arr2.Count + 1];
+        _lastIds = new string[arr2.Count];
         _lastWeekScores = new int[arr2.Count];
 
         Hashtable own = hm.getHashTable("own");
@@ -1236,7 +1236,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
         if (j > size)
             j = size;
 
-        string[] ids = new string[j - i + 1];        
+        string[] ids = new string[j - i];        
         int index = 0;
         while (i < j)
         {
