@@ -7,7 +7,7 @@ public class Defender : EquipBase {
         ObjectType = EW_OBJECT_TYPE.OBJ_ARMOR;
     }
     public override void Init() {
-        _hit_Params = new float[39];
+        _hit_Params = new float[HIT_PARAMS_COUNT];
         _baseValue = _attributeList._equipAttributes[0].HitValues;
         CountEquipParams();
     }
@@ -15,8 +15,7 @@ public class Defender : EquipBase {
         // Init runs on every call, so the bonuses are rebuilt from attribute data before they are
         // added.
         Init();
-        // The 39 here must match the array size set in Init.
-        for (int i = 0; i < 39; i++) {
+        for (int i = 0; i < HIT_PARAMS_COUNT; i++) {
             target[i] += _hit_Params[i];
         }
         baseDefence = baseDefence + BaseValue;
