@@ -291,31 +291,31 @@ public class ButtonInput : MonoBehaviour
 
 			if(curHintBtn==BUTTONID.ATTACK)
 			{
-				dev=new Vector3(btns[0].transform.position.x,btns[0].transform.position.y,btns[0].transform.position.z-1f);
+				dev=new Vector3(btns[(int)BUTTONID.ATTACK].transform.position.x,btns[(int)BUTTONID.ATTACK].transform.position.y,btns[(int)BUTTONID.ATTACK].transform.position.z-1f);
 				tv=new Vector3(tutorialHintAP_attack.transform.position.x,tutorialHintAP_attack.transform.position.y,tutorialHintAP_attack.transform.position.z-1f);
 			}
 			
 			if(curHintBtn==BUTTONID.SKILL1)
 			{
-				dev=new Vector3(btns[1].transform.position.x,btns[1].transform.position.y,btns[1].transform.position.z-1f);
+				dev=new Vector3(btns[(int)BUTTONID.SKILL1].transform.position.x,btns[(int)BUTTONID.SKILL1].transform.position.y,btns[(int)BUTTONID.SKILL1].transform.position.z-1f);
 				tv=new Vector3(tutorialHintAP_skill1.transform.position.x,tutorialHintAP_skill1.transform.position.y,tutorialHintAP_skill1.transform.position.z-1f);
 			}
 			
 			if(curHintBtn==BUTTONID.SKILL2)
 			{
-				dev=new Vector3(btns[2].transform.position.x,btns[2].transform.position.y,btns[2].transform.position.z-1f);
+				dev=new Vector3(btns[(int)BUTTONID.SKILL2].transform.position.x,btns[(int)BUTTONID.SKILL2].transform.position.y,btns[(int)BUTTONID.SKILL2].transform.position.z-1f);
 				tv=new Vector3(tutorialHintAP_skill2.transform.position.x,tutorialHintAP_skill2.transform.position.y,tutorialHintAP_skill2.transform.position.z-1f);
 				
 				// The 125-unit lift matches the offset ShowArrow uses, so the arrow stays in the
 				// same spot after a relayout. For other buttons the arrow goes to the origin.
-				bg=btns[2].transform.position;
+				bg=btns[(int)BUTTONID.SKILL2].transform.position;
 				Vector3 offbg=new Vector3(0f,125f,0f);
 				bg+=offbg;
 			}
 			
 			if(curHintBtn==BUTTONID.SKILL3)
 			{
-				dev=new Vector3(btns[3].transform.position.x,btns[3].transform.position.y,btns[3].transform.position.z-1f);
+				dev=new Vector3(btns[(int)BUTTONID.SKILL3].transform.position.x,btns[(int)BUTTONID.SKILL3].transform.position.y,btns[(int)BUTTONID.SKILL3].transform.position.z-1f);
 				tv=new Vector3(tutorialHintAP_skill3.transform.position.x,tutorialHintAP_skill3.transform.position.y,tutorialHintAP_skill3.transform.position.z-1f);
 			}
 			
@@ -489,20 +489,20 @@ public class ButtonInput : MonoBehaviour
     }
 
     /// <summary>
-    /// Button index 5 follows the hp flag and index 6 the mana flag.
+    /// POWER follows the hp flag and POWER2 the mana flag.
     /// </summary>
     public void SetHudState(HudState hudState)
     {
-        btns[0].gameObject.SetActive(hudState._attack);
-        btns[1].gameObject.SetActive(hudState._skill_1);
-        btns[2].gameObject.SetActive(hudState._skill_2);
-        btns[3].gameObject.SetActive(hudState._skill_3);
-        btns[4].gameObject.SetActive(hudState._skill_4);
-        btns[5].gameObject.SetActive(hudState._hp);
-        btns[6].gameObject.SetActive(hudState._mana);
-        btns[7].gameObject.SetActive(hudState._bag);
-        btns[8].gameObject.SetActive(hudState._pause);
-        btns[10].gameObject.SetActive(hudState._special);
+        btns[(int)BUTTONID.ATTACK].gameObject.SetActive(hudState._attack);
+        btns[(int)BUTTONID.SKILL1].gameObject.SetActive(hudState._skill_1);
+        btns[(int)BUTTONID.SKILL2].gameObject.SetActive(hudState._skill_2);
+        btns[(int)BUTTONID.SKILL3].gameObject.SetActive(hudState._skill_3);
+        btns[(int)BUTTONID.SKILL4].gameObject.SetActive(hudState._skill_4);
+        btns[(int)BUTTONID.POWER].gameObject.SetActive(hudState._hp);
+        btns[(int)BUTTONID.POWER2].gameObject.SetActive(hudState._mana);
+        btns[(int)BUTTONID.BAG].gameObject.SetActive(hudState._bag);
+        btns[(int)BUTTONID.PAUSE].gameObject.SetActive(hudState._pause);
+        btns[(int)BUTTONID.SPECIAL].gameObject.SetActive(hudState._special);
     }
 
     /// <summary>
@@ -1035,7 +1035,7 @@ public class ButtonInput : MonoBehaviour
 
         // While the block tutorial runs and the SKILL2 button is held, the block is pressed again
         // every frame.
-        if (TutorialManager.Instance.IsTutorialBlock && btns[2].controlState == UIButton.CONTROL_STATE.ACTIVE)
+        if (TutorialManager.Instance.IsTutorialBlock && btns[(int)BUTTONID.SKILL2].controlState == UIButton.CONTROL_STATE.ACTIVE)
         {
             CombatController.Instance.PressBlockButton();
         }
@@ -1073,10 +1073,10 @@ public class ButtonInput : MonoBehaviour
             }
             else
             {
-                // In versus mode, showing icon 1 also disables button index 6.
+                // In versus mode, showing icon 1 also disables the POWER2 button.
                 if (NetworkManager.Instance.IsPVPEnabled)
                 {
-                    btns[6].SetControlState(UIButton.CONTROL_STATE.DISABLED);
+                    btns[(int)BUTTONID.POWER2].SetControlState(UIButton.CONTROL_STATE.DISABLED);
                 }
             }
         }
