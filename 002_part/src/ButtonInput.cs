@@ -1225,12 +1225,12 @@ public class ButtonInput : MonoBehaviour
         }
     }
 
-    private bool _latsActive0;
-    private bool _latsActive1;
-    private bool _latsActive2;
-    private bool _latsActive3;
-    private bool _latsActive4;
-    private bool _latsActive9;
+    private bool _lastActiveAttack;
+    private bool _lastActiveSkill1;
+    private bool _lastActiveSkill2;
+    private bool _lastActiveSkill3;
+    private bool _lastActiveSkill4;
+    private bool _lastActiveSpecial;
     private bool _forceLock2;
 
     /// <summary>
@@ -1239,12 +1239,12 @@ public class ButtonInput : MonoBehaviour
     /// </summary>
     void Start()
     {
-        _latsActive0 = false;
-        _latsActive1 = false;
-        _latsActive2 = false;
-        _latsActive3 = false;
+        _lastActiveAttack = false;
+        _lastActiveSkill1 = false;
+        _lastActiveSkill2 = false;
+        _lastActiveSkill3 = false;
     
-        _latsActive9 = false;
+        _lastActiveSpecial = false;
         _forceLock2 = false;
 
         StartCoroutine(CheckButtonState());
@@ -1436,14 +1436,14 @@ public class ButtonInput : MonoBehaviour
             {
                 isActive = false;
             }
-            if (_latsActive0 != isActive)
+            if (_lastActiveAttack != isActive)
             {
-                _latsActive0 = isActive;
+                _lastActiveAttack = isActive;
                 // While a hand-control object exists, attack is not forwarded from here.
                 // ButtonAction then handles attack presses only, so forwarding would trigger its
                 // click on both edges.
                 if (AirPlayManager.Instance.CurrentHandControl == null)
-                    ButtonAction(_latsActive0, BUTTONID.ATTACK);
+                    ButtonAction(_lastActiveAttack, BUTTONID.ATTACK);
             }
             if (btns[(int)BUTTONID.SKILL1].controlState == UIButton.CONTROL_STATE.ACTIVE)
             {
@@ -1453,10 +1453,10 @@ public class ButtonInput : MonoBehaviour
             {
                 isActive = false;
             }
-            if (_latsActive1 != isActive)
+            if (_lastActiveSkill1 != isActive)
             {
-                _latsActive1 = isActive;
-                ButtonAction(_latsActive1, BUTTONID.SKILL1);
+                _lastActiveSkill1 = isActive;
+                ButtonAction(_lastActiveSkill1, BUTTONID.SKILL1);
             }
 
             if (btns[(int)BUTTONID.SKILL2].controlState == UIButton.CONTROL_STATE.ACTIVE)
@@ -1467,10 +1467,10 @@ public class ButtonInput : MonoBehaviour
             {
                 isActive = false;
             }
-            if (_latsActive2 != isActive)
+            if (_lastActiveSkill2 != isActive)
             {
-                _latsActive2 = isActive;
-                ButtonAction(_latsActive2, BUTTONID.SKILL2);
+                _lastActiveSkill2 = isActive;
+                ButtonAction(_lastActiveSkill2, BUTTONID.SKILL2);
             }
 
             if (btns[(int)BUTTONID.SKILL3].controlState == UIButton.CONTROL_STATE.ACTIVE)
@@ -1481,10 +1481,10 @@ public class ButtonInput : MonoBehaviour
             {
                 isActive = false;
             }
-            if (_latsActive3 != isActive)
+            if (_lastActiveSkill3 != isActive)
             {
-                _latsActive3 = isActive;
-                ButtonAction(_latsActive3, BUTTONID.SKILL3);
+                _lastActiveSkill3 = isActive;
+                ButtonAction(_lastActiveSkill3, BUTTONID.SKILL3);
             }
 
             if (btns[(int)BUTTONID.SKILL4].controlState == UIButton.CONTROL_STATE.ACTIVE)
@@ -1495,10 +1495,10 @@ public class ButtonInput : MonoBehaviour
             {
                 isActive = false;
             }
-            if (_latsActive4 != isActive)
+            if (_lastActiveSkill4 != isActive)
             {
-                _latsActive4 = isActive;
-                ButtonAction(_latsActive4, BUTTONID.SKILL4);
+                _lastActiveSkill4 = isActive;
+                ButtonAction(_lastActiveSkill4, BUTTONID.SKILL4);
             }
 
             if (btns[(int)BUTTONID.SPECIAL].controlState == UIButton.CONTROL_STATE.ACTIVE)
@@ -1509,10 +1509,10 @@ public class ButtonInput : MonoBehaviour
             {
                 isActive = false;
             }
-            if (_latsActive9 != isActive)
+            if (_lastActiveSpecial != isActive)
             {
-                _latsActive9 = isActive;
-                ButtonAction(_latsActive9, BUTTONID.SPECIAL);
+                _lastActiveSpecial = isActive;
+                ButtonAction(_lastActiveSpecial, BUTTONID.SPECIAL);
             }
 
 
