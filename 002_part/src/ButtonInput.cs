@@ -630,32 +630,32 @@ public class ButtonInput : MonoBehaviour
     /// </summary>
     public void PlayParticle(BUTTONID buttonId)
     {
-        Vector3 pos = Vector3.zero, pos1 = Vector3.zero;
+        Vector3 pos = Vector3.zero, tvPos = Vector3.zero;
         if (buttonId == BUTTONID.SKILL1)
         {
             pos = btns[(int)BUTTONID.SKILL1].transform.position;
-            pos1 = tutorialHintAP_skill1.transform.position;
+            tvPos = tutorialHintAP_skill1.transform.position;
             tutorialHintAP_skill1.SetActive(true);
             tutorialHintAP_devicebg.SetActive(true);
         }
         else if (buttonId == BUTTONID.SKILL2)
         {
             pos = btns[(int)BUTTONID.SKILL2].transform.position;
-            pos1 = tutorialHintAP_skill2.transform.position;
+            tvPos = tutorialHintAP_skill2.transform.position;
             tutorialHintAP_skill2.SetActive(true);
             tutorialHintAP_devicebg.SetActive(true);
         }
         else if (buttonId == BUTTONID.SKILL3)
         {
             pos = btns[(int)BUTTONID.SKILL3].transform.position;
-            pos1 = tutorialHintAP_skill3.transform.position;
+            tvPos = tutorialHintAP_skill3.transform.position;
             tutorialHintAP_skill3.SetActive(true);
             tutorialHintAP_devicebg.SetActive(true);
         }
         else if (buttonId == BUTTONID.ATTACK)
         {
             pos = btns[(int)BUTTONID.ATTACK].transform.position;
-            pos1 = tutorialHintAP_attack.transform.position;
+            tvPos = tutorialHintAP_attack.transform.position;
             tutorialHintAP_attack.SetActive(true);
             tutorialHintAP_devicebg.SetActive(true);
         }
@@ -673,8 +673,8 @@ public class ButtonInput : MonoBehaviour
             uiObj_HideInTV.Add(pulsepartcleDefault);
         }
 
-		pos1 += new Vector3(0, 0, -1);
-        ParticleManager.Instance.InitPlayer(_particle, -1, ref pos1, out _pid_ap1, ref pulsepartcleOnTVWhenAP);
+		tvPos += new Vector3(0, 0, -1);
+        ParticleManager.Instance.InitPlayer(_particle, -1, ref tvPos, out _pid_ap1, ref pulsepartcleOnTVWhenAP);
         ParticleManager.Instance.PlayDirectly(_pid_ap1);
         if (pulsepartcleOnTVWhenAP)
         {
