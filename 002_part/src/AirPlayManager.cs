@@ -71,7 +71,7 @@ public class AirPlayManager : MonoBehaviour
 	private bool log = false;
 
 	private int w_dev = devWidth_Phone5;
-	private int h_dev = 640;
+	private int h_dev = devHeight_Phone5;
 	private int w_ext = extWidth;
 	private int h_ext = extHeight;
 
@@ -919,7 +919,7 @@ public class AirPlayManager : MonoBehaviour
 		}
 	}
 
-	private int curLvl = -1;
+	private int curLvl = (int)SCENETYPE.NONE;
 
 	/// <summary>
 	/// translate level name to num.
@@ -928,8 +928,8 @@ public class AirPlayManager : MonoBehaviour
 	/// <returns></returns>
 	private int LevelNameToIndex(string name)
 	{
-		// An exact, case-sensitive match; any other name returns -1, the same as SCENETYPE.NONE.
-		int l = -1;
+		// An exact, case-sensitive match; any other name returns SCENETYPE.NONE.
+		int l = (int)SCENETYPE.NONE;
 		switch(name)
 		{
 		case "bootstrap":
