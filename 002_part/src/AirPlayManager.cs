@@ -929,27 +929,27 @@ public class AirPlayManager : MonoBehaviour
 	private int LevelNameToIndex(string name)
 	{
 		// An exact, case-sensitive match; any other name returns SCENETYPE.NONE.
-		int l = (int)SCENETYPE.NONE;
+		int index = (int)SCENETYPE.NONE;
 		switch(name)
 		{
 		case "bootstrap":
-			l = (int)SCENETYPE.BOOTSTRAP;
+			index = (int)SCENETYPE.BOOTSTRAP;
 			break;
 		case "enterPointScene":
-			l = (int)SCENETYPE.ENTERPOINT;
+			index = (int)SCENETYPE.ENTERPOINT;
 			break;
 		case "combatScene":
-			l = (int)SCENETYPE.COMBAT;
+			index = (int)SCENETYPE.COMBAT;
 			break;
 		case "emptyScene":
-			l = (int)SCENETYPE.EMPTY;
+			index = (int)SCENETYPE.EMPTY;
 			break;
 		case "WorldMap_first_playable":
-			l = (int)SCENETYPE.WORLDMAP;
+			index = (int)SCENETYPE.WORLDMAP;
 			break;
 		default:
 			break;
 		}
-		return l;
+		return index;
 	}
 }
