@@ -1,6 +1,6 @@
 /// <summary>
 /// Fixed values of the build. Every server address points at this machine, where the room server
-/// stand-in listens.
+/// listens.
 /// </summary>
 public class EW_CONST
 {
