@@ -21,7 +21,7 @@ public class HandControl : MonoBehaviour {
 			_selectButton.IsSelect = true;
 	}
 	
-	public void setDefaultButton(ButtonLink bl)
+	public void setDefaultButton(ButtonLink button)
 	{
 		// Both the old default and the current selection are unhighlighted first, so no earlier
 		// button stays highlighted after the switch.
@@ -29,7 +29,7 @@ public class HandControl : MonoBehaviour {
 			_defualtButton.IsSelect = false;
 		if(_selectButton)
 			_selectButton.IsSelect = false;
-		_defualtButton = bl;
+		_defualtButton = button;
 		_selectButton = _defualtButton;
 		
 		if(_selectButton != null)

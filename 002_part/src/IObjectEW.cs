@@ -89,11 +89,11 @@ public class IObjectEW : MonoBehaviour
     }    
 
     // used for swapping colored bodies.
-    protected void UpdateRender(Renderer[] rd)
+    protected void UpdateRender(Renderer[] renderers)
     {
         // A null array keeps the renderers already assigned.
-        if (rd != null) {
-            _bodyRenders = rd;
+        if (renderers != null) {
+            _bodyRenders = renderers;
         }
 
         if (_bodyRender != null && _bodyMaterial != null) {
@@ -227,23 +227,23 @@ public class IObjectEW : MonoBehaviour
         }
     }
     
-    private bool InvokeMethod(Packet p)
+    private bool InvokeMethod(Packet packet)
     {
         // The component is looked up by the name in the packet, and its type's FullName must equal
         // that name. A namespace-qualified type is therefore found only if the packet carries its
         // full name.
-        MonoBehaviour test = (MonoBehaviour) this.gameObject.GetComponent(p.GetComponentName());
-        Type type = test != null ? test.GetType() : null;
-        if (type != null && type.FullName == p.GetComponentName()) {
+        MonoBehaviour component = (MonoBehaviour) this.gameObject.GetComponent(packet.GetComponentName());
+        Type type = component != null ? component.GetType() : null;
+        if (type != null && type.FullName == packet.GetComponentName()) {
             // Any public or non-public instance method can be invoked. Exceptions are logged and
             // reported as false.
             try {
                 type.InvokeMember(
-                    p.GetMethodName(),
+                    packet.GetMethodName(),
                     BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                     Type.DefaultBinder,
-                    test,
-                    p.GetParameters());
+                    component,
+                    packet.GetParameters());
                 return true;
             } catch (Exception e) {
                 Logger.log(LOG_TYPE.Normal, e.ToString());
