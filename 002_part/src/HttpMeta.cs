@@ -79,12 +79,12 @@ public class HttpMeta
     /// 設定發送的參數
     /// </summary>
     /// <param name="key"></param>
-    /// <param name="v"></param>
-    public void addParam(string key, string v)
+    /// <param name="value"></param>
+    public void addParam(string key, string value)
     {
         // Only valid on outgoing metas, since _param is never created for a reply. Duplicate keys
         // throw.
-        _param.Add(key, v);
+        _param.Add(key, value);
     }
 
     /// <summary>
@@ -260,23 +260,23 @@ public class HttpMeta
     {
         // The order is JSON, then UTF-8 Base64, then character substitution. Characters with no
         // map entry pass through unchanged.
-        string toReturn = MiniJSON.jsonEncode(_param);
-        toReturn = Utils.EncodeBase64("utf-8", toReturn);
+        string body = MiniJSON.jsonEncode(_param);
+        body = Utils.EncodeBase64("utf-8", body);
 
-        string encodeKey = string.Empty;
-        for (int i = 0; i < toReturn.Length; ++i)
+        string encoded = string.Empty;
+        for (int i = 0; i < body.Length; ++i)
         {
-            if (HttpManager._encodeMap.ContainsKey(toReturn[i]))
+            if (HttpManager._encodeMap.ContainsKey(body[i]))
             {
-                encodeKey += HttpManager._encodeMap[toReturn[i]];
+                encoded += HttpManager._encodeMap[body[i]];
             }
             else
             {
-                encodeKey += toReturn[i];
+                encoded += body[i];
             }
         }
 
-        return encodeKey;
+        return encoded;
     }
 
     /// <summary>
@@ -286,21 +286,21 @@ public class HttpMeta
     void decode(string input)
     {
         // Reverses encode in the opposite order: substitution, then Base64, then JSON.
-        string decodeKey = string.Empty;
+        string decoded = string.Empty;
         for (int i = 0; i < input.Length; ++i)
         {
             if (HttpManager._decodeMap.ContainsKey(input[i]))
             {
-                decodeKey += HttpManager._decodeMap[input[i]];
+                decoded += HttpManager._decodeMap[input[i]];
             }
             else
             {
-                decodeKey += input[i];
+                decoded += input[i];
             }
         }
 
-        decodeKey = Utils.DecodeBase64("utf-8", decodeKey);
-        _recTable = MiniJSON.jsonDecode(decodeKey) as Hashtable;
+        decoded = Utils.DecodeBase64("utf-8", decoded);
+        _recTable = MiniJSON.jsonDecode(decoded) as Hashtable;
         
         
         // A reply without "method" leaves OP null, and onReceive returns on the error before its
