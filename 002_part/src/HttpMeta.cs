@@ -160,8 +160,7 @@ public class HttpMeta
 
         try
         {
-            // Reads through ToString, so a JSON number and a numeric string both work. "12" gives
-            // 12, while "12.5" fails ToInt32 and becomes server_error.
+            // Reads through ToString, so a JSON number and a numeric string both work.
             return Convert.ToDouble(ht[key].ToString());
         }
         catch (Exception e)
@@ -192,6 +191,8 @@ public class HttpMeta
 
         try
         {
+            // As in getDouble, but "12" gives 12 while "12.5" fails ToInt32 and becomes
+            // server_error.
             return Convert.ToInt32(ht[key].ToString());
         }
         catch (Exception e)
