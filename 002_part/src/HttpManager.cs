@@ -137,10 +137,10 @@ public class HttpManager : MonoBehaviour, TimerCallBack
         // timeout or cancel does not end the new send at once.
         if (_queue.Count != 0 && _isSending == false && _currentWWW == null)
         {
-            LinkedListNode<HttpMeta> tmp = _queue.First;
+            LinkedListNode<HttpMeta> next = _queue.First;
             _isSending = true;
             _isTimeOut = false;
-            StartCoroutine(send(tmp.Value));
+            StartCoroutine(send(next.Value));
             _queue.RemoveFirst();
         }
     }
