@@ -634,8 +634,7 @@ public class IAPManager : MonoBehaviour
 
     string FindRecommendHcProduct()
     {
-        string id = GameManager.Instance.LateGameConst.RecommendIAPHcId;
-        return id;
+        return GameManager.Instance.LateGameConst.RecommendIAPHcId;
     }
 
     string FindRecommendHcProduct2()
@@ -654,14 +653,12 @@ public class IAPManager : MonoBehaviour
 
     string FindRecommendScProduct()
     {
-        string id = GameManager.Instance.LateGameConst.RecommnedIAPScId;
-        return id;
+        return GameManager.Instance.LateGameConst.RecommnedIAPScId;
     }
 
     string FindRecommendScProduct2()
     {
-        string id = GameManager.Instance.LateGameConst.RecommnedIAPScId_2;
-        return id;
+        return GameManager.Instance.LateGameConst.RecommnedIAPScId_2;
     }
 
     string FindMinScProduct()
@@ -1214,8 +1211,7 @@ public class IAPManager : MonoBehaviour
         {
             return;
         }
-        bool notNeedIAPMessage = AJavaTools.Properties.GetBuildType() != "amazon";
-        if(notNeedIAPMessage) 
+        if(AJavaTools.Properties.GetBuildType() != "amazon") 
         {
             HideTransactionnMessage();
             ShowFailedMessage();
@@ -1231,8 +1227,7 @@ public class IAPManager : MonoBehaviour
             return;
         }
 
-        bool notNeedIAPMessage = AJavaTools.Properties.GetBuildType() != "amazon";
-        if(notNeedIAPMessage)
+        if(AJavaTools.Properties.GetBuildType() != "amazon")
         {
             HideTransactionnMessage();
             ShowFailedMessage();
