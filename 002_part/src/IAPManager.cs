@@ -723,8 +723,8 @@ public class IAPManager : MonoBehaviour
             if (data.IapCost._bonusAdd > 0)
             {
                 string bonus = StringUtils.GetSplitNumberString(data.IapCost._bonusAdd);
-                string temp = LanguageTextManager.GetString("IDS_FREE_IAP");
-                itemFreeCountStr = string.Format(temp, bonus);
+                string freeFormat = LanguageTextManager.GetString("IDS_FREE_IAP");
+                itemFreeCountStr = string.Format(freeFormat, bonus);
             }
 
             string priceString = Instance.GetProductPriceStr(_preferedIapProductId);
@@ -770,8 +770,8 @@ public class IAPManager : MonoBehaviour
             if (data2.IapCost._bonusAdd > 0)
             {
                 string bonus = StringUtils.GetSplitNumberString(data2.IapCost._bonusAdd);
-                string temp = LanguageTextManager.GetString("IDS_FREE_IAP");
-                itemFreeCountStr2 = string.Format(temp, bonus);
+                string freeFormat = LanguageTextManager.GetString("IDS_FREE_IAP");
+                itemFreeCountStr2 = string.Format(freeFormat, bonus);
             }
 
             RecommendIAPItem iapData_2 = new RecommendIAPItem();
@@ -842,8 +842,8 @@ public class IAPManager : MonoBehaviour
             if (data.IapCost._bonusAdd > 0)
             {
                 string bonus = StringUtils.GetSplitNumberString(data.IapCost._bonusAdd);
-                string temp = LanguageTextManager.GetString("IDS_FREE_IAP");
-                itemFreeCountStr = string.Format(temp, bonus);
+                string freeFormat = LanguageTextManager.GetString("IDS_FREE_IAP");
+                itemFreeCountStr = string.Format(freeFormat, bonus);
             }
 
             RecommendIAPItem iapData_1 = new RecommendIAPItem();
@@ -882,8 +882,8 @@ public class IAPManager : MonoBehaviour
             if (data2.IapCost._bonusAdd > 0)
             {
                 string bonus = StringUtils.GetSplitNumberString(data2.IapCost._bonusAdd);
-                string temp = LanguageTextManager.GetString("IDS_FREE_IAP");
-                itemFreeCountStr2 = string.Format(temp, bonus);
+                string freeFormat = LanguageTextManager.GetString("IDS_FREE_IAP");
+                itemFreeCountStr2 = string.Format(freeFormat, bonus);
             }
 
             RecommendIAPItem iapData_2 = new RecommendIAPItem();
@@ -1081,10 +1081,10 @@ public class IAPManager : MonoBehaviour
             if(null != lastIapId && _iapStoreData.ContainsKey(lastIapId))
             {
                 IAPCost iapCost = _iapStoreData[lastIapId].IapCost;
-                int hc = iapCost._hcCount + iapCost._scCount;
-                int percent = (int)(hc * _iapOneTimeRecommendDataBase._recommendHcPercent);
+                int gained = iapCost._hcCount + iapCost._scCount;
+                int threshold = (int)(gained * _iapOneTimeRecommendDataBase._recommendHcPercent);
                 int playerHc = GameManager.Instance.PlayerProfile.CurrentHardCurrency;
-                if(playerHc < percent)
+                if(playerHc < threshold)
                 {
                     return true;
                 }
