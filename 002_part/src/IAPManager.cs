@@ -6,7 +6,6 @@ using System.Text;
 using LitJson;
 
 using Zenmetor.Plugins.AInAppPurchase;
-using Ping = Zenmetor.Plugins.AInAppPurchase.ResponseStatus;
 
 public class IAPManager : MonoBehaviour
 {
@@ -1279,7 +1278,7 @@ public class IAPManager : MonoBehaviour
 
     void HandleStoreItemsReceived(object sender, StoreItemsReceivedEventArgs e)
     {
-        if (e.Status != Ping.ERROR_NONE) 
+        if (e.Status != ResponseStatus.ERROR_NONE) 
 		{
             return;
         }
