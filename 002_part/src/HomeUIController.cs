@@ -1337,8 +1337,8 @@ public class HomeUIController : MonoBehaviour
 
         // The scene must contain this path. Otherwise tower is null and the next line throws.
         GameObject tower = GameObject.Find("CameraAnchors/towerSelection");
-        TowerViewAnimation sc = tower.GetComponent<TowerViewAnimation>();
-        sc.ResetPosition();
+        TowerViewAnimation towerAnimation = tower.GetComponent<TowerViewAnimation>();
+        towerAnimation.ResetPosition();
         _moveToTowerAnimation.clip = _moveToTowerAnimClip;
         // Plays forward at _moveToTowerAnimSpeed. GoToHome plays the same clip backwards.
         _moveToTowerAnimation[_moveToTowerAnimClip.name].speed =
