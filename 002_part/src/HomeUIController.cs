@@ -858,7 +858,7 @@ public class HomeUIController : MonoBehaviour
         int needCost = needCount * price;
         int hasScCurrenccy = GameManager.Instance.PlayerProfile.CurrentSoftCurrency;
 
-        // The test is strictly greater, so in the example exactly 90 soft currency is refused.
+        // The test is strictly greater, so a balance of exactly needCost is refused.
         if (hasScCurrenccy > needCost)
         {
             string id = GameManager.Instance.LateGameConst.hpRecommendStoreId;
