@@ -9,7 +9,7 @@ public class HandControl : MonoBehaviour {
 	public ButtonLink _defualtButton;
 	
 	private ButtonLink _selectButton;
-	public ButtonLink slctbtn { get { return _selectButton; } }
+	public ButtonLink SelectedButton { get { return _selectButton; } }
 	// Use this for initialization
 	void Awake () {
 		// Copied in Awake so Start can highlight it; setDefaultButton later replaces both fields.

@@ -85,10 +85,10 @@ public class UiTests
 		HandControl hand = new GameObject("hand").AddComponent<HandControl>();
 		hand.setDefaultButton(links[0]);
 		hand.onMoveH(true);
-		Assert.Same(links[0], hand.slctbtn);
+		Assert.Same(links[0], hand.SelectedButton);
 		hand.onMoveH(false);
 		hand.onMoveV(false);
-		Assert.Same(links[1], hand.slctbtn);
+		Assert.Same(links[1], hand.SelectedButton);
 		Assert.Equal(UIButton.CONTROL_STATE.OVER, links[1]._button.controlState);
 		Assert.Equal(UIButton.CONTROL_STATE.NORMAL, links[0]._button.controlState);
 
