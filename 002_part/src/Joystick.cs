@@ -375,7 +375,7 @@ public class Joystick : MonoBehaviour
 								{
 									// A step fires after 0.25 s of holding and then at most every
 									// 0.25 s. Changing direction does not reset holdStartTime.
-									if (Time.realtimeSinceStartup - holdStartTime > 0.25f && Time.realtimeSinceStartup - lastInvokeTime > 0.25f)
+									if (Time.realtimeSinceStartup - holdStartTime > holdtimeThreshold && Time.realtimeSinceStartup - lastInvokeTime > invokeInterval)
 									{
 										if (AirPlayManager.Instance.CurrentHandControl != null && AirPlayManager.Instance.HandCtrlEnabled)
 										{

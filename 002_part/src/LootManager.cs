@@ -61,7 +61,7 @@ public class LootManager : MonoBehaviour
 		RollData result = null;
 		if (_loaded && RollUtility.IsHit(hitPercent))
 		{
-			if (lootType == 1 && GameManager.Instance.IsDungeon)
+			if (lootType == EnemyController.LOOT_TYPE_STAGE && GameManager.Instance.IsDungeon)
 			{
 				string selectedStageId = GameManager.Instance.SelectedStageId;
 				if (LevelManager.isHardLevel(selectedStageId))
