@@ -46,7 +46,7 @@ public class InventoryFilterController : MonoBehaviour {
 				bObj.transform.parent = _filterPanel.transform;
 				// Six buttons per column: index 7 gives column 1, row 1, placed at (width,
 				// -height).
-				int ColumnsCount = (int)i/6;
+				int ColumnsCount = i/6;
 				int rowsCount = i%6;
 				bObj.transform.localPosition = new Vector3(0 + ColumnsCount*spaceX, -spaceY*rowsCount, -1.0F);
 				SetupButton(i, button);

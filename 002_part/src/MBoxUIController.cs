@@ -447,7 +447,7 @@ public class MBoxUIController : MonoBehaviour
 
     private void fillData(IUIListObject itemObject, int itemIndex)
     {
-        MBoxItemController eic = ((IUIObject)itemObject).gameObject.GetComponent<MBoxItemController>();
+        MBoxItemController eic = itemObject.gameObject.GetComponent<MBoxItemController>();
         if (eic != null)
         {
             // Rows past _dataList.Count wrap around _randomList, so the list can be stretched well
@@ -471,7 +471,7 @@ public class MBoxUIController : MonoBehaviour
     }
     private void freeData(IUIListObject itemObject, int itemIndex)
     {
-        MBoxItemController eic = ((IUIObject)itemObject).gameObject.GetComponent<MBoxItemController>();
+        MBoxItemController eic = itemObject.gameObject.GetComponent<MBoxItemController>();
         if (eic != null)
         {
             eic.freeData();
