@@ -127,8 +127,7 @@ public class Joystick : MonoBehaviour
 		else
 		{
 			// Same spot TutorialShow uses, so the tutorial stick stays put.
-			Vector3 vector = new Vector3(-280f, -190f, 110f);
-			base.transform.position = vector;
+			base.transform.position = new Vector3(-280f, -190f, 110f);
 		}
 		base.transform.localScale = scaleBase * scaleDefault;
 		SetPartPos();
@@ -139,15 +138,13 @@ public class Joystick : MonoBehaviour
 	/// </summary>
 	public void SetPartPos()
 	{
-		Vector3 tvPos = Vector3.zero;
-		tvPos = tutorialHintAP_movepad.transform.position;
+		Vector3 tvPos = tutorialHintAP_movepad.transform.position;
 		tvPos += new Vector3(0f, 0f, -1f);
 		if ((bool)pulsepartcleOnTVWhenAP)
 		{
 			pulsepartcleOnTVWhenAP.transform.position = tvPos;
 		}
-		Vector3 devicePos = Vector3.zero;
-		devicePos = base.transform.position;
+		Vector3 devicePos = base.transform.position;
 		devicePos += new Vector3(0f, 0f, -1f);
 		if ((bool)pulsepartcleDefault)
 		{

@@ -103,8 +103,7 @@ public class LootManager : MonoBehaviour
 
 	public static string[] GetMonsterLoots(string monsterId, float hit, int rollTime)
 	{
-		string[] array = new string[rollTime];
-		return array;
+		return new string[rollTime];
 	}
 
 	/// <summary>

@@ -48,7 +48,6 @@ public class LootObjFactory : MonoBehaviour
 
 	public static void GenerateLoot(Vector3 pos, string id)
 	{
-		GameObject gameObject = _lootTable[id];
-		GameManager.Instance.InstanceObject(gameObject, pos, Quaternion.identity);
+		GameManager.Instance.InstanceObject(_lootTable[id], pos, Quaternion.identity);
 	}
 }

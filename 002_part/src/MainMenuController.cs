@@ -251,9 +251,7 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
             Transform bData = this.gameObject.transform.GetChild(1);
 
             GameObject options = bData.gameObject.transform.Find("OptionButton").gameObject;
-            GameObject googlePlusBtn = null;
-
-            googlePlusBtn = GetButtonGO("gPlusSignOutBtn");
+            GameObject googlePlusBtn = GetButtonGO("gPlusSignOutBtn");
 			googlePlusSignOutBtn = googlePlusBtn.GetComponent<UIButton>();
 			googlePlusSignOutBtn.scriptWithMethodToInvoke = this;
             // Setting the parent keeps the world position, so placing the button before
@@ -690,8 +688,7 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
 	private GameObject GetButtonGO(string prefabName)
 	{
 		// Returns a new instance of the prefab loaded by name from Resources.
-		GameObject btn = Instantiate (Resources.Load(prefabName)) as GameObject;
-		return btn;
+		return Instantiate (Resources.Load(prefabName)) as GameObject;
 	}
 
 	private void ToggleButtonVisibility(UIButton button, bool visible)
