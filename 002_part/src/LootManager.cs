@@ -107,34 +107,34 @@ public class LootManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each of rollTime rolls hits independently. num counts every spawned drop, money included,
+	/// Each of rollTime rolls hits independently. dropIndex counts every spawned drop, money included,
 	/// and picks its launch velocity.
 	/// </summary>
 	public static void Loot(string monsterId, int lootType, float hit, int rollTime, Vector3 pos, Vector3[] fireAnchors, Vector3 moneyMoveSpeed)
 	{
-		List<RollData> list = new List<RollData>();
+		List<RollData> rolls = new List<RollData>();
 		for (int i = 0; i < rollTime; i++)
 		{
-			RollData monsterLoot = GetMonsterLoot(monsterId, lootType, hit);
-			if (monsterLoot != null)
+			RollData roll = GetMonsterLoot(monsterId, lootType, hit);
+			if (roll != null)
 			{
-				list.Add(monsterLoot);
+				rolls.Add(roll);
 			}
 		}
-		int num = 0;
-		foreach (RollData rollData in list)
+		int dropIndex = 0;
+		foreach (RollData rollData in rolls)
 		{
 			if (rollData == null)
 			{
 				continue;
 			}
-			GameObject gameObject = null;
+			GameObject prefab = null;
 			EW_LOOT_OBJ_TYPE type = EW_LOOT_OBJ_TYPE.LOOT_NONE;
 			if (rollData._value == "money")
 			{
 				if (null != _lootMoneyObj)
 				{
-					gameObject = _lootMoneyObj;
+					prefab = _lootMoneyObj;
 					type = EW_LOOT_OBJ_TYPE.LOOT_MONEY;
 				}
 			}
@@ -143,65 +143,65 @@ public class LootManager : MonoBehaviour
 				ItemData item = GameManager.Instance.ItemDatabase[rollData._value];
 				if (item != null)
 				{
-					gameObject = item.DropPrefab;
+					prefab = item.DropPrefab;
 					type = ((ItemData.GetItemType(item) != ItemData.ItemType.Element) ? EW_LOOT_OBJ_TYPE.LOOT_EQUIPMENT : EW_LOOT_OBJ_TYPE.LOOT_ELEMENT);
 				}
 			}
-			if (!(gameObject != null))
+			if (!(prefab != null))
 			{
 				continue;
 			}
 			if (rollData._value == "money")
 			{
-				GameObject moneyObject = GameManager.Instance.InstanceObject(gameObject, pos, Quaternion.identity);
-				ParticleLoot component = moneyObject.GetComponent<ParticleLoot>();
-				if (null != component)
+				GameObject moneyObject = GameManager.Instance.InstanceObject(prefab, pos, Quaternion.identity);
+				ParticleLoot particleLoot = moneyObject.GetComponent<ParticleLoot>();
+				if (null != particleLoot)
 				{
-					GameManager instance = GameManager.Instance;
-					if (instance.IsCoinBuffOn)
+					GameManager gameManager = GameManager.Instance;
+					if (gameManager.IsCoinBuffOn)
 					{
 						// CoinBuffEffect is a percentage, and integer division truncates. For
 						// example, 15 coins at 150 gives 22.
-						component.MoneyCount = rollData._count * instance.CoinBuffEffect / 100;
+						particleLoot.MoneyCount = rollData._count * gameManager.CoinBuffEffect / 100;
 					}
 					else
 					{
-						component.MoneyCount = rollData._count;
+						particleLoot.MoneyCount = rollData._count;
 					}
-					component.MoveSpeed = moneyMoveSpeed;
+					particleLoot.MoveSpeed = moneyMoveSpeed;
 				}
-				num++;
+				dropIndex++;
 				SoundManager.Instance.PlaySoundEffect("money_drop");
 				continue;
 			}
 			// A stacked roll spawns one object per unit, each with count 1 and a random yaw.
 			for (int j = 0; j < rollData._count; j++)
 			{
-				GameObject itemObject = GameManager.Instance.InstanceObject(gameObject, pos, Quaternion.identity);
-				float y = Random.Range(0f, 360f);
-				itemObject.transform.Rotate(new Vector3(0f, y, 0f));
-				LootObject componentInChildren = itemObject.GetComponentInChildren<LootObject>();
-				if (null != componentInChildren)
+				GameObject itemObject = GameManager.Instance.InstanceObject(prefab, pos, Quaternion.identity);
+				float yaw = Random.Range(0f, 360f);
+				itemObject.transform.Rotate(new Vector3(0f, yaw, 0f));
+				LootObject lootObject = itemObject.GetComponentInChildren<LootObject>();
+				if (null != lootObject)
 				{
-					componentInChildren.LootObjId = rollData._value;
-					componentInChildren.LootType = type;
-					componentInChildren.LootObjCount = 1;
+					lootObject.LootObjId = rollData._value;
+					lootObject.LootType = type;
+					lootObject.LootObjCount = 1;
 				}
-				Rigidbody component2 = itemObject.GetComponent<Rigidbody>();
-				if (null != component2)
+				Rigidbody body = itemObject.GetComponent<Rigidbody>();
+				if (null != body)
 				{
-					if (fireAnchors != null && num < fireAnchors.Length)
+					if (fireAnchors != null && dropIndex < fireAnchors.Length)
 					{
-						component2.velocity = fireAnchors[num];
+						body.velocity = fireAnchors[dropIndex];
 					}
 					else
 					{
 						// Past the anchors, _lootForce needs an entry for every further drop
 						// index, or indexing throws.
-						component2.velocity = _stlootForce[num];
+						body.velocity = _stlootForce[dropIndex];
 					}
 				}
-				num++;
+				dropIndex++;
 				SoundManager.Instance.PlaySoundEffect("item_drop");
 			}
 		}
@@ -226,18 +226,18 @@ public class LootManager : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = GameManager.Instance.InstanceObject(dropPrefab, pos, Quaternion.identity);
+		GameObject dropObject = GameManager.Instance.InstanceObject(dropPrefab, pos, Quaternion.identity);
 		EW_LOOT_OBJ_TYPE type = EW_LOOT_OBJ_TYPE.LOOT_EQUIPMENT;
 		if (lootId.Contains("element"))
 		{
 			type = EW_LOOT_OBJ_TYPE.LOOT_ELEMENT;
 		}
-		LootObject componentInChildren = gameObject.GetComponentInChildren<LootObject>();
-		if (null != componentInChildren)
+		LootObject lootObject = dropObject.GetComponentInChildren<LootObject>();
+		if (null != lootObject)
 		{
-			componentInChildren.LootObjId = lootId;
-			componentInChildren.LootType = type;
-			componentInChildren.LootObjCount = 1;
+			lootObject.LootObjId = lootId;
+			lootObject.LootType = type;
+			lootObject.LootObjCount = 1;
 		}
 	}
 }
