@@ -185,10 +185,10 @@ public class Joystick : MonoBehaviour
 			// The direction is flattened and set to unit length, so stick magnitude does not
 			// affect speed. For example, dir (0,0,1) becomes the camera's forward along the
 			// ground.
-			Vector3 vector = CameraController.Inst().MainCamera.transform.TransformDirection(dir);
-			vector.y = 0f;
-			vector.Normalize();
-			PadPressAction(isPress, vector);
+			Vector3 groundDir = CameraController.Inst().MainCamera.transform.TransformDirection(dir);
+			groundDir.y = 0f;
+			groundDir.Normalize();
+			PadPressAction(isPress, groundDir);
 		}
 	}
 
@@ -289,11 +289,11 @@ public class Joystick : MonoBehaviour
 		{
 			return;
 		}
-		float axis = Input.GetAxis("Horizontal");
-		float axis2 = Input.GetAxis("Vertical");
+		float horizontal = Input.GetAxis("Horizontal");
+		float vertical = Input.GetAxis("Vertical");
 		// Axis input takes precedence and returns before touches are read. When the axes return to
 		// zero, exactly one release is sent.
-		if (axis == 0f && axis2 == 0f)
+		if (horizontal == 0f && vertical == 0f)
 		{
 			if (hasJoystickInput)
 			{
@@ -305,8 +305,8 @@ public class Joystick : MonoBehaviour
 		else
 		{
 			hasJoystickInput = true;
-			_position.x = axis;
-			_position.z = axis2;
+			_position.x = horizontal;
+			_position.z = vertical;
 			MovePad(true, _position);
 			return;
 		}
@@ -492,12 +492,12 @@ public class Joystick : MonoBehaviour
 		_tutorial = true;
 		tutorialHintAP_movepad.SetActive(true);
 		tutorialHintAP_devicebg.SetActive(true);
-		Vector3 vector = new Vector3(-280f, -190f, 110f);
-		_transform.position = vector;
-		vector += new Vector3(0f, 0f, -1f);
+		Vector3 devicePos = new Vector3(-280f, -190f, 110f);
+		_transform.position = devicePos;
+		devicePos += new Vector3(0f, 0f, -1f);
 		// Three pulses: one on the device that is hidden on the TV, one at the TV hint shown only
 		// on the TV, and one on the device in layer UI2.
-		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref vector, out _pid, ref pulsepartcleDefault);
+		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref devicePos, out _pid, ref pulsepartcleDefault);
 		ParticleManager.Instance.PlayDirectly(_pid);
 		if ((bool)pulsepartcleDefault)
 		{
@@ -507,9 +507,9 @@ public class Joystick : MonoBehaviour
 			}
 			CombatController.Instance._buttonInput.uiObj_HideInTV.Add(pulsepartcleDefault);
 		}
-		Vector3 position = tutorialHintAP_movepad.transform.position;
-		position += new Vector3(0f, 0f, -1f);
-		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref position, out _pid_ap1, ref pulsepartcleOnTVWhenAP);
+		Vector3 tvPos = tutorialHintAP_movepad.transform.position;
+		tvPos += new Vector3(0f, 0f, -1f);
+		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref tvPos, out _pid_ap1, ref pulsepartcleOnTVWhenAP);
 		ParticleManager.Instance.PlayDirectly(_pid_ap1);
 		if ((bool)pulsepartcleOnTVWhenAP)
 		{
@@ -519,7 +519,7 @@ public class Joystick : MonoBehaviour
 			}
 			CombatController.Instance._buttonInput.uiObj_ShowInTV.Add(pulsepartcleOnTVWhenAP);
 		}
-		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref vector, out _pid_ap, ref pulsepartcleOnDeviceWhenAP);
+		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref devicePos, out _pid_ap, ref pulsepartcleOnDeviceWhenAP);
 		ParticleManager.Instance.PlayDirectly(_pid_ap);
 		if ((bool)pulsepartcleOnDeviceWhenAP)
 		{
