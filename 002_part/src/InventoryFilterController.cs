@@ -34,21 +34,21 @@ public class InventoryFilterController : MonoBehaviour {
 		_filterButton.scriptWithMethodToInvoke = this;
 		// EZ GUI invokes this by name, so renaming the method silently breaks the toggle.
 		_filterButton.methodToInvoke = "FilterButtonTaped";
-		int buttonSize = 9;
-		_filterButtons = new UIButton[buttonSize];
-		for (int i = 0; i < buttonSize; ++i) {
-			GameObject bObj = Instantiate(_filterButtonPrefab) as GameObject;
-			UIButton button = bObj.GetComponent<UIButton>();
+		int buttonCount = 9;
+		_filterButtons = new UIButton[buttonCount];
+		for (int i = 0; i < buttonCount; ++i) {
+			GameObject buttonObject = Instantiate(_filterButtonPrefab) as GameObject;
+			UIButton button = buttonObject.GetComponent<UIButton>();
 			if(button)
 			{
 				float spaceX = button.width;
 				float spaceY = button.height;
-				bObj.transform.parent = _filterPanel.transform;
+				buttonObject.transform.parent = _filterPanel.transform;
 				// Six buttons per column: index 7 gives column 1, row 1, placed at (width,
 				// -height).
-				int ColumnsCount = i/6;
-				int rowsCount = i%6;
-				bObj.transform.localPosition = new Vector3(0 + ColumnsCount*spaceX, -spaceY*rowsCount, -1.0F);
+				int column = i/6;
+				int row = i%6;
+				buttonObject.transform.localPosition = new Vector3(0 + column*spaceX, -spaceY*row, -1.0F);
 				SetupButton(i, button);
 				_filterButtons[i] = button;
 			}
@@ -81,44 +81,44 @@ public class InventoryFilterController : MonoBehaviour {
 	private void SetupButton(int index, UIButton button)
 	{
 		button.scriptWithMethodToInvoke = InventoryController.Instance;
-		FilterItemController fc = button.gameObject.GetComponent<FilterItemController>();
+		FilterItemController filterItem = button.gameObject.GetComponent<FilterItemController>();
 		string funcName = string.Empty; 
 		// This order must match the category order of InventoryController.InventoryFilter.
 		switch (index) {
 		case 0:
-			fc.SetText("IDS_FILTER_SINGLE");
+			filterItem.SetText("IDS_FILTER_SINGLE");
 			funcName = "JumpToSingleWeapon";
 			break;
 		case 1:
-			fc.SetText("IDS_FILTER_HEAVY");
+			filterItem.SetText("IDS_FILTER_HEAVY");
 			funcName = "JumpToDoubleWeapon";
 			break;
 		case 2:
-			fc.SetText("IDS_FILTER_HELM");
+			filterItem.SetText("IDS_FILTER_HELM");
 			funcName = "JumpToHead";
 			break;
 		case 3:
-			fc.SetText("IDS_FILTER_SHOULDER");
+			filterItem.SetText("IDS_FILTER_SHOULDER");
 			funcName = "JumpToShoulder";
 			break;
 		case 4:
-			fc.SetText("IDS_FILTER_CHEST");
+			filterItem.SetText("IDS_FILTER_CHEST");
 			funcName = "JumpToBreast";
 			break;
 		case 5:
-			fc.SetText("IDS_FILTER_ARMS");
+			filterItem.SetText("IDS_FILTER_ARMS");
 			funcName = "JumpToArm";
 			break;
 		case 6:
-			fc.SetText("IDS_FILTER_LEGS");
+			filterItem.SetText("IDS_FILTER_LEGS");
 			funcName = "JumpToLeg";
 			break;
 		case 7:
-			fc.SetText("IDS_FILTER_ELEMENT");
+			filterItem.SetText("IDS_FILTER_ELEMENT");
 			funcName = "JumpToElement";
 			break;
 		case 8:
-			fc.SetText("IDS_FILTER_POTIONS");
+			filterItem.SetText("IDS_FILTER_POTIONS");
 			funcName = "JumpToDrug";
 			break;
 		default:
