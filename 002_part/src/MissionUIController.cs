@@ -89,8 +89,8 @@ public class MissionUIController : MonoBehaviour
     {
         _missionItemList.Clear();
 
-        List<MissionData> tempFinishList = new List<MissionData>();
-        List<MissionData> tempFinishReceiveRewardList = new List<MissionData>();
+        List<MissionData> unfinishedList = new List<MissionData>();
+        List<MissionData> rewardedList = new List<MissionData>();
 
         //daily mission 
         List<MissionData> dailyMissionList = MissionManager.Instance.getDailyMissionList();
@@ -112,7 +112,7 @@ public class MissionUIController : MonoBehaviour
             {
                 if (GameManager.Instance.PlayerProfile.MissionHasGetReward(data.Id))
                 {
-                    tempFinishReceiveRewardList.Add(data);
+                    rewardedList.Add(data);
                 }
                 else
                 {
@@ -121,16 +121,16 @@ public class MissionUIController : MonoBehaviour
             }
             else
             {
-                tempFinishList.Add(data);
+                unfinishedList.Add(data);
             }
         }
 
-        foreach (MissionData data in tempFinishList)
+        foreach (MissionData data in unfinishedList)
         {
             _missionItemList.Add(data);
         }
 
-        foreach (MissionData data in tempFinishReceiveRewardList)
+        foreach (MissionData data in rewardedList)
         {
             _missionItemList.Add(data);
         }
@@ -268,11 +268,11 @@ public class MissionUIController : MonoBehaviour
         for (int i = 0; i < _list.Count; i++)
         {
             GameObject card = _list.GetItem(i).gameObject;
-            ItemMissionCardController cardCotroller = card.GetComponent<ItemMissionCardController>();
+            ItemMissionCardController cardController = card.GetComponent<ItemMissionCardController>();
 
             if (isFillData)
             {
-                cardCotroller.FillData(_missionItemList[i]);
+                cardController.FillData(_missionItemList[i]);
             }
         }
 
