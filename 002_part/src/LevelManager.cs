@@ -79,12 +79,12 @@ public class LevelManager : IEnumerable<LevelData>
 	/// </summary>
 	public static bool isUnlockHardMode()
 	{
-		bool b = GameManager.Instance.PlayerProfile.IsLevelUnLocked("tower_01_level_06_h");
+		bool isUnlocked = GameManager.Instance.PlayerProfile.IsLevelUnLocked("tower_01_level_06_h");
 		if (GameManager.Instance.PlayerProfile.ShowHardModePopup == 0)
 		{
 			GameManager.Instance.PlayerProfile.ShowHardModePopup = 1;	
 		}
-		return b;
+		return isUnlocked;
 	}
 	
 	public IEnumerator<LevelData> GetEnumerator()
@@ -140,7 +140,7 @@ public class LevelManager : IEnumerable<LevelData>
 	/// </summary>
 	public bool IsEndLessModeUnlockMessageShowed(string curLevelId)
 	{
-		bool flag=false;
+		bool showed=false;
 		LevelData  data=_database[curLevelId];
 		// In hard mode GetLevel appends "_h", so the hard variant is the profile key checked.
 		string nextLevel = GetLevel(data._towerId, "ENDLESS", 1);
@@ -154,11 +154,11 @@ public class LevelManager : IEnumerable<LevelData>
 			int showFlag = GameManager.Instance.PlayerProfile.LevelUnlocked[nextLevel];
 			if (showFlag == (int)LevelPlayerState.LEVEL_UNLOCK_SHOWED)
 			{
-				flag = true;
+				showed = true;
 			}
 		}
 		
-		return flag;
+		return showed;
 		
 	}
 	
