@@ -126,11 +126,11 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
 		_coinPromotion.addText(_multiPlayerDoubleCoinText);
 
         _oldX = _singleTrans.localPosition.x;
-        float dlt = _stopTrans.localPosition.x - _oldX;
+        float distance = _stopTrans.localPosition.x - _oldX;
 		// Sets the slide speed so a panel covers the distance from its start x to _stopTrans in
 		// _showPanelTime seconds. With start 300, stop 0 and 0.5 s, the speed is -600 units per
 		// second. _showPanelTime must not be zero.
-		_speed = dlt / _showPanelTime;
+		_speed = distance / _showPanelTime;
         
         //set default pvp lobby timer text
         _pvpTimerText.Text = "--:--:--";
@@ -172,13 +172,13 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
 		
         // The 0.1 is added before truncating so float error cannot drop a point. A ratio of 1.15
         // gives about 114.99999; with 0.1 added it truncates to 115 and shows " x115%".
-        string str = " x" + (int)(PromotionManager.Instance.CoinPromotion._ratio * 100 + 0.1) + "%";
-		_singlePlayerDoubleCoinText.Text = LanguageTextManager.GetString("IDS_NAME_COINS_PROMOTION") + str;
-		_multiPlayerDoubleCoinText.Text = LanguageTextManager.GetString("IDS_NAME_COINS_PROMOTION") + str;
+        string ratioText = " x" + (int)(PromotionManager.Instance.CoinPromotion._ratio * 100 + 0.1) + "%";
+		_singlePlayerDoubleCoinText.Text = LanguageTextManager.GetString("IDS_NAME_COINS_PROMOTION") + ratioText;
+		_multiPlayerDoubleCoinText.Text = LanguageTextManager.GetString("IDS_NAME_COINS_PROMOTION") + ratioText;
 		
-		str = " x" + (int)(PromotionManager.Instance.XPPromotion._ratio * 100 + 0.1) + "%";
-		_singlePlayerDoubleXpText.Text = LanguageTextManager.GetString("IDS_EXP") + str;
-		_multiPlayerDoubleXpText.Text = LanguageTextManager.GetString("IDS_EXP") + str;
+		ratioText = " x" + (int)(PromotionManager.Instance.XPPromotion._ratio * 100 + 0.1) + "%";
+		_singlePlayerDoubleXpText.Text = LanguageTextManager.GetString("IDS_EXP") + ratioText;
+		_multiPlayerDoubleXpText.Text = LanguageTextManager.GetString("IDS_EXP") + ratioText;
 
 		_singlePlayerText.Text = LanguageTextManager.GetString("IDS_BUTTON_STORY");
 		_multiPlayerText.Text = LanguageTextManager.GetString("IDS_BUTTON_BATTLE");
@@ -248,22 +248,22 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
         {
             // Depends on the child order in the scene. Index 1 must be the node that holds
             // "OptionButton".
-            Transform bData = this.gameObject.transform.GetChild(1);
+            Transform optionsParent = this.gameObject.transform.GetChild(1);
 
-            GameObject options = bData.gameObject.transform.Find("OptionButton").gameObject;
+            GameObject options = optionsParent.gameObject.transform.Find("OptionButton").gameObject;
             GameObject googlePlusBtn = GetButtonGO("gPlusSignOutBtn");
 			googlePlusSignOutBtn = googlePlusBtn.GetComponent<UIButton>();
 			googlePlusSignOutBtn.scriptWithMethodToInvoke = this;
             // Setting the parent keeps the world position, so placing the button before
             // reparenting still holds. The sign-in and sign-out buttons share one spot, 135 right
             // of the options button. Only one of them is shown at a time.
-            googlePlusBtn.transform.parent = bData;
+            googlePlusBtn.transform.parent = optionsParent;
             googlePlusBtn.transform.position = new Vector3(options.transform.position.x+135, options.transform.position.y, options.transform.position.z);
 
 			googlePlusBtn = GetButtonGO("gPlusSignInBtn");
 			googlePlusSigInBtn = googlePlusBtn.GetComponent<UIButton>();
 			googlePlusSigInBtn.scriptWithMethodToInvoke = this;
-			googlePlusBtn.transform.parent = bData;
+			googlePlusBtn.transform.parent = optionsParent;
 			googlePlusBtn.transform.position = new Vector3(options.transform.position.x+135, options.transform.position.y, options.transform.position.z);
 
             gPlusPanel = GetButtonGO("gPlusPanel");
@@ -271,7 +271,7 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
             // toggles it.
             gPlusPanel.transform.position = new Vector3(googlePlusBtn.transform.position.x-30, googlePlusBtn.transform.position.y + 82, googlePlusBtn.transform.position.z);
 			gPlusPanel.SetActive (false);
-			gPlusPanel.transform.parent = bData;
+			gPlusPanel.transform.parent = optionsParent;
 
 			UIButton btn;
 			btn = gPlusPanel.transform.Find("launchLeaderboardsBtn").GetComponent<UIButton>();
@@ -397,7 +397,7 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
     {
         if (MissionManager.Instance != null)
         {
-	        bool bHasDailyQuest = !MissionManager.Instance.hasDailyQuest();
+	        bool allDailyClaimed = !MissionManager.Instance.hasDailyQuest();
 
  	        _dailyCountSeconds = MissionManager.Instance.getDailyMissionTime();
 			// Resets the part-second timer so the next decrement comes a full second later.
@@ -507,10 +507,10 @@ public class MainMenuController : MonoBehaviour, CountDownCallBack
     {
         int hours = seconds / ( 3600);
         seconds = seconds % (3600);
-        int miniutes = seconds / 60;
+        int minutes = seconds / 60;
         // Shows hours and minutes only; leftover seconds are dropped. 3725 seconds gives "01:02".
         // Values of 100 hours or more print three hour digits.
-        _countDownStr = string.Format("{0:D2}:{1:D2}", hours, miniutes);
+        _countDownStr = string.Format("{0:D2}:{1:D2}", hours, minutes);
         return _countDownStr;
     }
     public int getCountDownSecond()
