@@ -134,17 +134,17 @@ public class MBoxUIController : MonoBehaviour
             // getTipItems must hold at least _tipItems.Length entries, and each needs at least one
             // item.
             StoreData data = MBoxManager.Instance.getTipItems()[i];
-            GameObject whIconPrefab = null;
-            GameObject iconPrefab = Instantiate(data.StoreIcon) as GameObject;
-            Color whIconColor = Color.white;
+            GameObject mask = null;
+            GameObject icon = Instantiate(data.StoreIcon) as GameObject;
+            Color maskColor = Color.white;
             _tipItems[i].setAmount(data.Items[0].Count, false);
             ItemData itemData = GameManager.Instance.ItemDatabase[data.Items[0].ItemID];
             if (itemData.MaskPrefab != null) 
             {
-                whIconPrefab = Instantiate(itemData.MaskPrefab) as GameObject;
-                whIconColor = itemData._maskColor;
+                mask = Instantiate(itemData.MaskPrefab) as GameObject;
+                maskColor = itemData._maskColor;
             }
-            _tipItems[i].setIcon(iconPrefab, whIconPrefab, whIconColor);
+            _tipItems[i].setIcon(icon, mask, maskColor);
             _tipItems[i].Data = data;
         }
     }
@@ -222,8 +222,8 @@ public class MBoxUIController : MonoBehaviour
     public void onClickTipItem(StoreData data) 
     {
         ItemData item = GameManager.Instance.ItemDatabase[data.Items[0].ItemID];
-        EW_STORE_ITEM_TYPE _type = MBoxManager.Instance.GetStoreItemType(data, item);
-        EquipAttList att = MBoxManager.Instance.GetAttList(item, _type);
+        EW_STORE_ITEM_TYPE itemType = MBoxManager.Instance.GetStoreItemType(data, item);
+        EquipAttList att = MBoxManager.Instance.GetAttList(item, itemType);
         ItemDetailController.Instance.ShowDetail(data, item, att, MBoxManager.Instance.GetStoreItemScore(att, item), ItemDetailController.ItemDetailMode.MODE_MBOX, false);
     }
 
@@ -397,13 +397,13 @@ public class MBoxUIController : MonoBehaviour
             _open5OffBg.Hide(true);
         }
 
-        foreach (SpriteBase yl in _yellowLines)
+        foreach (SpriteBase line in _yellowLines)
         {
-            yl.Hide(true);
+            line.Hide(true);
         }
-        foreach (SpriteBase sb in _shines)
+        foreach (SpriteBase shine in _shines)
         {
-            sb.Hide(true);
+            shine.Hide(true);
         }
     }
 
@@ -447,8 +447,8 @@ public class MBoxUIController : MonoBehaviour
 
     private void fillData(IUIListObject itemObject, int itemIndex)
     {
-        MBoxItemController eic = itemObject.gameObject.GetComponent<MBoxItemController>();
-        if (eic != null)
+        MBoxItemController row = itemObject.gameObject.GetComponent<MBoxItemController>();
+        if (row != null)
         {
             // Rows past _dataList.Count wrap around _randomList, so the list can be stretched well
             // beyond its data. For example, with 10 store rows and 4 random rows, row 17 becomes 7
@@ -461,20 +461,20 @@ public class MBoxUIController : MonoBehaviour
                 {
                     realDataindex = realDataindex - _randomList.Count;
                 }
-                eic.fillData(_randomList[realDataindex]);
+                row.fillData(_randomList[realDataindex]);
             }
             else
             {
-                eic.fillData(_dataList[realDataindex]);
+                row.fillData(_dataList[realDataindex]);
             }    
         }     
     }
     private void freeData(IUIListObject itemObject, int itemIndex)
     {
-        MBoxItemController eic = itemObject.gameObject.GetComponent<MBoxItemController>();
-        if (eic != null)
+        MBoxItemController row = itemObject.gameObject.GetComponent<MBoxItemController>();
+        if (row != null)
         {
-            eic.freeData();
+            row.freeData();
         }
     }
 
@@ -557,25 +557,25 @@ public class MBoxUIController : MonoBehaviour
             HomeStatesBarController.Instance.EnableBuyButton();
         }
 
-        foreach (SpriteBase yl in _yellowLines)
+        foreach (SpriteBase line in _yellowLines)
         {
-            yl.Hide(!isStart);
+            line.Hide(!isStart);
         }
-        foreach (SpriteBase sb in _shines)
+        foreach (SpriteBase shine in _shines)
         {
-            sb.Hide(true);
+            shine.Hide(true);
         }
 
         if (!isStart)
         {
             if (_flyCardList != null)
             {
-                foreach (MBoxFlyCardController fc in _flyCardList)
+                foreach (MBoxFlyCardController card in _flyCardList)
                 {
                     // Destroy runs only at the end of the frame, so the card is detached first to
                     // leave _openBox right away.
-                    fc.transform.parent = null;
-                    Destroy(fc.gameObject);
+                    card.transform.parent = null;
+                    Destroy(card.gameObject);
                 }
                 _flyCardList = null;
             }
@@ -738,9 +738,9 @@ public class MBoxUIController : MonoBehaviour
     {
         while (_scrollPointer < MAX_REWARD)
         {
-            foreach (SpriteBase sb in _shines)
+            foreach (SpriteBase shine in _shines)
             {
-                sb.Hide(true);
+                shine.Hide(true);
             }
             for (int i = 0; i < _rewardList.Count; ++i)
             {
@@ -808,9 +808,9 @@ public class MBoxUIController : MonoBehaviour
     private IEnumerator startShine()
     {
         SoundManager.Instance.PlaySoundEffect("ui_upgrade_s");
-        foreach (SpriteBase sb in _shines)
+        foreach (SpriteBase shine in _shines)
         {
-            sb.Hide(false);
+            shine.Hide(false);
         }
         _shine.localPosition = new Vector3(_oldShineX, _shine.localPosition.y, _shine.localPosition.z);
         _isShining = true;
@@ -851,15 +851,15 @@ public class MBoxUIController : MonoBehaviour
 
     private void setCard(StoreData data, Transform target)
     {
-        GameObject go = Instantiate(_flyItemCardPrefab) as GameObject;
+        GameObject cardObject = Instantiate(_flyItemCardPrefab) as GameObject;
 
-        MBoxFlyCardController flyCard = go.GetComponent<MBoxFlyCardController>();
+        MBoxFlyCardController flyCard = cardObject.GetComponent<MBoxFlyCardController>();
 
         if (flyCard != null)
         {
-            GameObject whIconPrefab = null;
-            GameObject iconPrefab = Instantiate(data.StoreIcon) as GameObject;
-            Color whIconColor = Color.white;
+            GameObject mask = null;
+            GameObject icon = Instantiate(data.StoreIcon) as GameObject;
+            Color maskColor = Color.white;
 
 
             flyCard.setAmount(data.Items[0].Count, false);
@@ -869,16 +869,16 @@ public class MBoxUIController : MonoBehaviour
             {
                 ItemData itemData = GameManager.Instance.ItemDatabase[data.Items[0].ItemID];
 
-                EW_STORE_ITEM_TYPE _type = MBoxManager.Instance.GetStoreItemType(data, itemData);
-                if (_type == EW_STORE_ITEM_TYPE.STORE_ITEM_ARMOR || _type == EW_STORE_ITEM_TYPE.STORE_ITEM_EQUIP)
+                EW_STORE_ITEM_TYPE itemType = MBoxManager.Instance.GetStoreItemType(data, itemData);
+                if (itemType == EW_STORE_ITEM_TYPE.STORE_ITEM_ARMOR || itemType == EW_STORE_ITEM_TYPE.STORE_ITEM_EQUIP)
                 {
                     flyCard.setDetialShow(true);
                     flyCard.Data = data;
                 }
                 if (itemData.MaskPrefab != null)
                 {
-                    whIconPrefab = Instantiate(itemData.MaskPrefab) as GameObject;
-                    whIconColor = itemData._maskColor;
+                    mask = Instantiate(itemData.MaskPrefab) as GameObject;
+                    maskColor = itemData._maskColor;
                 }
             }
             else
@@ -888,7 +888,7 @@ public class MBoxUIController : MonoBehaviour
                 flyCard.setAmount(data.IapCost._hcCount > 0 ? data.IapCost._hcCount : data.IapCost._scCount, true);
             }
             
-            flyCard.setIcon(iconPrefab, whIconPrefab, whIconColor);
+            flyCard.setIcon(icon, mask, maskColor);
             flyCard.Target = target;
             flyCard.fly(_flyTime);
 
