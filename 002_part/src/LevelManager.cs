@@ -98,12 +98,12 @@ public class LevelManager : IEnumerable<LevelData>
 	/// </summary>
 	public string GetNextLevel(string currentLevel)
 	{
-		string name = string.Empty;
+		string levelId = string.Empty;
 		LevelData curData=_database[currentLevel];
 		string diff = curData. _difficulty;
 		if (diff.ToUpper() == "TUTORIAL")
 		{
-			return name;	
+			return levelId;	
 		}
 		
 		bool findLevel = false;
@@ -114,7 +114,7 @@ public class LevelManager : IEnumerable<LevelData>
 			if (data._towerId.ToUpper() == curData._towerId.ToUpper() && isHardLevel(data._levelId) == isHardLevel(currentLevel) && data._floor_Id == curData._floor_Id + 1)
 			{
 				findLevel = true;
-				name = data._levelId;
+				levelId = data._levelId;
 			}
 		}
 		
@@ -123,7 +123,7 @@ public class LevelManager : IEnumerable<LevelData>
 			return currentLevel;
 		}
 
-		return name;	
+		return levelId;	
 	}
 	
 	/// <summary>
@@ -279,23 +279,23 @@ public class LevelManager : IEnumerable<LevelData>
 	/// </summary>
 	public string GetLevel(string towerId, string difficulty, int floor)
 	{
-		string name = string.Empty;
+		string levelId = string.Empty;
 		foreach (LevelData data in _database.Values)
 		{
 			if (data._towerId.ToUpper() == towerId.ToUpper() && data._difficulty.ToUpper() == difficulty.ToUpper() && data._floor_Id == floor)
 			{
-				name=data._levelId;
+				levelId=data._levelId;
 				break;
 			}
 		}
 		
 		if(GameManager.Instance.IsHardMode)
 		{
-			if( name.Length >0 )
-			name += "_h";
+			if( levelId.Length >0 )
+			levelId += "_h";
 		}
 		
-		return name;
+		return levelId;
 	}
 	
 	/// <summary>
