@@ -121,13 +121,13 @@ public class NetworkComponentController : MonoBehaviour
         this.lerpEnabled = isEnabled;
     }
 
-    public void BindNetworkViewByPhoton(IObjectEW obj, PhotonViewID reliable_ID, PhotonViewID UnReliable_ID, PhotonViewID RPC_ID)
+    public void BindNetworkViewByPhoton(IObjectEW observer, PhotonViewID reliable_ID, PhotonViewID UnReliable_ID, PhotonViewID RPC_ID)
     {
-        this._observer = obj;
+        this._observer = observer;
 
-        this._transform.parent = obj.gameObject.transform;
+        this._transform.parent = observer.gameObject.transform;
 
-        obj.Networkcontroller = this;
+        observer.Networkcontroller = this;
 
         this._thisPhotonViewReliable.viewID = reliable_ID;
         this._thisPhotonViewUnreliable.viewID = UnReliable_ID;
@@ -140,14 +140,14 @@ public class NetworkComponentController : MonoBehaviour
         this._observer.OnNetworkInstance();
     }
 
-    public void BindNetworkViewByUnity(IObjectEW obj, NetworkViewID reliable_ID, NetworkViewID UnReliable_ID, NetworkViewID RPC_ID)
+    public void BindNetworkViewByUnity(IObjectEW observer, NetworkViewID reliable_ID, NetworkViewID UnReliable_ID, NetworkViewID RPC_ID)
     {
 
-        this._observer = obj;
+        this._observer = observer;
 
-        this._transform.parent = obj.gameObject.transform;
+        this._transform.parent = observer.gameObject.transform;
 
-        obj.Networkcontroller = this;
+        observer.Networkcontroller = this;
 
         this._thisNetworkViewReliable.viewID = reliable_ID;
         this._thisNetworkViewUnreliable.viewID = UnReliable_ID;
@@ -161,13 +161,13 @@ public class NetworkComponentController : MonoBehaviour
     /// <summary>
     /// Binds without assigning any view IDs.
     /// </summary>
-    public void BindNetworkObject(IObjectEW obj)
+    public void BindNetworkObject(IObjectEW observer)
     {
-        this._observer = obj;
+        this._observer = observer;
 
-        this._transform.parent = obj.gameObject.transform;
+        this._transform.parent = observer.gameObject.transform;
 
-        obj.Networkcontroller = this;
+        observer.Networkcontroller = this;
 
         this.Reset();
 
