@@ -260,14 +260,14 @@ public class PauseWindow : MonoBehaviour {
         
         {
             isShowingAnyPopUp = true;
-            ButtonConfig noBtn1 = new ButtonConfig();
-            noBtn1._text = LanguageTextManager.GetString("IDS_BUTTON_YES");
-            noBtn1.script = this;
-            noBtn1._method = "OnMainMenu";
-            ButtonConfig noBtn2 = new ButtonConfig();
-            noBtn2._text = LanguageTextManager.GetString("IDS_BUTTON_NO");
-            noBtn2.script = this;
-            noBtn2._method = "OnSelectNo";
+            ButtonConfig yesBtn = new ButtonConfig();
+            yesBtn._text = LanguageTextManager.GetString("IDS_BUTTON_YES");
+            yesBtn.script = this;
+            yesBtn._method = "OnMainMenu";
+            ButtonConfig noBtn = new ButtonConfig();
+            noBtn._text = LanguageTextManager.GetString("IDS_BUTTON_NO");
+            noBtn.script = this;
+            noBtn._method = "OnSelectNo";
 
             string strMessage = string.Empty;
 
@@ -288,7 +288,7 @@ public class PauseWindow : MonoBehaviour {
                 strMessage = LanguageTextManager.GetString( "IDS_POPUP_MAINMENUPVE" );
             }
 
-            PopupManager.Instance.ShowPopup(string.Empty, strMessage, string.Empty, string.Empty, null, noBtn1, null, noBtn2, null);
+            PopupManager.Instance.ShowPopup(string.Empty, strMessage, string.Empty, string.Empty, null, yesBtn, null, noBtn, null);
         }
     }
 
@@ -371,25 +371,25 @@ public class PauseWindow : MonoBehaviour {
 
     public void MoveOut()
     {
-        PromotionData _promotionAtt = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
-        _promotionAtt.removeUI(_promotionUIAtt);
-        _promotionAtt.removeUI(_promotionUIDef);
+        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
+        buffPromotion.removeUI(_promotionUIAtt);
+        buffPromotion.removeUI(_promotionUIDef);
         // This also zeroes x and y; MoveIn restores the full original position.
         transform.position = new Vector3(0, 0, -_oldPos.z);
     }
 
 	public void MoveIn()
     {
-        PromotionData _promotionAtt = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
-        _promotionAtt.addUI(_promotionUIAtt);
-        _promotionAtt.addUI(_promotionUIDef);
+        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
+        buffPromotion.addUI(_promotionUIAtt);
+        buffPromotion.addUI(_promotionUIDef);
         transform.position = _oldPos;
 	}
 
     void OnDestroy()
     {
-        PromotionData _promotionAtt = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
-        _promotionAtt.removeUI(_promotionUIAtt);
-        _promotionAtt.removeUI(_promotionUIDef);
+        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
+        buffPromotion.removeUI(_promotionUIAtt);
+        buffPromotion.removeUI(_promotionUIDef);
     }
 }
