@@ -49,11 +49,11 @@ public class ParticleLoot : MonoBehaviour
 	{
 		if (null != _lootObject)
 		{
-			GameObject gameObject = GameManager.Instance.InstanceObject(_lootObject, base.transform.position, Quaternion.identity);
-			LootObject component = gameObject.GetComponent<LootObject>();
-			if (null != component)
+			GameObject loot = GameManager.Instance.InstanceObject(_lootObject, base.transform.position, Quaternion.identity);
+			LootObject lootComponent = loot.GetComponent<LootObject>();
+			if (null != lootComponent)
 			{
-				component.LootObjCount = _moneyCount;
+				lootComponent.LootObjCount = _moneyCount;
 			}
 		}
 		Object.Destroy(base.gameObject);
