@@ -34,8 +34,8 @@ public class PromotionData
 		}
 		else
 		{
-			string[] spilitedStr = _start.Split(',');
-			_startTime=new DateTime( Convert.ToInt32(spilitedStr[0]),Convert.ToInt32(spilitedStr[1]),Convert.ToInt32(spilitedStr[2]),Convert.ToInt32(spilitedStr[3]),Convert.ToInt32(spilitedStr[4]),Convert.ToInt32(spilitedStr[5]));
+			string[] parts = _start.Split(',');
+			_startTime=new DateTime( Convert.ToInt32(parts[0]),Convert.ToInt32(parts[1]),Convert.ToInt32(parts[2]),Convert.ToInt32(parts[3]),Convert.ToInt32(parts[4]),Convert.ToInt32(parts[5]));
 		_startTime=_startTime.AddHours(8);
 		}
 		
@@ -45,8 +45,8 @@ public class PromotionData
 		}
 		else
 		{
-			string[] spilitedStr = _end.Split(',');
-			_endTime=new DateTime( Convert.ToInt32(spilitedStr[0]),Convert.ToInt32(spilitedStr[1]),Convert.ToInt32(spilitedStr[2]),Convert.ToInt32(spilitedStr[3]),Convert.ToInt32(spilitedStr[4]),Convert.ToInt32(spilitedStr[5]));
+			string[] parts = _end.Split(',');
+			_endTime=new DateTime( Convert.ToInt32(parts[0]),Convert.ToInt32(parts[1]),Convert.ToInt32(parts[2]),Convert.ToInt32(parts[3]),Convert.ToInt32(parts[4]),Convert.ToInt32(parts[5]));
 			_endTime=_endTime.AddHours(8);
 		}
 	}
@@ -72,10 +72,10 @@ public class PromotionData
 		}
 		// The UI is notified on every call, even when it is already attached and not added again.
 		ui.onAttch(_timer,_ratio);
-		foreach(PromotionUI tmp in _ui)
+		foreach(PromotionUI attached in _ui)
 		{
 			// Casting to object forces a reference comparison, bypassing any overloaded ==.
-			if((object)tmp==(object)ui)
+			if((object)attached==(object)ui)
 			{
 				return;
 			}
