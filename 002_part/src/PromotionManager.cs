@@ -78,9 +78,9 @@ public class PromotionManager : MonoBehaviour
 	void Update ()
 	{
 		// Real time since startup is used, so countdowns keep running when Time.timeScale is 0.
-		float time = Time.realtimeSinceStartup - _lastTime;
+		float elapsed = Time.realtimeSinceStartup - _lastTime;
 		_lastTime = Time.realtimeSinceStartup;
-		_timeCounter -= time;
+		_timeCounter -= elapsed;
 
         if (_timeCounter <= 0)
         {
