@@ -314,21 +314,21 @@ public class NetworkManager : MonoBehaviour {
 	}
 
 	public void OnGUI(){
-		int w = Screen.width/2;
-		int h = Screen.height/2;
+		int halfWidth = Screen.width/2;
+		int halfHeight = Screen.height/2;
 
 		//--force select server--
 		if( !_isSelectedServerRegion && GameManager.Instance.CurrentState == GameManager.State.HOME ){
 			GUILayout.Label("Please select server region first ----------- !");
-			if(GUI.Button(new Rect(w -100-250, h-50,200, 100), "Server US")){
+			if(GUI.Button(new Rect(halfWidth -100-250, halfHeight-50,200, 100), "Server US")){
 				print("Select Server : " + EW_CONST.PHOTON_SERVER_US);
 				PhotonNetwork.PhotonServerSettings.ServerAddress = EW_CONST.PHOTON_SERVER_US;
 				_isSelectedServerRegion = true;
-			}else if(GUI.Button(new Rect(w -100, h-50,200, 100), "Server EU")){
+			}else if(GUI.Button(new Rect(halfWidth -100, halfHeight-50,200, 100), "Server EU")){
 				print("Select Server : " + EW_CONST.PHOTON_SERVER_EU);
 				PhotonNetwork.PhotonServerSettings.ServerAddress = EW_CONST.PHOTON_SERVER_EU;
 				_isSelectedServerRegion = true;
-			}else if(GUI.Button(new Rect(w -100+250, h-50,200, 100), "Server ASIA")){
+			}else if(GUI.Button(new Rect(halfWidth -100+250, halfHeight-50,200, 100), "Server ASIA")){
 				print("Select Server : " + EW_CONST.PHOTON_SERVER_ASIA);
 				PhotonNetwork.PhotonServerSettings.ServerAddress = EW_CONST.PHOTON_SERVER_ASIA;
 				_isSelectedServerRegion = true;
@@ -355,29 +355,29 @@ public class NetworkManager : MonoBehaviour {
 			GUILayout.EndArea();
 			
 			if ( _isServer && PhotonNetwork.playerList.Length > 1 ) {
-				if (GUI.Button(new Rect(w -100, h-50,200, 100), "Start")) {
+				if (GUI.Button(new Rect(halfWidth -100, halfHeight-50,200, 100), "Start")) {
 					print("You clicked the Host button!");
 				}
 			}
 		}
 		
-		string connectStatus1 = string.Empty;
+		string connectStatus = string.Empty;
 		if( CombatController.Instance && !_isServer ) {
-			connectStatus1 = "finding host...";
+			connectStatus = "finding host...";
 		}
 		if (PhotonNetwork.connectionStateDetailed == PeerState.Joined) {
-			connectStatus1 = "Connection status: Server!";
-			connectStatus1 += "\nConnection: " + (PhotonNetwork.playerList.Length-1);
+			connectStatus = "Connection status: Server!";
+			connectStatus += "\nConnection: " + (PhotonNetwork.playerList.Length-1);
 			if (PhotonNetwork.playerList.Length-1 >= 1)
-				connectStatus1 += "\n\nPing to first player: " + PhotonNetwork.GetPing();
-			connectStatus1 += "\nPlayerID = " + NID;
+				connectStatus += "\n\nPing to first player: " + PhotonNetwork.GetPing();
+			connectStatus += "\nPlayerID = " + NID;
 		} else if (PhotonNetwork.connectionStateDetailed == PeerState.ConnectedToMaster) {
-			connectStatus1 = "Connection status: Client!\nWaiting for start...\n";
-			connectStatus1 += "\nPing to server: " + PhotonNetwork.GetPing();
-			connectStatus1 += "\nPlayerID = " + NID;
+			connectStatus = "Connection status: Client!\nWaiting for start...\n";
+			connectStatus += "\nPing to server: " + PhotonNetwork.GetPing();
+			connectStatus += "\nPlayerID = " + NID;
 		}
 		
-		if( IsPhotonEnabled ) connectStatus1 += "\nGet Photon Ping: " + PhotonNetwork.GetPing();
+		if( IsPhotonEnabled ) connectStatus += "\nGet Photon Ping: " + PhotonNetwork.GetPing();
 		
 		//--package RTT / other Ping--
 		if(_isConnected){
@@ -385,14 +385,14 @@ public class NetworkManager : MonoBehaviour {
 			string delayTimeRPC = ((int)(_delayTimeRPC*1000)).ToString();
 			string delayTime = ((int)(_delayTime*1000)).ToString();
 			if(!IsPhotonEnabled && Network.connections.Length > 0)
-				connectStatus1 += "\nGet Network Last Ping: "+Network.GetLastPing(Network.connections[0])
+				connectStatus += "\nGet Network Last Ping: "+Network.GetLastPing(Network.connections[0])
 						+" , Avg Ping : "+Network.GetAveragePing(Network.connections[0]);
-			connectStatus1 += "\nnetwork package [RPC delay]= "+delayTimeRPC+" ms\n[sync delay]= "+delayTime+" ms";
+			connectStatus += "\nnetwork package [RPC delay]= "+delayTimeRPC+" ms\n[sync delay]= "+delayTime+" ms";
 		}
-		connectStatus1 += "\nnetwork type = "+connectionTestResult;
+		connectStatus += "\nnetwork type = "+connectionTestResult;
 
-		GUILayout.BeginArea(new Rect(0,h*2-120, 500, 100),string.Empty);
-		GUILayout.Label(connectStatus1,myStyleLabel);
+		GUILayout.BeginArea(new Rect(0,halfHeight*2-120, 500, 100),string.Empty);
+		GUILayout.Label(connectStatus,myStyleLabel);
 		GUILayout.EndArea();
 		//--------------end-------------
 	}
@@ -1362,8 +1362,8 @@ public class NetworkManager : MonoBehaviour {
 		}
 		if (!isPlayer)
 		{
-			bool _destoryedByOther = false;
-			spawnPrefab = CombatController.Instance.GetEnemyPrefabByName(prefabName,out _destoryedByOther);
+			bool destroyedByOther = false;
+			spawnPrefab = CombatController.Instance.GetEnemyPrefabByName(prefabName,out destroyedByOther);
 			resultObject = GameObjectPool.Instance.AcquireLocal(spawnPrefab, position, rotation);
 		}
 		
@@ -1409,8 +1409,8 @@ public class NetworkManager : MonoBehaviour {
 		}
 		if (!isPlayer)
 		{
-			bool _destoryedByOther = false;
-			spawnPrefab = CombatController.Instance.GetEnemyPrefabByName(prefabName,out _destoryedByOther);
+			bool destroyedByOther = false;
+			spawnPrefab = CombatController.Instance.GetEnemyPrefabByName(prefabName,out destroyedByOther);
 			resultObject = GameObjectPool.Instance.AcquireLocal(spawnPrefab, position, rotation);
 		}
 		
@@ -1458,10 +1458,10 @@ public class NetworkManager : MonoBehaviour {
 		}
 		if (!isPlayer)
 		{
-			bool _destoryedByOther = false;
-			spawnPrefab = CombatController.Instance.GetEnemyPrefabByName(prefabName,out _destoryedByOther);
+			bool destroyedByOther = false;
+			spawnPrefab = CombatController.Instance.GetEnemyPrefabByName(prefabName,out destroyedByOther);
 			// Only this path passes the enemy lookup's destroyed-by-other flag on to the pool.
-			resultObject = GameObjectPool.Instance.AcquireLocal(spawnPrefab, position, rotation, _destoryedByOther);
+			resultObject = GameObjectPool.Instance.AcquireLocal(spawnPrefab, position, rotation, destroyedByOther);
 		}
 		
 		IObjectEW ew = resultObject.GetComponent<IObjectEW>();
