@@ -424,8 +424,7 @@ public class NetworkManager : MonoBehaviour {
 		_roomInfo[RoomCustomPropertiesType.LevelID.ToString()] = GameManager.Instance.SelectedStageId;
 		//--GUID for NAT--
 		string guid = Network.player.guid.ToString();
-		int playerLV = GameManager.Instance.PlayerProfile.CurrentLevel;
-		_roomInfo[RoomCustomPropertiesType.PLAYER_LV.ToString()] = playerLV;
+		_roomInfo[RoomCustomPropertiesType.PLAYER_LV.ToString()] = GameManager.Instance.PlayerProfile.CurrentLevel;
 		_roomInfo[RoomCustomPropertiesType.Title.ToString()] = GameManager.Instance.GetCurrentTitleData()._id;
 		
 		//--PVP--
@@ -1019,11 +1018,10 @@ public class NetworkManager : MonoBehaviour {
 	}
 	public void PopUpErrorMessage(string errMsg, string buttonName, string invokeMethodName)
 	{
-		string msg = errMsg;
 		ButtonConfig btConfig = new ButtonConfig();
 		btConfig._text = buttonName;
 		btConfig.script = this; 	btConfig._method = invokeMethodName;
-		GameManager.Instance.ShowStateMessagePopup(msg, btConfig);
+		GameManager.Instance.ShowStateMessagePopup(errMsg, btConfig);
 	}
 
 	bool _isSelectedServerRegion = true;
@@ -1275,7 +1273,7 @@ public class NetworkManager : MonoBehaviour {
 			_playerCountStartLevel = Network.connections.Length + 1;//Unity include Host(+1)
 		}
 		
-		GameManager.Instance.SelectedStageId = stageID.ToString();
+		GameManager.Instance.SelectedStageId = stageID;
 		CombatController.BULLET_RANDOM_SEED = bullet_random_seed;
 		
 		Logger.log(LOG_TYPE.NetworkDebug, "Loading level " + stageString[1] + " with prefix " + levelPrefix);
