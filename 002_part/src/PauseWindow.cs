@@ -371,7 +371,7 @@ public class PauseWindow : MonoBehaviour {
 
     public void MoveOut()
     {
-        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
+        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData(PromotionManager.BUFF_POITION);
         buffPromotion.removeUI(_promotionUIAtt);
         buffPromotion.removeUI(_promotionUIDef);
         // This also zeroes x and y; MoveIn restores the full original position.
@@ -380,7 +380,7 @@ public class PauseWindow : MonoBehaviour {
 
 	public void MoveIn()
     {
-        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
+        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData(PromotionManager.BUFF_POITION);
         buffPromotion.addUI(_promotionUIAtt);
         buffPromotion.addUI(_promotionUIDef);
         transform.position = _oldPos;
@@ -388,7 +388,7 @@ public class PauseWindow : MonoBehaviour {
 
     void OnDestroy()
     {
-        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData("Buff_potions_discount");
+        PromotionData buffPromotion = PromotionManager.Instance.getPromotionData(PromotionManager.BUFF_POITION);
         buffPromotion.removeUI(_promotionUIAtt);
         buffPromotion.removeUI(_promotionUIDef);
     }
