@@ -34,7 +34,7 @@ class PushData {
 		DateTime dateStart = new DateTime(1970,1,1,0,0,0);
 		// A tick is 100 ns, so dividing by 10,000,000 gives whole seconds since the Unix epoch,
 		// truncated; 15,000,000 ticks yield 1.
-		time = (DateTime.UtcNow - dateStart).Ticks/10000000;
+		time = (DateTime.UtcNow - dateStart).Ticks/TimeSpan.TicksPerSecond;
 		return toJsonString();
 	}
 	private string toJsonString()
