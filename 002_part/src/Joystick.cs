@@ -140,17 +140,17 @@ public class Joystick : MonoBehaviour
 	{
 		Vector3 tvPos = tutorialHintAP_movepad.transform.position;
 		tvPos += new Vector3(0f, 0f, -1f);
-		if ((bool)pulsepartcleOnTVWhenAP)
+		if (pulsepartcleOnTVWhenAP)
 		{
 			pulsepartcleOnTVWhenAP.transform.position = tvPos;
 		}
 		Vector3 devicePos = base.transform.position;
 		devicePos += new Vector3(0f, 0f, -1f);
-		if ((bool)pulsepartcleDefault)
+		if (pulsepartcleDefault)
 		{
 			pulsepartcleDefault.transform.position = devicePos;
 		}
-		if ((bool)pulsepartcleOnDeviceWhenAP)
+		if (pulsepartcleOnDeviceWhenAP)
 		{
 			pulsepartcleOnDeviceWhenAP.transform.position = devicePos;
 		}
@@ -467,7 +467,7 @@ public class Joystick : MonoBehaviour
 	{
 		// Places the stick graphic at the touch center at depth _zPos. This is skipped while fixed
 		// or in tutorial mode.
-		if (!(_uiCamera != null) || !_isActiceMove)
+		if (_uiCamera == null || !_isActiceMove)
 		{
 			return;
 		}
@@ -499,7 +499,7 @@ public class Joystick : MonoBehaviour
 		// on the TV, and one on the device in layer UI2.
 		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref devicePos, out _pid, ref pulsepartcleDefault);
 		ParticleManager.Instance.PlayDirectly(_pid);
-		if ((bool)pulsepartcleDefault)
+		if (pulsepartcleDefault)
 		{
 			if (AirPlayManager.Instance.SplitScreenEnabled)
 			{
@@ -511,7 +511,7 @@ public class Joystick : MonoBehaviour
 		tvPos += new Vector3(0f, 0f, -1f);
 		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref tvPos, out _pid_ap1, ref pulsepartcleOnTVWhenAP);
 		ParticleManager.Instance.PlayDirectly(_pid_ap1);
-		if ((bool)pulsepartcleOnTVWhenAP)
+		if (pulsepartcleOnTVWhenAP)
 		{
 			if (!AirPlayManager.Instance.SplitScreenEnabled)
 			{
@@ -521,7 +521,7 @@ public class Joystick : MonoBehaviour
 		}
 		ParticleManager.Instance.InitPlayer(CombatController.Instance._buttonInput._particle, -1f, ref devicePos, out _pid_ap, ref pulsepartcleOnDeviceWhenAP);
 		ParticleManager.Instance.PlayDirectly(_pid_ap);
-		if ((bool)pulsepartcleOnDeviceWhenAP)
+		if (pulsepartcleOnDeviceWhenAP)
 		{
 			Utils.ChangeLayerAllByName(pulsepartcleOnDeviceWhenAP, "UI2");
 		}
@@ -539,11 +539,11 @@ public class Joystick : MonoBehaviour
 		}
 		tutorialHintAP_movepad.SetActive(false);
 		tutorialHintAP_devicebg.SetActive(false);
-		if ((bool)pulsepartcleDefault)
+		if (pulsepartcleDefault)
 		{
 			CombatController.Instance._buttonInput.uiObj_HideInTV.Remove(pulsepartcleDefault);
 		}
-		if ((bool)pulsepartcleOnTVWhenAP)
+		if (pulsepartcleOnTVWhenAP)
 		{
 			CombatController.Instance._buttonInput.uiObj_ShowInTV.Remove(pulsepartcleOnTVWhenAP);
 		}

@@ -147,7 +147,7 @@ public class LootManager : MonoBehaviour
 					type = ((ItemData.GetItemType(item) != ItemData.ItemType.Element) ? EW_LOOT_OBJ_TYPE.LOOT_EQUIPMENT : EW_LOOT_OBJ_TYPE.LOOT_ELEMENT);
 				}
 			}
-			if (!(prefab != null))
+			if (prefab == null)
 			{
 				continue;
 			}
@@ -222,7 +222,7 @@ public class LootManager : MonoBehaviour
 			return;
 		}
 		GameObject dropPrefab = itemData.DropPrefab;
-		if (!(dropPrefab != null))
+		if (dropPrefab == null)
 		{
 			return;
 		}
