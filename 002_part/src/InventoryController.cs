@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class InventoryController : ShopScreen
 {
-	const int CATEGORY_COUNT = 9;
+	public const int CATEGORY_COUNT = 9;
 
 	static InventoryController _instance;
 

@@ -34,7 +34,7 @@ public class InventoryFilterController : MonoBehaviour {
 		_filterButton.scriptWithMethodToInvoke = this;
 		// EZ GUI invokes this by name, so renaming the method silently breaks the toggle.
 		_filterButton.methodToInvoke = "FilterButtonTaped";
-		int buttonCount = 9;
+		int buttonCount = InventoryController.CATEGORY_COUNT;
 		_filterButtons = new UIButton[buttonCount];
 		for (int i = 0; i < buttonCount; ++i) {
 			GameObject buttonObject = Instantiate(_filterButtonPrefab) as GameObject;
