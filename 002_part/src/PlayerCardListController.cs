@@ -68,7 +68,7 @@ public class PlayerCardListController : MonoBehaviour
 		PhotonPlayer[] players = PhotonNetwork.room != null ? PhotonNetwork.playerList : new PhotonPlayer[0];
 		while (_cards.Count < players.Length)
 		{
-			GameObject go = Instantiate(_playerCardPrefab);
+			GameObject go = (GameObject)Instantiate(_playerCardPrefab);
 			go.name = "PlayerCard" + _cards.Count;
 			go.transform.parent = transform;
 			go.SetActive(true);

@@ -874,7 +874,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
                         string id = hm.getString("equipment_id", awards);
                         if (!string.IsNullOrEmpty(id))
                         {
-                            ItemData data = GameManager.Instance.ItemDatabase[id] as ItemData;
+                            ItemData data = GameManager.Instance.ItemDatabase[id];
                             ItemInfo info = GameManager.Instance.PlayerProfile.PlayerInventory.CreateItemInfo();
                             EquipAttList att = GetAttList(data);
 

@@ -155,7 +155,7 @@ public class PvPRankController : MonoBehaviour, CountDownCallBack
 
     void fillData(IUIListObject itemObject, int itemIndex)
     {
-        PvPRankRewardItem item = ((IUIObject)itemObject).gameObject.GetComponent<PvPRankRewardItem>();
+        PvPRankRewardItem item = itemObject.gameObject.GetComponent<PvPRankRewardItem>();
         item.setRewardData(itemIndex + 1);
     }
 

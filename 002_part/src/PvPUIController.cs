@@ -810,7 +810,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		
 		for (int i = 0; i < arr.Count; i++)
 		{
-			PhotonPlayer p = (PhotonPlayer) arr[i];
+			PhotonPlayer p = arr[i];
 			
 			if (p.isLocal)
 			{

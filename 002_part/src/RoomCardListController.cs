@@ -181,7 +181,7 @@ public class RoomCardListController : MonoBehaviour {
 		if(_roomCardBox != null)
 		{		
 			//安照关卡解锁进度返回房间信息列表
-			RoomInfo[] roomList = (RoomInfo[])PhotonNetwork.GetRoomList();
+			RoomInfo[] roomList = PhotonNetwork.GetRoomList();
 			
 			//对列表进行乱序处理
 			if(_randomRoomCount > 0)
