@@ -1436,7 +1436,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
 
     public void startRankTimer()
     {
-        float time = TimerManager.Instance.removeEventReal(this, 5);
+        float time = TimerManager.Instance.removeEventReal(this, PVP_RANK_ID);
         MainMenuController.Instance._pvpTimer.startTimer((int)time);
     }
 
