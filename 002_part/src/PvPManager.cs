@@ -728,16 +728,16 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
     public void onRevIsBind(HttpMeta hm)
     {
        if(hm.hasKey("bind")){
-            ButtonConfig btn_config = new ButtonConfig();
-            btn_config.script = this;
-            btn_config._method = "requestBind";
-            btn_config._text = LanguageTextManager.GetString("IDS_BUTTON_YES");
-            ButtonConfig btn_config2 = new ButtonConfig();
-            btn_config2.script = this;
-            btn_config2._method = "closePopup";
-            btn_config2._text = LanguageTextManager.GetString("IDS_BUTTON_NO");
+            ButtonConfig yesButton = new ButtonConfig();
+            yesButton.script = this;
+            yesButton._method = "requestBind";
+            yesButton._text = LanguageTextManager.GetString("IDS_BUTTON_YES");
+            ButtonConfig noButton = new ButtonConfig();
+            noButton.script = this;
+            noButton._method = "closePopup";
+            noButton._text = LanguageTextManager.GetString("IDS_BUTTON_NO");
             PopupManager.Instance.ShowPopup(string.Empty, LanguageTextManager.GetString("IDS_PLAYER_NAME_GC_CONFIRM_ANDROID"), 
-                string.Empty, string.Empty, null, btn_config, null , btn_config2, null);
+                string.Empty, string.Empty, null, yesButton, null , noButton, null);
 		}else {
 			onRevBindMac(hm);
 		}
@@ -1150,17 +1150,17 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
             return;
         }
 
-        ArrayList arr = hm.getArray("rank");
-        ArrayList arr2 = hm.getArray("last_rank");
+        ArrayList ranks = hm.getArray("rank");
+        ArrayList lastRanks = hm.getArray("last_rank");
 
         if (hm.isError())
             return;
 
-        _ids = new string[arr.Count];
-        _scores = new int[arr.Count];
+        _ids = new string[ranks.Count];
+        _scores = new int[ranks.Count];
 
-        _lastIds = new string[arr2.Count];
-        _lastWeekScores = new int[arr2.Count];
+        _lastIds = new string[lastRanks.Count];
+        _lastWeekScores = new int[lastRanks.Count];
 
         Hashtable own = hm.getHashTable("own");
         if (hm.isError())
@@ -1178,15 +1178,15 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
         _rank = (int)hm.getDouble("rank", own);
         try
         {
-            foreach (var unit in arr)
+            foreach (var unit in ranks)
             {
-                ArrayList arr3 = (ArrayList)unit;
-                _ids[i] = arr3[0].ToString();
-                _scores[i] = (int)Convert.ToDouble(arr3[1]);
+                ArrayList entry = (ArrayList)unit;
+                _ids[i] = entry[0].ToString();
+                _scores[i] = (int)Convert.ToDouble(entry[1]);
                 i++;
             }
 
-            if (arr2.Count == 0)
+            if (lastRanks.Count == 0)
             {
                 _lastIds = null;
                 _lastWeekScores = null;
@@ -1194,11 +1194,11 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
             else
             {
                 i = 0;
-                foreach (var unit in arr2)
+                foreach (var unit in lastRanks)
                 {
-                    ArrayList arr3 = (ArrayList)unit;
-                    _lastIds[i] = arr3[0].ToString();
-                    _lastWeekScores[i] = (int)Convert.ToDouble(arr3[1]);
+                    ArrayList entry = (ArrayList)unit;
+                    _lastIds[i] = entry[0].ToString();
+                    _lastWeekScores[i] = (int)Convert.ToDouble(entry[1]);
                     i++;
                 }
             }
@@ -1358,13 +1358,13 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
         DotManager.Instance.RemoveAllDot();
     }
 
-    IEnumerator WaitForSetToIdle(ActionController ac)
+    IEnumerator WaitForSetToIdle(ActionController controller)
     {
-		string curStateName = ac.AniViewer.CurrentAniState.name;
-		while(ac.AniViewer.CurrentAniState.name == curStateName){
+		string curStateName = controller.AniViewer.CurrentAniState.name;
+		while(controller.AniViewer.CurrentAniState.name == curStateName){
 			yield return null;
 		}
-		ac.SetNextState(EW_STATE_LIST.STATE_IDLE);
+		controller.SetNextState(EW_STATE_LIST.STATE_IDLE);
     }
 
     public void StartNextRound()
@@ -1478,13 +1478,13 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
         _lock = false;
     }
 
-    private void computeScore(Result re, out int finalScore, out int otherFinalScore)
+    private void computeScore(Result result, out int finalScore, out int otherFinalScore)
     {
         finalScore = 0;
         otherFinalScore = 0;
-        if (re != Result.E_DRAW)
+        if (result != Result.E_DRAW)
         {
-            if (re == Result.E_LOSE)
+            if (result == Result.E_LOSE)
             {
                 float diff = _otherRankScore - _score;
                 diff = Mathf.Min(500f, diff);

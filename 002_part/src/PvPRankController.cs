@@ -109,20 +109,20 @@ public class PvPRankController : MonoBehaviour, CountDownCallBack
         // Rows stack downward from the player's own row, each one a row height plus _padding
         // lower. For example, with the own row at y 0, height 20 and padding 1, the rows sit at
         // -21, -42, -63 and so on.
-        Vector3 v = new Vector3(0f, 0f, 0f);
-        v.y = _selfController.transform.localPosition.y - _selfController.getHeight() - _padding;
-        v.x = _selfController.transform.localPosition.x;
+        Vector3 rowPos = new Vector3(0f, 0f, 0f);
+        rowPos.y = _selfController.transform.localPosition.y - _selfController.getHeight() - _padding;
+        rowPos.x = _selfController.transform.localPosition.x;
 
         for (int i = 0; i < MAX_NUMBER; i++)
         {
             GameObject go = Instantiate(_itemPrefab) as GameObject;
             go.transform.parent = _rankAnchor;
 
-            PvPRankItemController con = go.GetComponent<PvPRankItemController>();
-            _itemControllers[i] = con;
-            con.setPosition(v);
-            con.setMaterial(_nameMats[i]);
-            v.y -= con.getHeight() + _padding;
+            PvPRankItemController row = go.GetComponent<PvPRankItemController>();
+            _itemControllers[i] = row;
+            row.setPosition(rowPos);
+            row.setMaterial(_nameMats[i]);
+            rowPos.y -= row.getHeight() + _padding;
         }
 
         _slideBar.Value = 0f;
@@ -428,14 +428,14 @@ public class PvPRankController : MonoBehaviour, CountDownCallBack
 
     public void fillLastWeekData()
     {
-        int number = MAX_NUMBER;
-        if (number > PvPManager.Instance.LastWeekScores.Length)
+        int count = MAX_NUMBER;
+        if (count > PvPManager.Instance.LastWeekScores.Length)
         {
-            number = PvPManager.Instance.LastWeekScores.Length;
+            count = PvPManager.Instance.LastWeekScores.Length;
         }
 
         int itemIndex = 0;
-        for (; itemIndex < number; itemIndex++)
+        for (; itemIndex < count; itemIndex++)
         {
             _itemControllers[itemIndex].gameObject.SetActive(true);
             _itemControllers[itemIndex].setScore(PvPManager.Instance.LastWeekScores[itemIndex]);

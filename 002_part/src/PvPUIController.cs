@@ -187,15 +187,15 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		if(_isSearching)
 			return;
 		
-		ButtonConfig b1 = new ButtonConfig();
-		b1._text = LanguageTextManager.GetString("IDS_BUTTON_YES");
-		b1.script = this;
-		b1._method = "doAddPower";
+		ButtonConfig yesButton = new ButtonConfig();
+		yesButton._text = LanguageTextManager.GetString("IDS_BUTTON_YES");
+		yesButton.script = this;
+		yesButton._method = "doAddPower";
 		
-		ButtonConfig b2 = new ButtonConfig();
-		b2._text = LanguageTextManager.GetString("IDS_BUTTON_NO");
-		b2.script = this;
-		b2._method = "closePopup";
+		ButtonConfig noButton = new ButtonConfig();
+		noButton._text = LanguageTextManager.GetString("IDS_BUTTON_NO");
+		noButton.script = this;
+		noButton._method = "closePopup";
 		
 		
 		string message = string.Empty;
@@ -205,7 +205,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		// The localized text takes the gold cost as its first format argument.
 		message = string.Format(message, goldPrice);
 		
-		PopupManager.Instance.ShowPopup(hasTitle ? LanguageTextManager.GetString("IDS_PVP_NO_ENERGY") : string.Empty, message, string.Empty, string.Empty, null, b1, null, b2, null);
+		PopupManager.Instance.ShowPopup(hasTitle ? LanguageTextManager.GetString("IDS_PVP_NO_ENERGY") : string.Empty, message, string.Empty, string.Empty, null, yesButton, null, noButton, null);
 	}
 	
 	private void doAddPower()
@@ -515,18 +515,18 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		while(_searchTime >= 0)
 		{
 			RoomInfo[] rooms = PhotonNetwork.GetRoomList();
-			foreach(RoomInfo ri in rooms)
+			foreach(RoomInfo room in rooms)
 			{
 				// Only rooms of the current mode's size that still have a free slot qualify. Rooms
 				// whose PvPID equals our own GCID are skipped.
-				if(ri.maxPlayers == PvPManager.Instance.PlayerCount && ri.playerCount < ri.maxPlayers)
+				if(room.maxPlayers == PvPManager.Instance.PlayerCount && room.playerCount < room.maxPlayers)
 				{
-					ri.setPvPID(NetworkManager.RoomCustomPropertiesType.PVPID.ToString());
-					if(ri.PvPID != HttpManager.Instance.GCID) {
-						ri.setScore(NetworkManager.RoomCustomPropertiesType.PVPSCORE.ToString(), PvPManager.Instance.Score);
-						ri.setPowerScore(NetworkManager.RoomCustomPropertiesType.PVPPOWERSCORE.ToString(), PvPManager.Instance.PowerScore);
+					room.setPvPID(NetworkManager.RoomCustomPropertiesType.PVPID.ToString());
+					if(room.PvPID != HttpManager.Instance.GCID) {
+						room.setScore(NetworkManager.RoomCustomPropertiesType.PVPSCORE.ToString(), PvPManager.Instance.Score);
+						room.setPowerScore(NetworkManager.RoomCustomPropertiesType.PVPPOWERSCORE.ToString(), PvPManager.Instance.PowerScore);
 						
-						_rooms.Add(ri);
+						_rooms.Add(room);
 					}
 				}
 			}
@@ -796,21 +796,21 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 	private void setNID()
 	{
 		PhotonPlayer[] players = PhotonNetwork.playerList;
-		List<PhotonPlayer> arr = new List<PhotonPlayer>();
+		List<PhotonPlayer> sortedPlayers = new List<PhotonPlayer>();
 		for(int i = 0; i < players.Length; i++)
 		{
-			arr.Add(players[i]);
+			sortedPlayers.Add(players[i]);
 		}
 		
 		// to ensure it values are in sorted order
-		if(arr.Count > 0)
+		if(sortedPlayers.Count > 0)
 		{
-			arr.Sort(CompareIndices);
+			sortedPlayers.Sort(CompareIndices);
 		}
 		
-		for (int i = 0; i < arr.Count; i++)
+		for (int i = 0; i < sortedPlayers.Count; i++)
 		{
-			PhotonPlayer p = arr[i];
+			PhotonPlayer p = sortedPlayers[i];
 			
 			if (p.isLocal)
 			{

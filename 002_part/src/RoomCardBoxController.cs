@@ -121,18 +121,18 @@ public class RoomCardBoxController : MonoBehaviour {
 				DragonTitleData data = GameManager.Instance.GetDragonTitleData(value);	
 				// A reused card may still hold the last room's title icon. It is found by the
 				// child name "icon" and destroyed, so icons do not stack.
-				Transform trans = _titleIconAnchor.Find( "icon");
-				if(null != trans)
+				Transform oldIcon = _titleIconAnchor.Find( "icon");
+				if(null != oldIcon)
 				{
-					Destroy(trans.gameObject);
+					Destroy(oldIcon.gameObject);
 				}
-				GameObject newObj = Instantiate(data.PicPrefab) as GameObject;
+				GameObject icon = Instantiate(data.PicPrefab) as GameObject;
 				// The new icon keeps the same name so the next setup can find and replace it.
-				newObj.name = "icon";
-				newObj.transform.parent = _titleIconAnchor;	
+				icon.name = "icon";
+				icon.transform.parent = _titleIconAnchor;	
 				// z of -1 draws the icon in front of the anchor, at 70% size.
-				newObj.transform.localPosition = new Vector3(0f,0f,-1f);
-				newObj.transform.localScale = new Vector3(0.7f,0.7f,1f);
+				icon.transform.localPosition = new Vector3(0f,0f,-1f);
+				icon.transform.localScale = new Vector3(0.7f,0.7f,1f);
 				break;
 			}
 			

@@ -151,11 +151,11 @@ public class RoomCardListController : MonoBehaviour {
 	{
 		string key = NetworkManager.RoomCustomPropertiesType.LevelID.ToString();
 		
-		string levelNameFromCustomer = roomInfo.customProperties[key].ToString();
+		string levelName = roomInfo.customProperties[key].ToString();
 		
 		LevelData levelData = null;
 		
-		bool valid = GameManager.Instance.ResolveLevelData(levelNameFromCustomer, out levelData);
+		bool valid = GameManager.Instance.ResolveLevelData(levelName, out levelData);
 		
 		if(!valid)
 		{

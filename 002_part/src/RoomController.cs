@@ -130,7 +130,7 @@ public class RoomController : MonoBehaviour {
 			_stageNameText.Text = stageName;
 		}
 		else {
-			RoomInfo r = PhotonNetwork.room;
+			RoomInfo room = PhotonNetwork.room;
 			// In Game Center invite mode, the title uses the host's own alias or the match client
 			// alias, depending on whether this device is host.
 			if(NetworkManager.Instance != null && NetworkManager.Instance._multiConnMode == NetworkManager.MULTI_CONNECTION_MODE.GC_INVITE_PHOTON_MODE ){
@@ -160,17 +160,17 @@ public class RoomController : MonoBehaviour {
 					_gcRoomNameText.renderer.enabled = false;
 				}
 				_roomNameText.Text = string.Format( LanguageTextManager.GetString("IDS_ROOM"),
-				                                   NetworkManager.Instance.GetPlayerNameFull(r.name)); 
+				                                   NetworkManager.Instance.GetPlayerNameFull(room.name)); 
 			}
 			
 			string levelName = string.Empty;
 			
 			// Only the first LevelID key is needed, so the scan stops there.
-			foreach(string key in r.customProperties.Keys)
+			foreach(string key in room.customProperties.Keys)
 			{
 				if(key == NetworkManager.RoomCustomPropertiesType.LevelID.ToString())
 				{
-					string value = r.customProperties[key].ToString();
+					string value = room.customProperties[key].ToString();
 					levelName = value;
 					break;
 				}

@@ -42,7 +42,7 @@ public class ServerCfgController : MonoBehaviour {
 		}
 		
 		// 50 units of the viewable width are kept as margin when spreading the buttons.
-		float mywidth = _serverBtnlist.viewableArea.x - 50f;
+		float spreadWidth = _serverBtnlist.viewableArea.x - 50f;
 					
 		//生成按钮数据
 		_serverBtnlist.ClearList(true);
@@ -55,8 +55,8 @@ public class ServerCfgController : MonoBehaviour {
 			GameObject button = Instantiate(_serverBtnPrefab) as GameObject;
 			_serverBtn[i] = button.GetComponentInChildren<UIStateToggleBtn>();
 			
-			SpriteText[] onLineBtn = button.GetComponentsInChildren<SpriteText>();
-			foreach(SpriteText text in onLineBtn)
+			SpriteText[] labels = button.GetComponentsInChildren<SpriteText>();
+			foreach(SpriteText text in labels)
 			{
 				// The maintenance label is located by the child name "onLine".
 				if(text.gameObject.name == "onLine")
@@ -77,7 +77,7 @@ public class ServerCfgController : MonoBehaviour {
 				// The spacing spreads the buttons across the width. Example: width 550 and three
 				// 150-wide buttons give (550-450)/2 = 50. With one server it is skipped, since the
 				// divisor would be zero.
-				_serverBtnlist.itemSpacing =  (mywidth - serverNum*toggleWidth)/(serverNum - 1);
+				_serverBtnlist.itemSpacing =  (spreadWidth - serverNum*toggleWidth)/(serverNum - 1);
 			}
 			
 			_serverBtnlist.AddItem(button);
@@ -109,7 +109,7 @@ public class ServerCfgController : MonoBehaviour {
 		
 		
 		float toggleWidth = 0.0f;
-		float mywidth = _serverBtnlist.viewableArea.x - 50f;
+		float spreadWidth = _serverBtnlist.viewableArea.x - 50f;
 		string onLineStatus = string.Empty;
 		// The string holds one character per server, in button order. '1' means online and any
 		// other character shows the maintenance text. Example: "10" marks the second server as in
@@ -136,7 +136,7 @@ public class ServerCfgController : MonoBehaviour {
 			
 			if(_serverBtn.Length > 1)
 			{
-				_serverBtnlist.itemSpacing =  (mywidth - _serverBtn.Length * toggleWidth)/(_serverBtn.Length - 1);
+				_serverBtnlist.itemSpacing =  (spreadWidth - _serverBtn.Length * toggleWidth)/(_serverBtn.Length - 1);
 			}
 		}
 		
@@ -220,13 +220,13 @@ public class ServerCfgController : MonoBehaviour {
 	{
 		if(ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE)
 		{
-			UIStateToggleBtn instance = (UIStateToggleBtn)ptr.targetObj;
+			UIStateToggleBtn tapped = (UIStateToggleBtn)ptr.targetObj;
 			
-			instance.SetToggleState((int)TOGGLE_STATE.OFF);
+			tapped.SetToggleState((int)TOGGLE_STATE.OFF);
 			for(int i = 0; i < _serverBtn.Length; i++)
 			{
 				
-				if(_serverBtn[i] != instance)
+				if(_serverBtn[i] != tapped)
 				{
 					_serverBtn[i].SetToggleState((int)TOGGLE_STATE.OFF);
 				}

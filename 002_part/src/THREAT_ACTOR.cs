@@ -6,9 +6,9 @@ public class THREAT
     public ActionController Target;
     public int Threat;
 
-    public THREAT (int tt, ActionController ac) {
-        Target = ac;
-        Threat = tt;
+    public THREAT (int threat, ActionController target) {
+        Target = target;
+        Threat = threat;
     }
 }
 
@@ -31,16 +31,16 @@ public class THREAT_ACTOR {
             dmg = 1;
         }
 
-        int index = _threatList.FindIndex((THREAT tt) => {
-            return tt.Target == targ;
+        int index = _threatList.FindIndex((THREAT threat) => {
+            return threat.Target == targ;
         });
         if (index >= 0) {
             _threatList[index].Threat += dmg;
         }
         else {
-            THREAT tt_new = new THREAT(dmg, targ);
+            THREAT newThreat = new THREAT(dmg, targ);
             index = _threatList.Count;
-            _threatList.Add(tt_new);
+            _threatList.Add(newThreat);
         }
         if (_threatList.Count == 1) {
             _currentThreatTarget = _threatList[0];
@@ -62,8 +62,8 @@ public class THREAT_ACTOR {
             return;
         }
 
-        int index = _threatList.FindIndex((THREAT tt) => {
-            return tt.Target == targ;
+        int index = _threatList.FindIndex((THREAT threat) => {
+            return threat.Target == targ;
         });
         if (index >= 0) {
             _threatList.RemoveAt(index);
@@ -74,11 +74,11 @@ public class THREAT_ACTOR {
         } else if (_threatList.Count == 1) {
             _currentThreatTarget = _threatList[0];
         } else if (targ == _currentThreatTarget.Target) {
-            int ttValue = 0;
+            int maxThreat = 0;
             index = -1;
             for (int i = 0; i < _threatList.Count; i++) {
-                if (_threatList[i].Threat > ttValue) {
-                    ttValue = _threatList[i].Threat;
+                if (_threatList[i].Threat > maxThreat) {
+                    maxThreat = _threatList[i].Threat;
                     index = i;
                 }
             }
