@@ -44,8 +44,7 @@ public class PvPMessageController : MonoBehaviour , CountDownCallBack{
 	int _nextTime;
 	void setNextText()
 	{
-	    string nextText = LanguageTextManager.GetString("next round: {0:D}");
-        _nextText.Text = string.Format(nextText, _nextTime);
+        _nextText.Text = string.Format(LanguageTextManager.GetString("next round: {0:D}"), _nextTime);
 	}
 	void OnDestroy()
 	{

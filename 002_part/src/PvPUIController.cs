@@ -114,8 +114,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		
 		// Children named "gcButton" and "playerCount" are always switched off at startup, whatever
 		// their state in the scene.
-		Transform[] trans = GetComponentsInChildren<Transform>();
-		foreach(Transform t in trans)
+		foreach(Transform t in GetComponentsInChildren<Transform>())
 		{
 			if(t.name == "gcButton" || t.name == "playerCount")
 			{

@@ -141,9 +141,7 @@ public class RoomCardBoxController : MonoBehaviour {
 		
 		LevelData levelData = null;
 		
-		bool valid = GameManager.Instance.ResolveLevelData(levelName, out levelData);
-		
-		if(!valid)
+		if(!GameManager.Instance.ResolveLevelData(levelName, out levelData))
 		{
 			return false;
 		}

@@ -155,9 +155,7 @@ public class RoomCardListController : MonoBehaviour {
 		
 		LevelData levelData = null;
 		
-		bool valid = GameManager.Instance.ResolveLevelData(levelName, out levelData);
-		
-		if(!valid)
+		if(!GameManager.Instance.ResolveLevelData(levelName, out levelData))
 		{
 			return false;
 		}
@@ -193,9 +191,7 @@ public class RoomCardListController : MonoBehaviour {
 				{
 					// A room is kept only if its level is unlocked for this player and it still
 					// has a free slot.
-					bool isSatified = IsLevelUnlocked(item) && (item.playerCount < item.maxPlayers);
-					
-					if(isSatified)
+					if(IsLevelUnlocked(item) && (item.playerCount < item.maxPlayers))
 					{
 						_roomsInfo.Add(item);
 					}
@@ -213,9 +209,7 @@ public class RoomCardListController : MonoBehaviour {
 				foreach( RoomInfo item in roomList)
 				{
 
-					bool isSatified = IsLevelUnlocked(item) && (item.playerCount < item.maxPlayers);
-
-					if(isSatified)
+					if(IsLevelUnlocked(item) && (item.playerCount < item.maxPlayers))
 					{
 						_roomsInfo.Add(item);
 					}

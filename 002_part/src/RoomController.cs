@@ -118,9 +118,7 @@ public class RoomController : MonoBehaviour {
 			string stageName = null;
 			string levelDescription = null;
 			
-			bool valid = GameManager.Instance.ResolveLevelInfo(levelName, out towerName, out stageName, out levelDescription);
-			
-			if(!valid)
+			if(!GameManager.Instance.ResolveLevelInfo(levelName, out towerName, out stageName, out levelDescription))
 			{
 				Logger.logError(LOG_TYPE.Normal, "Dont have that level = " + levelName);
 				BackToLobby();
@@ -170,8 +168,7 @@ public class RoomController : MonoBehaviour {
 			{
 				if(key == NetworkManager.RoomCustomPropertiesType.LevelID.ToString())
 				{
-					string value = room.customProperties[key].ToString();
-					levelName = value;
+					levelName = room.customProperties[key].ToString();
 					break;
 				}
 			}
@@ -181,9 +178,7 @@ public class RoomController : MonoBehaviour {
 			string stageName = null;
 			string levelDescription = null;
 			
-			bool valid = GameManager.Instance.ResolveLevelInfo(levelName, out towerName, out stageName, out levelDescription);
-			
-			if(!valid)
+			if(!GameManager.Instance.ResolveLevelInfo(levelName, out towerName, out stageName, out levelDescription))
 			{
 				Logger.logError(LOG_TYPE.Normal, "Dont have that level = " + levelName);
 				BackToLobby();

@@ -66,8 +66,7 @@ public class ServerCfgController : MonoBehaviour {
 			}
 			
 			
-			string serverName = GameManager.Instance.LateGameConst.PHOTON_SERVER_NAME_IDS[i];
-			_serverBtn[i].Text = LanguageTextManager.GetString(serverName);
+			_serverBtn[i].Text = LanguageTextManager.GetString(GameManager.Instance.LateGameConst.PHOTON_SERVER_NAME_IDS[i]);
 			
 			toggleWidth = _serverBtn[i].width;
 			
