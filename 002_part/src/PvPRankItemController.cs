@@ -14,9 +14,9 @@ public class PvPRankItemController : MonoBehaviour
         _trans = transform;
     }
 
-    public void setPosition(Vector3 v)
+    public void setPosition(Vector3 position)
     {
-        _trans.localPosition = new Vector3(v.x, v.y, v.z);
+        _trans.localPosition = new Vector3(position.x, position.y, position.z);
     }
 
     void Start()
