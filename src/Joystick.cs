@@ -93,7 +93,7 @@ public class Joystick : MonoBehaviour
 	/// </summary>
 	public void SetUIToAP()
 	{
-		base.transform.position = fixedPosition.position;
+		transform.position = fixedPosition.position;
 		MoveIn();
 		IsActiveMove = true;
 		fixedPos = true;
@@ -103,11 +103,11 @@ public class Joystick : MonoBehaviour
 		case AirPlayManager.DEVICETYPE.Phone5:
 		case AirPlayManager.DEVICETYPE.Pod4:
 		case AirPlayManager.DEVICETYPE.Pod5:
-			base.transform.localScale = scaleBase * scalePhoneAP;
+			transform.localScale = scaleBase * scalePhoneAP;
 			break;
 		case AirPlayManager.DEVICETYPE.Pad12:
 		case AirPlayManager.DEVICETYPE.Pad34:
-			base.transform.localScale = scaleBase * scalePadAP;
+			transform.localScale = scaleBase * scalePadAP;
 			break;
 		default:
 			Logger.log(LOG_TYPE.AirPlay, "unknown device type.");
@@ -127,9 +127,9 @@ public class Joystick : MonoBehaviour
 		else
 		{
 			// Same spot TutorialShow uses, so the tutorial stick stays put.
-			base.transform.position = new Vector3(-280f, -190f, 110f);
+			transform.position = new Vector3(-280f, -190f, 110f);
 		}
-		base.transform.localScale = scaleBase * scaleDefault;
+		transform.localScale = scaleBase * scaleDefault;
 		SetPartPos();
 	}
 
@@ -144,7 +144,7 @@ public class Joystick : MonoBehaviour
 		{
 			pulsepartcleOnTVWhenAP.transform.position = tvPos;
 		}
-		Vector3 devicePos = base.transform.position;
+		Vector3 devicePos = transform.position;
 		devicePos += new Vector3(0f, 0f, -1f);
 		if (pulsepartcleDefault)
 		{
@@ -226,7 +226,7 @@ public class Joystick : MonoBehaviour
 
 	public void Awake()
 	{
-		_transform = base.transform;
+		_transform = transform;
 		_uiCamera = UIManager.mainCamera;
 		_sprite = GetComponent<PackedSprite>();
 		IsActiveMove = false;
@@ -535,7 +535,7 @@ public class Joystick : MonoBehaviour
 		_position = Vector3.zero;
 		if (AirPlayManager.Instance.SplitScreenEnabled)
 		{
-			base.transform.position = fixedPosition.position;
+			transform.position = fixedPosition.position;
 		}
 		tutorialHintAP_movepad.SetActive(false);
 		tutorialHintAP_devicebg.SetActive(false);

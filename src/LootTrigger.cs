@@ -40,7 +40,7 @@ public class LootTrigger : MonoBehaviour
 		// use LootManager's force list.
 		if (_moneyLootPosControl != null && _moneyLootPosControl._endPos != null && _moneyLootPosControl._timeSeconds >= 0.0001f && _lootFireAnchors != null && _lootFireAnchors.Length > 0)
 		{
-			Vector3 toEnd = _moneyLootPosControl._endPos.position - base.transform.position;
+			Vector3 toEnd = _moneyLootPosControl._endPos.position - transform.position;
 			// An end point 6 units away with a time of 2 s gives 3 units/s, with the vertical part
 			// removed.
 			toEnd /= _moneyLootPosControl._timeSeconds;
@@ -48,12 +48,12 @@ public class LootTrigger : MonoBehaviour
 			anchorVelocities = new Vector3[_lootFireAnchors.Length];
 			for (int i = 0; i < _lootFireAnchors.Length; i++)
 			{
-				Vector3 toAnchor = _lootFireAnchors[i]._anchorPos.position - base.transform.position;
+				Vector3 toAnchor = _lootFireAnchors[i]._anchorPos.position - transform.position;
 				toAnchor.Normalize();
 				// Launch velocity is the unit direction to the anchor scaled by its fire speed.
 				anchorVelocities[i] = toAnchor * _lootFireAnchors[i]._fireSpeed;
 			}
 		}
-		LootManager.Loot(id, lootType, hitPercent, rollTime, base.transform.position, anchorVelocities, moneyMoveSpeed);
+		LootManager.Loot(id, lootType, hitPercent, rollTime, transform.position, anchorVelocities, moneyMoveSpeed);
 	}
 }

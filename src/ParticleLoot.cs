@@ -39,7 +39,7 @@ public class ParticleLoot : MonoBehaviour
 
 	private void Start()
 	{
-		Vector3 position = base.transform.position;
+		Vector3 position = transform.position;
 		int playerID = 0;
 		ParticleManager.Instance.InitPlayer(_particleEffect, -1f, ref position, out _player, OnOver, out playerID, null);
 		ParticleManager.Instance.PlayDirectly(playerID);
@@ -49,19 +49,19 @@ public class ParticleLoot : MonoBehaviour
 	{
 		if (null != _lootObject)
 		{
-			GameObject loot = GameManager.Instance.InstanceObject(_lootObject, base.transform.position, Quaternion.identity);
+			GameObject loot = GameManager.Instance.InstanceObject(_lootObject, transform.position, Quaternion.identity);
 			LootObject lootComponent = loot.GetComponent<LootObject>();
 			if (null != lootComponent)
 			{
 				lootComponent.LootObjCount = _moneyCount;
 			}
 		}
-		Object.Destroy(base.gameObject);
+		Object.Destroy(gameObject);
 	}
 
 	private void Update()
 	{
-		base.transform.position += Time.deltaTime * _moveSpeed;
+		transform.position += Time.deltaTime * _moveSpeed;
 		// The particle player is moved separately so it keeps pace with the drop.
 		_player.ThisTransform.position += Time.deltaTime * _moveSpeed;
 	}
