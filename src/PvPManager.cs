@@ -377,7 +377,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
     void OnDestroy()
     {
         _instance = null;
-        HttpManager.Instance.onError -= new Action<string, HttpManager.HttpError>(onError);
+        HttpManager.Instance.onError -= onError;
         if (TimerManager.Instance != null)
         {
             TimerManager.Instance.removeAllOfOne(this);
@@ -387,7 +387,7 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
     // Use this for initialization
     void Start()
     {
-        HttpManager.Instance.onError += new Action<string, HttpManager.HttpError>(onError);
+        HttpManager.Instance.onError += onError;
     }
 
     public bool IsUsingGameCenter

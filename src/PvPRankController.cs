@@ -139,8 +139,8 @@ public class PvPRankController : MonoBehaviour, CountDownCallBack
         // Reward data entry 0 is never listed. The list holds Length - 1 items and fillData maps
         // item i to entry i + 1.
         _rewardList.Init(PvPManager.Instance._dataList._rewardData.Length - 1, _listItemPrefab);
-        _rewardList.EventFillData += new System.Action<IUIListObject, int>(fillData);
-        _rewardList.EventFreeData += new System.Action<IUIListObject, int>(freeData);
+        _rewardList.EventFillData += fillData;
+        _rewardList.EventFreeData += freeData;
     }
 
     void onDetail()
@@ -306,8 +306,8 @@ public class PvPRankController : MonoBehaviour, CountDownCallBack
     void OnDestroy()
     {
         _instance = null;
-        _rewardList.EventFillData -= new System.Action<IUIListObject, int>(fillData);
-        _rewardList.EventFreeData -= new System.Action<IUIListObject, int>(freeData);
+        _rewardList.EventFillData -= fillData;
+        _rewardList.EventFreeData -= freeData;
     }
 
     public bool isShow()
