@@ -316,7 +316,7 @@ public class Joystick : MonoBehaviour
 		{
 			Touch touch = Input.GetTouch(i);
 			// On 1024x768 this is x < 512 and y < 576. The flag is never reset inside the loop.
-			if (touch.position.x < (float)(Screen.width / 2) && touch.position.y < (float)(Screen.height * 3 / 4))
+			if (touch.position.x < Screen.width / 2 && touch.position.y < Screen.height * 3 / 4)
 			{
 				touchInArea = true;
 			}
