@@ -368,27 +368,27 @@ public class LevelManager : IEnumerable<LevelData>
 		string towerId = "tower_02";
        if (GameManager.Instance.PlayerProfile.TowerUnlocked.ContainsKey(towerId))
        {
-			List<LevelData> towerLevels = GetSortedLevelList(towerId);
-			for (int i = towerLevels.Count; i > 0; i--)
+			List<LevelData> tower2Levels = GetSortedLevelList(towerId);
+			for (int i = tower2Levels.Count; i > 0; i--)
             {
-				if (levelUnlocked.ContainsKey(towerLevels[i - 1]._levelId))
+				if (levelUnlocked.ContainsKey(tower2Levels[i - 1]._levelId))
 				{
-					return towerLevels[i - 1]._levelId;	
+					return tower2Levels[i - 1]._levelId;	
 				}
             }
        }
 
         //Tower I
 		towerId = "tower_01";
-		List<LevelData> towerLevels2 = GetSortedLevelList(towerId);
-		for (int i = towerLevels2.Count; i > 0; i--)
+		List<LevelData> tower1Levels = GetSortedLevelList(towerId);
+		for (int i = tower1Levels.Count; i > 0; i--)
         {
-			if (levelUnlocked.ContainsKey(towerLevels2[i - 1]._levelId))
+			if (levelUnlocked.ContainsKey(tower1Levels[i - 1]._levelId))
 			{
-				return towerLevels2[i - 1]._levelId;	
+				return tower1Levels[i - 1]._levelId;	
 			}
         }
-		return towerLevels2[0]._levelId;
+		return tower1Levels[0]._levelId;
 	}
 	
 	/// <summary>
