@@ -43,18 +43,18 @@ public class LevelManager : IEnumerable<LevelData>
 	/// Misses log and return null. The methods below use the dictionary indexer directly, so an
 	/// unknown id throws KeyNotFoundException there instead.
 	/// </summary>
-	public LevelData this[string name]
+	public LevelData this[string levelId]
 	{
 		get
 		{
 			LevelData data;
-			if (_database.TryGetValue(name, out data))
+			if (_database.TryGetValue(levelId, out data))
 			{
 				return data;	
 			}
 			else
 			{
-				Logger.logError(LOG_TYPE.EnemyManager, "can not find Level: " + name);
+				Logger.logError(LOG_TYPE.EnemyManager, "can not find Level: " + levelId);
 				return null;
 			}
 		}
