@@ -923,8 +923,8 @@ public class HomeUIController : MonoBehaviour
             ItemData itemData = GameManager.Instance.ItemDatabase[data._items[0].ItemID];
             ItemInfo newInfo = GameManager.Instance.PlayerProfile.PlayerInventory.CreateItemInfo();
 
-            EquipAttList list = UiUtils.GetAttList(itemData);
-            GameManager.Instance.PlayerProfile.PlayerInventory.AddItem(itemData, newInfo, list, EquipAttList.eEquipFrom.FromLevelRecommendArmor);
+            EquipAttList attList = UiUtils.GetAttList(itemData);
+            GameManager.Instance.PlayerProfile.PlayerInventory.AddItem(itemData, newInfo, attList, EquipAttList.eEquipFrom.FromLevelRecommendArmor);
             // Only weapons and armor are equipped after purchase. Other item types are only added
             // to the inventory.
             if (null != itemData)
