@@ -423,7 +423,7 @@ public class NetworkManager : MonoBehaviour {
 		// those types.
 		_roomInfo[RoomCustomPropertiesType.LevelID.ToString()] = GameManager.Instance.SelectedStageId;
 		//--GUID for NAT--
-		string guid = Network.player.guid.ToString();
+		string guid = Network.player.guid;
 		_roomInfo[RoomCustomPropertiesType.PLAYER_LV.ToString()] = GameManager.Instance.PlayerProfile.CurrentLevel;
 		_roomInfo[RoomCustomPropertiesType.Title.ToString()] = GameManager.Instance.GetCurrentTitleData()._id;
 		
