@@ -1255,8 +1255,8 @@ public class NetworkManager : MonoBehaviour {
 		int levelPrefix = 0;
 		
 		char splitChar = '_';
-		string[] stageString = string.IsNullOrEmpty(stageID) ? new string[0] : stageID.Split(splitChar);
-		if (stageString.Length <= 3 || !int.TryParse(stageString[3], out levelPrefix)) {
+		string[] stageIdParts = string.IsNullOrEmpty(stageID) ? new string[0] : stageID.Split(splitChar);
+		if (stageIdParts.Length <= 3 || !int.TryParse(stageIdParts[3], out levelPrefix)) {
 			Logger.log(LOG_TYPE.NetworkDebug, "Ignoring level load with malformed stage id: " + stageID);
 			return;
 		}
@@ -1276,7 +1276,7 @@ public class NetworkManager : MonoBehaviour {
 		GameManager.Instance.SelectedStageId = stageID;
 		CombatController.BULLET_RANDOM_SEED = bullet_random_seed;
 		
-		Logger.log(LOG_TYPE.NetworkDebug, "Loading level " + stageString[1] + " with prefix " + levelPrefix);
+		Logger.log(LOG_TYPE.NetworkDebug, "Loading level " + stageIdParts[1] + " with prefix " + levelPrefix);
 		lastLevelPrefix = levelPrefix;
 		Logger.log(LOG_TYPE.NetworkDebug, "lastLevelPrefix = " + lastLevelPrefix);
 
