@@ -56,12 +56,12 @@ public class ServerCfgController : MonoBehaviour {
 			_serverBtn[i] = button.GetComponentInChildren<UIStateToggleBtn>();
 			
 			SpriteText[] labels = button.GetComponentsInChildren<SpriteText>();
-			foreach(SpriteText text in labels)
+			foreach(SpriteText label in labels)
 			{
 				// The maintenance label is located by the child name "onLine".
-				if(text.gameObject.name == "onLine")
+				if(label.gameObject.name == "onLine")
 				{
-					_onLineText[i] = text;
+					_onLineText[i] = label;
 				}
 			}
 			
