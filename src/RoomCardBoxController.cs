@@ -118,7 +118,7 @@ public class RoomCardBoxController : MonoBehaviour {
 			case NetworkManager.RoomCustomPropertiesType.CONNECT_STATUS:
 				break;
 			case NetworkManager.RoomCustomPropertiesType.Title:
-				DragonTitleData data = GameManager.Instance.GetDragonTitleData(value);	
+				DragonTitleData titleData = GameManager.Instance.GetDragonTitleData(value);	
 				// A reused card may still hold the last room's title icon. It is found by the
 				// child name "icon" and destroyed, so icons do not stack.
 				Transform oldIcon = _titleIconAnchor.Find( "icon");
@@ -126,7 +126,7 @@ public class RoomCardBoxController : MonoBehaviour {
 				{
 					Destroy(oldIcon.gameObject);
 				}
-				GameObject icon = Instantiate(data.PicPrefab) as GameObject;
+				GameObject icon = Instantiate(titleData.PicPrefab) as GameObject;
 				// The new icon keeps the same name so the next setup can find and replace it.
 				icon.name = "icon";
 				icon.transform.parent = _titleIconAnchor;	
