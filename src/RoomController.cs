@@ -279,6 +279,6 @@ public class RoomController : MonoBehaviour {
 		
 	}
 	
-	public void SetGCRoomNameText(string nickName, float scale){
+	public void SetGCRoomNameText(string roomName, float scale){
 	}
 }
