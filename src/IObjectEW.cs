@@ -232,8 +232,8 @@ public class IObjectEW : MonoBehaviour
         // The component is looked up by the name in the packet, and its type's FullName must equal
         // that name. A namespace-qualified type is therefore found only if the packet carries its
         // full name.
-        MonoBehaviour component = (MonoBehaviour) this.gameObject.GetComponent(packet.GetComponentName());
-        Type type = component != null ? component.GetType() : null;
+        MonoBehaviour target = (MonoBehaviour) this.gameObject.GetComponent(packet.GetComponentName());
+        Type type = target != null ? target.GetType() : null;
         if (type != null && type.FullName == packet.GetComponentName()) {
             // Any public or non-public instance method can be invoked. Exceptions are logged and
             // reported as false.
@@ -242,7 +242,7 @@ public class IObjectEW : MonoBehaviour
                     packet.GetMethodName(),
                     BindingFlags.InvokeMethod | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
                     Type.DefaultBinder,
-                    component,
+                    target,
                     packet.GetParameters());
                 return true;
             } catch (Exception e) {
