@@ -252,20 +252,20 @@ public class MBoxUIController : MonoBehaviour
 
     private void onGiveUp() 
     {
-        string id = string.Empty;
+        string action = string.Empty;
         if (_rewardCount == 1)
         {
             // The flag makes the next single open half price. The counter counts give-ups in a row
             // and is compared with MBoxHalfMaxTime after the next open.
             GameManager.Instance.PlayerProfile.IsMBoxHalf = true;
             GameManager.Instance.PlayerProfile.MBoxHalfTime++;
-            id = "Mbox_Give_Up_1";
+            action = "Mbox_Give_Up_1";
         }
         else
         {
             GameManager.Instance.PlayerProfile.IsMBox5Half = true;
             GameManager.Instance.PlayerProfile.MBox5HalfTime++;
-            id = "Mbox_Give_Up_3";
+            action = "Mbox_Give_Up_3";
         }
         
         _getRewardBtn.Hide(true);
@@ -284,7 +284,7 @@ public class MBoxUIController : MonoBehaviour
         {
             items[i] = MBoxManager.Instance.RandomList[_rewardIndexs[i]].Id;
         }
-        PluginManager.Instance.trackMBox(id, _cost, items);
+        PluginManager.Instance.trackMBox(action, _cost, items);
     }
 
     private void onGetReward() 
