@@ -1596,10 +1596,10 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
 		string leaderboardID = LeaderboardIdManager.Instance.GetLeaderboardGameCenterId("EW2_PVP_KILL");
 		if(!string.IsNullOrEmpty(leaderboardID)){
             Social.ReportScore(GameManager.Instance.PlayerProfile.PvPKillCount, leaderboardID,
-                new Action<bool>((bool success) =>
+                (bool success) =>
                 {
                     UnityEngine.Debug.Log(success ? "Reported score successfully" : "Failed to report score");
-                }));
+                });
 		}
         if (PvPUIController.Instance != null)
             PvPUIController.Instance.setEnergyPrograss();
