@@ -1408,9 +1408,9 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
 
     private void setRoundText()
     {
-        string text = LanguageTextManager.GetString("IDS_PVP_SUMMARY_ROUND");
+        string roundFormat = LanguageTextManager.GetString("IDS_PVP_SUMMARY_ROUND");
 		if(CombatController.Instance){
-        	CombatController.Instance._hud._pvpRoundText.Text = String.Format(text,_currentRound);
+        	CombatController.Instance._hud._pvpRoundText.Text = String.Format(roundFormat,_currentRound);
 		}
         
     }
