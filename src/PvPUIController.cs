@@ -197,9 +197,7 @@ public class PvPUIController : MonoBehaviour, CountDownCallBack
 		noButton._method = "closePopup";
 		
 		
-		string message = string.Empty;
-		
-		message = LanguageTextManager.GetString("IDS_PVP_ADD_ENERGY_POPUP_ANDROID");
+		string message = LanguageTextManager.GetString("IDS_PVP_ADD_ENERGY_POPUP_ANDROID");
 		int goldPrice = PvPManager.Instance.getAddPowerCost();
 		// The localized text takes the gold cost as its first format argument.
 		message = string.Format(message, goldPrice);
