@@ -250,8 +250,7 @@ public class HttpManager : MonoBehaviour, TimerCallBack
 
     public void requestEnergyInfo()
     {
-        HttpMeta meta = new HttpMeta("get_power_info", false);
-        requestPvP(meta);
+        requestPvP(new HttpMeta("get_power_info", false));
     }
 
     public void requestRank()
