@@ -1229,19 +1229,19 @@ public class PvPManager : MonoBehaviour ,TimerCallBack, CountDownCallBack
 
     public void requestGCName(int page, int max)
     {
-        int i = page * max;
-        int j = i + max;
+        int start = page * max;
+        int end = start + max;
         int size = _ids.Length;
 
-        if (j > size)
-            j = size;
+        if (end > size)
+            end = size;
 
-        string[] ids = new string[j - i];        
+        string[] ids = new string[end - start];        
         int index = 0;
-        while (i < j)
+        while (start < end)
         {
-            ids[index] = _ids[i];
-            i++;
+            ids[index] = _ids[start];
+            start++;
             index++;
         }
 
